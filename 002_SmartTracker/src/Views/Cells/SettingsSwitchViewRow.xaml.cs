@@ -1,0 +1,59 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SmartTracker.Views.Cells
+{
+    public partial class SettingsSwitchViewRow : ContentView
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create("Text", typeof(string),
+                                                                                typeof(SettingsSwitchViewRow),
+                                                                                propertyChanged: TextPropertyChanged);
+
+        public static readonly BindableProperty SwitchIsTrueProperty = BindableProperty.Create("SwitchIsTrue", typeof(bool),
+                                                                              typeof(SettingsSwitchViewRow),
+                                                                              defaultValue: false,
+                                                                              propertyChanged: SwitchIsTruePropertyChanged);
+
+
+
+        public SettingsSwitchViewRow()
+        {
+            // Must run first, because it creates LblTitleText and MainSwitch, which the change
+            // callbacks write to.
+            InitializeComponent();
+            BindingContext = this;
+        }
+
+        public string Text
+        {
+            set { SetValue(TextProperty, value); }
+            get { return (string)GetValue(TextProperty); }
+        }
+
+        public bool SwitchIsTrue
+        {
+            set { SetValue(SwitchIsTrueProperty, value); }
+            get { return (bool)GetValue(SwitchIsTrueProperty); }
+        }
+
+
+        /// <summary>
+        /// Runs only when Text changes. This is the only place the label gets its text.
+        /// </summary>
+        private static void TextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            SettingsSwitchViewRow textControl = (SettingsSwitchViewRow)bindable;
+            textControl.LblTitleText.Text = (string)newValue;
+        }
+
+        /// <summary>
+        /// Runs only when the value changes, so the default false never reaches the switch; it
+        /// matches the switch's own off state.
+        /// </summary>
+        private static void SwitchIsTruePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            SettingsSwitchViewRow textControl = (SettingsSwitchViewRow)bindable;
+            textControl.MainSwitch.IsToggled = (bool)newValue;
+        }
+    }
+}

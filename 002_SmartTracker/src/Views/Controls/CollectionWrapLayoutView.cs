@@ -1,0 +1,219 @@
+using ReactiveUI;
+using SmartTracker.Models;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace SmartTracker.Views.Controls
+{
+    /// <summary>
+    /// Lays out ItemsSource as horizontal rows of tiles. An activity indicator is always kept as
+    /// the last child, so every row is inserted before it.
+    /// </summary>
+    public class CollectionWrapLayoutView : StackLayout
+    {
+        public static readonly BindableProperty ItemsSourceProperty =
+            BindableProperty.Create(nameof(ItemsSource), typeof(ReactiveList<VehicleStates>), typeof(CollectionWrapLayoutView), new ReactiveList<VehicleStates>(), BindingMode.TwoWay, propertyChanged: OnItemsSourceChanged);
+
+        public ReactiveList<VehicleStates> ItemsSource
+        {
+            get { return (ReactiveList<VehicleStates>)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public static readonly BindableProperty SpecificColumnsRequestProperty =
+            BindableProperty.Create(nameof(SpecificColumnsRequest), typeof(int), typeof(CollectionWrapLayoutView), 0, BindingMode.TwoWay, propertyChanged: OnSpecificColumnChanged);
+
+        public int SpecificColumnsRequest
+        {
+            get { return (int)GetValue(SpecificColumnsRequestProperty); }
+            set { SetValue(SpecificColumnsRequestProperty, value); }
+        }
+
+        public static readonly BindableProperty ItemWidthRequestProperty =
+            BindableProperty.Create(nameof(ItemWidthRequest), typeof(double), typeof(CollectionWrapLayoutView), 0.0, BindingMode.TwoWay);
+
+        public double ItemWidthRequest
+        {
+            get { return (double)GetValue(ItemWidthRequestProperty); }
+            set { SetValue(ItemWidthRequestProperty, value); }
+        }
+
+        public static readonly BindableProperty FillColorProperty =
+            BindableProperty.Create("ItemFillColor", typeof(Color), typeof(VehicleStateControl), Color.Default, BindingMode.TwoWay);
+
+        public Color FillColor
+        {
+            get { return (Color)GetValue(FillColorProperty); }
+            set { SetValue(FillColorProperty, value); }
+        }
+
+        /// <summary>
+        /// Rebuilds from scratch. An empty old list makes the handler treat every current item as
+        /// new.
+        /// </summary>
+        private static void OnSpecificColumnChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (bindable != null)
+            {
+                var control = (CollectionWrapLayoutView)bindable;
+                control.ResetList();
+                OnItemsSourceChanged(bindable, new ReactiveList<VehicleStates>(), control.ItemsSource);
+            }
+        }
+
+        /// <summary>
+        /// Runs only when ItemsSource is replaced. Changes inside the same list are not watched
+        /// here.
+        /// </summary>
+        private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (bindable != null)
+            {
+                var control = (CollectionWrapLayoutView)bindable;
+                var itemWidth = control.ItemWidthRequest;
+
+                // Re-entrancy guard: a call that arrives during a build is dropped, not queued.
+                if (control.isWorking)
+                    return;
+
+                var spacing = 0;
+
+                control.isWorking = true;
+
+                // Setting space for blank view
+
+                if (control.SpecificColumnsRequest > 0)
+                {
+                    // With a fixed column count the tile width is derived and truncated. For
+                    // example, a width of 360 with 4 columns gives tiles 90 wide.
+                    itemWidth = (int)((control.Width - spacing) / control.SpecificColumnsRequest);
+                    control.numOfItemsByRow = control.SpecificColumnsRequest;
+                }
+                else
+                {
+                    // Otherwise the column count is derived and truncated. For example, a width of
+                    // 350 with tiles 100 wide gives 3 columns.
+                    control.numOfItemsByRow = (int)(control.Width / control.ItemWidthRequest);
+                }
+
+                if (control.numOfItemsByRow < 1)
+                    control.numOfItemsByRow = 1;
+
+                // Before the first layout pass Width is not positive, so no rows are built.
+                if (newValue != null && newValue != oldValue && control.Width > 0)
+                {
+                    var list = (ReactiveList<VehicleStates>)newValue;
+
+                    List<VehicleStates> listToConstruct;
+
+                    if (oldValue != null)
+                    {
+                        var old = ((ReactiveList<VehicleStates>)oldValue);
+                        // Only items absent from the old list are added, and existing rows are
+                        // kept. Except also drops duplicates.
+                        listToConstruct = list.Except(old).ToList();
+                    }
+                    else
+                    {
+                        listToConstruct = list.ToList();
+                        control.ResetList();
+                    }
+
+                    int count = 0;
+                    bool isCreatedNewList = false;
+                    // To avoid refreshing : we get the last StackLayout and complete it with right controls
+
+                    var lastStackLayout = control.Children.ElementAtOrDefault(control.Children.Count - 2) as StackLayout;
+
+                    // A partly filled last row is completed first, starting at its current tile
+                    // count.
+                    if (lastStackLayout != null && lastStackLayout.Children.Count < control.numOfItemsByRow)
+                    {
+                        isCreatedNewList = true;
+                        count = lastStackLayout.Children.Count;
+                    }
+
+                    for (int i = 0; i < listToConstruct.Count;)
+                    {
+                        StackLayout tempStackLayout = null;
+                        if (isCreatedNewList)
+                        {
+                            tempStackLayout = lastStackLayout;
+                        }
+                        else
+                        {
+                            tempStackLayout = new StackLayout { Spacing = 0, Orientation = StackOrientation.Horizontal };
+                        }
+
+                        for (int j = count; j < control.numOfItemsByRow; j++)
+
+                        {
+                            if (i >= listToConstruct.Count)
+                            {
+                                // Pushes i past the end so the outer loop also stops once this row
+                                // is placed.
+                                i++;
+                                break;
+                            }
+
+                            if (j == 0)
+                            {
+                                tempStackLayout.Children.Add(new VehicleStateControl(listToConstruct[i], itemWidth, control.FillColor)
+                                {
+                                    Margin = new Thickness(spacing / control.numOfItemsByRow, 0, 1, 0)
+                                });
+                            }
+                            else
+                            {
+                                tempStackLayout.Children.Add(new VehicleStateControl(listToConstruct[i], itemWidth, control.FillColor)
+                                {
+                                    Margin = new Thickness(0, 0, 1, 0)
+                                });
+                            }
+
+                            i++;
+                        }
+
+                        count = 0;
+
+                        if (isCreatedNewList)
+                        {
+                            isCreatedNewList = false;
+                            // The completed row is already a child, so it is not inserted again.
+                            continue;
+                        }
+
+                        control.Children.Insert(control.Children.Count - 1, tempStackLayout);
+                    }
+
+                }
+                else if (newValue == null && oldValue != null)
+                {
+                    control.ResetList();
+                }
+
+                control.isWorking = false;
+            }
+
+        }
+
+        private bool isWorking = false;
+
+        private int numOfItemsByRow;
+
+        /// <summary>
+        /// The indicator added here is the anchor that row insertion depends on.
+        /// </summary>
+        private void ResetList()
+        {
+            Children.Clear();
+            Children.Add(new ActivityIndicator
+            {
+                IsRunning = false,
+                HeightRequest = 40,
+                Margin = new Thickness(0, 5, 0, 5)
+            });
+        }
+    }
+}

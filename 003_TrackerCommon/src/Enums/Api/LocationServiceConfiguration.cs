@@ -1,0 +1,14 @@
+namespace Tracker.Common.Enums.Api
+{
+	/// <summary>
+	/// -1 marks a configuration that is not known.
+	/// </summary>
+	public enum LocationServiceConfiguration
+	{
+		Unknow = -1,
+		Default = 0,
+		Low = 1,
+		High = 2,
+		Custom = 3
+	}
+}

@@ -1,0 +1,12 @@
+namespace Tracker.Common.Enums.Api
+{
+	/// <summary>
+	/// Tracker view tabs, in order from 0.
+	/// </summary>
+	public enum TrackerViewTab
+	{
+		Status = 0,
+		Vehicle = 1,
+		Events = 2
+	}
+}

@@ -1,0 +1,12 @@
+namespace Tracker.Common.Enums.Settings
+{
+	/// <summary>
+	/// Outcome of sending settings to the server.
+	/// </summary>
+	public enum ResultSettingsSent
+	{
+		Ok = 0,
+		Error = 1,
+		ValidationNotOk = 2
+	}
+}

@@ -1,0 +1,11 @@
+namespace Tracker.Common.Enums.Units
+{
+	/// <summary>
+	/// Distance display units.
+	/// </summary>
+	public enum DistanceUnits
+	{
+		Km = 1,
+		Miles = 2
+	}
+}

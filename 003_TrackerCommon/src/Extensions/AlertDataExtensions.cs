@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using Tracker.Common.Enums.Api;
+using Tracker.Common.Models.Api;
+
+namespace Tracker.Common.Extensions
+{
+	/// <summary>
+	/// Extension methods that read typed values out of an alert's state lists. Each one takes the
+	/// first matching entry, so a duplicate type is ignored.
+	/// </summary>
+	public static class AlertDataExtensions
+	{
+		/// <summary>
+		/// The status info value is cast to AlertStatus. A missing Infos list or a missing Status
+		/// entry throws rather than returning AlertStatus.Null.
+		/// </summary>
+		public static AlertStatus ExtractAlertStatus(this AlertData alert)
+		{
+			var i = alert.State.Infos?.FirstOrDefault(x => x.Type == InfoType.Status)?.Value;
+			var q = i.HasValue ? (AlertStatus?)i.GetValueOrDefault() : null;
+
+			if (!q.HasValue)
+			{
+				throw new ArgumentNullException("Infos", $"Infos from alert not contains {InfoType.Status}");
+			}
+			else
+			{
+				return q.Value;
+			}
+		}
+
+		public static double ExtractOdometer(this AlertData alert)
+		{
+			// Throws when no Odometer counter is present. Counters itself must not be null.
+			var q = alert.State.Counters.FirstOrDefault(x => x.Type == CounterType.Odometer)?.Value;
+			if (!q.HasValue)
+			{
+				throw new ArgumentNullException("Counters", $"Counters from alert not contains {CounterType.Odometer}");
+			}
+			else
+			{
+				return q.Value;
+			}
+		}
+
+		public static double ExtractHorometer(this AlertData alert)
+		{
+			var q = alert.State.Counters.FirstOrDefault(x => x.Type == CounterType.Horometer)?.Value;
+			if (!q.HasValue)
+			{
+				throw new ArgumentNullException("Counters", $"Counters from alert not contains {CounterType.Horometer}");
+			}
+			else
+			{
+				return q.Value;
+			}
+		}
+
+		/// <summary>
+		/// Keeps entries whose numeric Type is at most 10, and whose Type is non-zero or whose
+		/// Index is positive. Returns null when Digital is null.
+		/// </summary>
+		public static System.Collections.Generic.List<Digital> ExtractInputsDigital(this AlertData alert)
+		{
+			return alert.State.Inputs.Digital
+				?.Where(x => (x.Type != 0 && (int)x.Type <= 10) || (x.Index > 0 && (int)x.Type <= 10))?.ToList();
+		}
+
+		public static System.Collections.Generic.List<Digital> ExtractOuputsDigital(this AlertData alert)
+		{
+			return alert.State.Outputs.Digital
+				?.Where(x => (x.Type != 0 && (int)x.Type <= 10) || (x.Index > 0 && (int)x.Type <= 10))?.ToList();
+		}
+
+
+		/// <summary>
+		/// Unlike the other readers, a missing Battery entry gives 0 instead of throwing.
+		/// </summary>
+		public static double ExtractBatteryLevel(this AlertData alert)
+		{
+			var q = alert.State.Infos.FirstOrDefault(x => x.Type == InfoType.Battery)?.Value;
+			if (!q.HasValue)
+			{
+			    return 0;
+			}
+			else
+			{
+				return q.Value;
+			}
+		}
+
+		public static bool ExtractBatteryCharging(this AlertData alert)
+		{
+			// Only a value of exactly 1 counts as charging. A missing entry throws.
+			var q = alert.State.Infos.FirstOrDefault(x => x.Type == InfoType.InCharge)?.Value;
+			if (!q.HasValue)
+			{
+				throw new ArgumentNullException("Infos", $"Infos from alert not contains {InfoType.InCharge}");
+			}
+			else
+			{
+				return q.Value == 1;
+			}
+		}
+	}
+}

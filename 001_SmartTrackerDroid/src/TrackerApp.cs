@@ -10,7 +10,7 @@ using SmartTracker.Common;
 namespace SmartTracker.Droid
 {
     [Application(LargeHeap = true)]
-    public class TrackerApp : Application, Application.IActivityLifecycleCallbacks
+    public class TrackerApp : Android.App.Application, Android.App.Application.IActivityLifecycleCallbacks
     {
 
         /// <summary>

@@ -1,8 +1,8 @@
 using System;
 
-namespace SmartTracker
+namespace SmartTracker.Models.TrackerViews
 {
-    public class StatusData
+    public class EventData
     {
         public int Type { get; set; }
 

@@ -29,12 +29,12 @@ namespace SmartTracker.Droid.Renderers
             string[] strings = this.Element.Text.Split('\n');
 
             TextPaint paint;
-            Rect textBounds;
+            Android.Graphics.Rect textBounds;
             float init = 0;
             foreach (var s in strings)
             {
                 
-                textBounds = new Rect();
+                textBounds = new Android.Graphics.Rect();
                 paint = new TextPaint();
 
                 paint.Color = this.Element.TextColor.ToAndroid();

@@ -31,7 +31,7 @@ namespace SmartTracker.Droid.Renderers
                 // SetMaxLines is followed by SetSingleLine(false) so the editor stays multi-line.
                 Control.SetSingleLine(false);
 
-                Control.TextChanged += (object sender, TextChangedEventArgs args) =>
+                Control.TextChanged += (object sender, Android.Text.TextChangedEventArgs args) =>
                 {
                     var element = (this.Element as ChatEditor);
 

@@ -4,12 +4,12 @@ using SmartTracker.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(ListView), typeof(ChatListViewRenderer))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.ListView), typeof(ChatListViewRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class ChatListViewRenderer : ListViewRenderer
     {
-        protected override void OnElementChanged(ElementChangedEventArgs<ListView> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.ListView> e)
         {
             base.OnElementChanged(e);
 

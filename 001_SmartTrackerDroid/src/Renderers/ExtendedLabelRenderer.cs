@@ -28,7 +28,7 @@ namespace SmartTracker.Droid.Renderers
                     // MaxLines and EllipsizeMode are applied only once, at attach. Other enum
                     // values leave Ellipsize as it was.
                     nativeLabel.SetMaxLines(label.MaxLines);
-                    switch (label.EllipsizeMode)
+                    switch ((EllipsizeModeEnum)label.EllipsizeMode)
                     {
                         case EllipsizeModeEnum.Start:
                             nativeLabel.Ellipsize = Android.Text.TextUtils.TruncateAt.Start;

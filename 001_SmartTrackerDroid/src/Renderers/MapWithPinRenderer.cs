@@ -141,7 +141,7 @@ namespace SmartTracker.Droid.Renderers
                 {
                     // Errors are reported and swallowed so that one bad fix does not stop
                     // rendering.
-                    DependencyService.Get<IUserWarningException>().RegisterException(ex.Message, ex);
+                    DependencyService.Get<Tracker.Common.Services.IUserWarningExceptionService>().RegisterException(ex.Message, ex);
                 }
             }
         }

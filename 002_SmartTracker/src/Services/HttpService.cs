@@ -9,10 +9,10 @@ using Xamarin.Forms;
 
 namespace SmartTracker.Services {
     public class HttpService : IHttpService {
-        private readonly IUserWarningException userWarningException;
+        private readonly Tracker.Common.Services.IUserWarningExceptionService userWarningException;
 
         public HttpService() {
-            userWarningException = DependencyService.Get<IUserWarningException>();
+            userWarningException = DependencyService.Get<Tracker.Common.Services.IUserWarningExceptionService>();
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
+using Tracker.Common.Services;
 using Xamarin.Forms;
 
 namespace SmartTracker.Services {
@@ -12,7 +13,7 @@ namespace SmartTracker.Services {
         private static readonly List<string> Locales = new List<string> { "en", "de", "el", "es", "fr", "pl" };
 
         public static string Locale() {
-            var CurrentCultureLanguage = DependencyService.Get<ILocalization>().GetCurrent();
+            var CurrentCultureLanguage = DependencyService.Get<ICultureService>().GetCurrent();
             // Unsupported device languages fall back to "en", the first entry in the list.
             AppCulture = Locales.Contains(CurrentCultureLanguage) ? CurrentCultureLanguage : Locales[0];
             return AppCulture;

@@ -23,7 +23,8 @@ namespace SmartTracker.Services
         private static ILogService logService;
         private static IWebApiProvider webApiProvider;
         private static IRequestsBufferService requestsBufferService;
-        private static IUserWarningException userWarningException;
+        private static IUserWarningExceptionService userWarningException;
+        private static IPersistanceService persistanceService;
 
         private static LinkedList<BufferedItem> instance = new LinkedList<BufferedItem>();
         private static Lazy<IImageResizer> imageResizer = new Lazy<IImageResizer>(() => DependencyService.Get<IImageResizer>());
@@ -38,7 +39,8 @@ namespace SmartTracker.Services
             logService = Tracker.Common.Services.CustomDependencyService.Instance.Get<ILogService>();
             webApiProvider = Tracker.Common.Services.CustomDependencyService.Instance.Get<IWebApiProvider>();
             requestsBufferService = Tracker.Common.Services.CustomDependencyService.Instance.Get<IRequestsBufferService>();
-            userWarningException = Tracker.Common.Services.CustomDependencyService.Instance.Get<IUserWarningException>();
+            userWarningException = Tracker.Common.Services.CustomDependencyService.Instance.Get<IUserWarningExceptionService>();
+            persistanceService = Tracker.Common.Services.CustomDependencyService.Instance.Get<IPersistanceService>();
 
             // Each connection-available message starts a drain of the queue. The subscription
             // lasts for the life of the process, since it is made once in the static constructor.
@@ -670,6 +672,7 @@ namespace SmartTracker.Services
                 }
                 
                 ProcessLogForPosition(eventId);
+                await SaveEventMessage(item.EventMessage);
 
                 logService.Info($"{eventId} {Statuses.SentToBuffer}: {item.EventMessage}");
                 UpdateStatus(StatusEnums.Sending, eventId);
@@ -704,6 +707,24 @@ namespace SmartTracker.Services
             catch (Exception e)
             {
                 logService.Error("Error on Send to buffer", e);
+            }
+        }
+
+        /// <summary>
+        /// Keeps the last 100 events handed to the buffer under "EventMessage", which the tracker's
+        /// events tab lists. A failure is only logged, so the event is still sent.
+        /// </summary>
+        private static async Task SaveEventMessage(EventMessage eventMessage)
+        {
+            try
+            {
+                var eventMessages = await persistanceService.GetObjectAsync<List<EventMessage>>("EventMessage") ?? new List<EventMessage>();
+                eventMessages.Add(eventMessage);
+                await persistanceService.SaveAsync("EventMessage", eventMessages.Skip(Math.Max(0, eventMessages.Count - 100)).ToList());
+            }
+            catch (Exception e)
+            {
+                logService.Error("Error saving the event message", e);
             }
         }
 

@@ -6,6 +6,7 @@ using System.Reactive.Concurrency;
 
 using Xamarin.Forms;
 using ReactiveUI;
+using System.Reactive;
 
 using Tracker.Common.Common;
 using Tracker.Common.Enums;
@@ -27,7 +28,7 @@ namespace SmartTracker.ViewModels
         readonly ILocalizationService localizationService;
         readonly IRequestsBufferService requestsBufferService;
 
-        ReactiveCommand sendLogCommand;
+        ReactiveCommand<Unit, Unit> sendLogCommand;
 
         ObservableCollection<string> logList = new ObservableCollection<string>();
 
@@ -49,7 +50,7 @@ namespace SmartTracker.ViewModels
             localizationService = this.dependencyService.Get<ILocalizationService>();
         }
 
-        public ReactiveCommand SendLogCommand => sendLogCommand;
+        public ReactiveCommand<Unit, Unit> SendLogCommand => sendLogCommand;
 
         public ObservableCollection<string> LogList
         {
@@ -98,7 +99,7 @@ namespace SmartTracker.ViewModels
             {
                 isNotificating = true;
                 await requestsBufferService.SendToBuffer(EventIdEnums.LogFile);
-                this.Notification = Settings.Status;
+                this.Notification = global::Tracker.Common.Common.Settings.Status;
                 // The status stays visible for one second before it is cleared.
                 await Task.Delay(1000);
                 this.Notification = null;

@@ -85,7 +85,7 @@ namespace Tracker.Common.Extensions
 					_return = TimeSpan.FromDays(value);
 					break;
 				case TimeTypeUnits.Week:
-					_return = TimeSpan.FromDays(value / 7);
+					_return = TimeSpan.FromDays(value * 7);
 					break;
 				case TimeTypeUnits.Month:
 					// Month has no fixed length, so it is rejected.

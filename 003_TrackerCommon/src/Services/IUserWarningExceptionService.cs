@@ -14,5 +14,10 @@ namespace Tracker.Common.Services
         /// Records the exception, then shows the user the message with a button labelled okString.
         /// </summary>
         Task RegisterExceptionAndWarnUserAsync(string exceptionMessage, Exception e, string userMessage, string okString);
+
+        /// <summary>
+        /// Starts RegisterExceptionAndWarnUserAsync without waiting for the dialog to close.
+        /// </summary>
+        void RegisterExceptionAndWarnUser(string exceptionMessage, Exception e, string userMessage, string okString);
     }
 }

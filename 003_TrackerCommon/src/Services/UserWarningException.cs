@@ -35,5 +35,10 @@ namespace Tracker.Common.Services
 
             RegisterException(exceptionMessage, e);
         }
+
+        public void RegisterExceptionAndWarnUser(string exceptionMessage, Exception e, string userMessage, string okString)
+        {
+            _ = RegisterExceptionAndWarnUserAsync(exceptionMessage, e, userMessage, okString);
+        }
     }
 }

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Tracker.Common.Themes
 {
-    [XamlFilePath("Environments\\Default\\ColorTheme.xaml")]
     public partial class ColorTheme : ResourceDictionary
     {
         /// <summary>

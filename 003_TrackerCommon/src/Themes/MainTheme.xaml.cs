@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Tracker.Common.Themes
 {
-    [XamlFilePath("Themes\\MainTheme.xaml")]
     public partial class MainTheme : ResourceDictionary
     {
         public MainTheme()

@@ -238,6 +238,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                             {
                                 App.SendEventAsync(EventIdEnums.ActivityChanged, this.ActivityStatus.ToString());
                                 CommonsSettings.LAST_ACTIVITY = activity;
+                                Xamarin.Forms.DependencyService.Get<IPersistanceService>().SaveAsync("LastActivity", new Models.Wrappers.GenericWrapper<ActivityStatus>(activity));
                             }
                         },
                         e =>
@@ -251,7 +252,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                             if (this.IsInitialized)
                             {
                                 this.Provider = provider;
-                                App.SendEventAsync(EventIdEnums.ProviderChanged, this.Provider.ToString());
+                                App.SendEventAsync(EventIdEnums.LocationProviderChanged, this.Provider.ToString());
                             }
                         },
                         e =>

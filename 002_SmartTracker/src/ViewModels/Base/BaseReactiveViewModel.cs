@@ -35,7 +35,7 @@ namespace SmartTracker.ViewModels.Base
         protected readonly IDependencyService dependencyService;
         protected readonly ILogService logService;
         protected readonly INetworkConnectionChecker networkConnectionChecker;
-        protected readonly IUserWarningException userWarningException;
+        protected readonly IUserWarningExceptionService userWarningException;
 
         #endregion
 
@@ -45,9 +45,9 @@ namespace SmartTracker.ViewModels.Base
         readonly IReactiveNavigationService reactiveNavigationService;
         readonly ISettingsService settingsService;
 
-        ReactiveCommand navigateToTracker;
-        ReactiveCommand navigateToUserApp;
-        ReactiveCommand navigateToSettings;
+        ReactiveCommand<Unit, Unit> navigateToTracker;
+        ReactiveCommand<Unit, Unit> navigateToUserApp;
+        ReactiveCommand<Unit, Unit> navigateToSettings;
         bool isLoading;
 
         #endregion
@@ -63,7 +63,7 @@ namespace SmartTracker.ViewModels.Base
             networkConnectionChecker = this.dependencyService.Get<INetworkConnectionChecker>();
             reactiveNavigationService = this.dependencyService.Get<IReactiveNavigationService>();
             settingsService = this.dependencyService.Get<ISettingsService>();
-            userWarningException = this.dependencyService.Get<IUserWarningException>();
+            userWarningException = this.dependencyService.Get<IUserWarningExceptionService>();
 
             logService.Info($"Creating {GetType()}");
 

@@ -388,9 +388,9 @@ namespace SmartTracker.ViewModels.ExtendedSplash
 
         private async Task CheckLastActivityAsync()
         {
-            // When nothing is stored, the value falls back to ActivityStatus.Unknow.
+            // When nothing is stored, the value falls back to ActivityStatus.Unknown.
             CommonsSettings.LAST_ACTIVITY = (await persistanceService.GetOrFetchObjectAsync("LastActivity",
-                                                                                     () => Task.FromResult(new GenericWrapper<ActivityStatus>(ActivityStatus.Unknow)))).Value;
+                                                                                     () => Task.FromResult(new GenericWrapper<ActivityStatus>(ActivityStatus.Unknown)))).Value;
         }
 
         private void CheckSettingsAppConfiguration()

@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using ReactiveUI;
+using System.Reactive;
 using SmartTracker.Common;
 using SmartTracker.Helpers.Translate;
 using SmartTracker.Services;
@@ -30,7 +31,7 @@ namespace SmartTracker.ViewModels.Home
         readonly IWebApiProvider webApihttpProvider;
         readonly IPersistanceService persistanceService;
 
-        ReactiveCommand navigateToDetailCommand;
+        ReactiveCommand<Unit, Unit> navigateToDetailCommand;
 
         HomeTrackerData data;
         string distanceUnits;
@@ -51,7 +52,7 @@ namespace SmartTracker.ViewModels.Home
             // object before the first load completes.
             data = new HomeTrackerData
             {
-                LastTrip = new Tracker.Common.Models.Api.TripViews.TripData()
+                LastTrip = new global::Tracker.Common.Models.Api.TripViews.TripData()
             };
         }
         ~HomeTrackerViewModel()
@@ -62,7 +63,7 @@ namespace SmartTracker.ViewModels.Home
 
         #region Commands
 
-        public ReactiveCommand NavigateToDetailCommand => navigateToDetailCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToDetailCommand => navigateToDetailCommand;
 
         #endregion
 
@@ -110,7 +111,7 @@ namespace SmartTracker.ViewModels.Home
             {
 
             // Falls back to kilometres when no user configuration parameters are loaded.
-            DistanceUnits = TranslateUnit.Instance.Translate(CommonsSettings.USER_CONFIGURATION_PARAMS?.Distance??Tracker.Common.Enums.Units.DistanceUnits.Kilometers);
+            DistanceUnits = TranslateUnit.Instance.Translate(CommonsSettings.USER_CONFIGURATION_PARAMS?.Distance??global::Tracker.Common.Enums.Units.DistanceUnits.Kilometers);
             TimeUnits = TranslateUnit.Instance.Translate("Hours");
             ConsumptionUnits = TranslateUnit.Instance.Translate(CommonsSettings.USER_CONFIGURATION_PARAMS.Consumption);
 

@@ -1,4 +1,5 @@
 using ReactiveUI;
+using System.Reactive;
 using SmartTracker.Common;
 using SmartTracker.Enums;
 using SmartTracker.Services;
@@ -35,15 +36,15 @@ namespace SmartTracker.ViewModels.Master
         private readonly ISettingsService settingsService;
         private readonly ISystemService systemService;
         
-        private ReactiveCommand navigateToHomeCommand;
-        private ReactiveCommand navigateToGarageCommand;
-        private ReactiveCommand navigateToTripsCommand;
-        private ReactiveCommand navigateToStatisticsCommand;
-        private ReactiveCommand navigateToMessagingCommand;
-        private ReactiveCommand navigateToSettingsUserCommand;
-        private ReactiveCommand navigateToLogCommand;
+        private ReactiveCommand<Unit, Unit> navigateToHomeCommand;
+        private ReactiveCommand<Unit, Unit> navigateToGarageCommand;
+        private ReactiveCommand<Unit, Unit> navigateToTripsCommand;
+        private ReactiveCommand<Unit, Unit> navigateToStatisticsCommand;
+        private ReactiveCommand<Unit, Unit> navigateToMessagingCommand;
+        private ReactiveCommand<Unit, Unit> navigateToSettingsUserCommand;
+        private ReactiveCommand<Unit, Unit> navigateToLogCommand;
         
-        private ReactiveCommand logoutCommand;
+        private ReactiveCommand<Unit, Unit> logoutCommand;
 
         private MenuPagesEnum currentRootPage;
         private string userName;
@@ -75,21 +76,21 @@ namespace SmartTracker.ViewModels.Master
 
         public string AppAndVersion { get => this.appAndVersion; set => this.RaiseAndSetIfChanged(ref this.appAndVersion, value); }
 
-        public ReactiveCommand NavigateToHomeCommand => this.navigateToHomeCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToHomeCommand => this.navigateToHomeCommand;
 
-        public ReactiveCommand NavigateToGarageCommand => this.navigateToGarageCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToGarageCommand => this.navigateToGarageCommand;
 
-        public ReactiveCommand NavigateToTripsCommand => this.navigateToTripsCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToTripsCommand => this.navigateToTripsCommand;
 
-        public ReactiveCommand NavigateToStatisticsCommand => this.navigateToStatisticsCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToStatisticsCommand => this.navigateToStatisticsCommand;
 
-        public ReactiveCommand NavigateToMessagingCommand => this.navigateToMessagingCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToMessagingCommand => this.navigateToMessagingCommand;
 
-        public ReactiveCommand NavigateToSettingsUserCommand => this.navigateToSettingsUserCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToSettingsUserCommand => this.navigateToSettingsUserCommand;
 
-        public ReactiveCommand NavigateToLogCommand => this.navigateToLogCommand;
+        public ReactiveCommand<Unit, Unit> NavigateToLogCommand => this.navigateToLogCommand;
 
-        public ReactiveCommand LogoutCommand => this.logoutCommand;
+        public ReactiveCommand<Unit, Unit> LogoutCommand => this.logoutCommand;
 
         public override async Task AppearingAsync()
         {

@@ -30,7 +30,7 @@ namespace SmartTracker.ViewModels.Messaging
         private readonly IKeyboardService keyboardService = null;
 
         private ObservableCollection<Message> events = new ObservableCollection<Message>();
-        private ReactiveCommand sendMessageCommand = null;
+        private ReactiveCommand<Unit, Unit> sendMessageCommand = null;
         private IObservable<bool> sendMessageCommandCanExecute = null;
 
         private string inputText = null;
@@ -52,11 +52,12 @@ namespace SmartTracker.ViewModels.Messaging
             this.smartLocationService = this.dependencyService.Get<ISmartLocationService>();
             this.requestsBufferService = this.dependencyService.Get<IRequestsBufferService>();
             this.keyboardService = this.dependencyService.Get<IKeyboardService>();
+            Xamarin.Forms.MessagingCenter.Subscribe<object, BufferedItem>(this, CommonsSettings.MESSAGE_CENTER_NEW_CHAT, this.SendMessage);
         }
 
         public bool IsBusy => this.isBusy.Value;
 
-        public ReactiveCommand SendMessageCommand => this.sendMessageCommand;
+        public ReactiveCommand<Unit, Unit> SendMessageCommand => this.sendMessageCommand;
 
         public ObservableCollection<Message> Events { get => this.events; set => this.RaiseAndSetIfChanged(ref this.events, value); }
 

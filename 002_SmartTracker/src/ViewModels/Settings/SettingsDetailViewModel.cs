@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using ReactiveUI;
+using System.Reactive;
 using SmartTracker.Common;
 using SmartTracker.Enums;
 using SmartTracker.Models.Configurations;
@@ -52,7 +53,7 @@ namespace SmartTracker.ViewModels.Settings
         /// <summary>
         /// Specifies the settings service implementation.
         /// </summary>
-        private readonly Tracker.Common.Services.ISettingsService settingsService;
+        private readonly global::Tracker.Common.Services.ISettingsService settingsService;
 
         /// <summary>
         /// Specifies the smart locatio service implementation.
@@ -102,17 +103,17 @@ namespace SmartTracker.ViewModels.Settings
         /// <summary>
         /// Gets the command to send user input result.
         /// </summary>
-        public ReactiveCommand SendCommand { get => sendCommand; }
+        public ReactiveCommand<Unit, Unit> SendCommand { get => sendCommand; }
 
         /// <summary>
         /// Gets the command to select image in from gallery.
         /// </summary>
-        public ReactiveCommand SelectPictureCommand { get => selectPictureCommand; }
+        public ReactiveCommand<Unit, Unit> SelectPictureCommand { get => selectPictureCommand; }
 
         /// <summary>
         /// Gets the command to take image asynchronously.
         /// </summary>
-        public ReactiveCommand TakePictureCommand { get => takePictureCommand; }
+        public ReactiveCommand<Unit, Unit> TakePictureCommand { get => takePictureCommand; }
 
         /// <summary>
         /// Item1 tells the view how to resolve Item2; both picture commands always set
@@ -129,9 +130,9 @@ namespace SmartTracker.ViewModels.Settings
             set { this.RaiseAndSetIfChanged(ref this.urlImage, value); }
         }
 
-        private ReactiveCommand sendCommand;
-        private ReactiveCommand selectPictureCommand;
-        private ReactiveCommand takePictureCommand;
+        private ReactiveCommand<Unit, Unit> sendCommand;
+        private ReactiveCommand<Unit, Unit> selectPictureCommand;
+        private ReactiveCommand<Unit, Unit> takePictureCommand;
         private Keyboard typeKeyboard;
 
         /// <summary>
@@ -248,7 +249,7 @@ namespace SmartTracker.ViewModels.Settings
             this.localizationService = this.dependencyService.Get<ILocalizationService>();
             this.persistanceService = this.dependencyService.Get<IPersistanceService>();
             this.imageHelperService = this.dependencyService.Get<IImageHelperService>();
-            this.settingsService = this.dependencyService.Get<Tracker.Common.Services.ISettingsService>();
+            this.settingsService = this.dependencyService.Get<global::Tracker.Common.Services.ISettingsService>();
             this.smartLocationService = this.dependencyService.Get<ISmartLocationService>();
         }
 
@@ -265,11 +266,9 @@ namespace SmartTracker.ViewModels.Settings
         {
             base.InitializeCommand();
 
-            // ReactiveCommand.Create is given Task-returning methods, so the command finishes
-            // before the task does and does not await it.
-            this.sendCommand = ReactiveCommand.Create(this.SendCommandExecuteAsync);
-            this.selectPictureCommand = ReactiveCommand.Create(this.SelectPictureCommandExecuteAsync);
-            this.takePictureCommand = ReactiveCommand.Create(this.TakePictureCommandExecuteAsync);
+            this.sendCommand = ReactiveCommand.CreateFromTask(this.SendCommandExecuteAsync);
+            this.selectPictureCommand = ReactiveCommand.CreateFromTask(this.SelectPictureCommandExecuteAsync);
+            this.takePictureCommand = ReactiveCommand.CreateFromTask(this.TakePictureCommandExecuteAsync);
         }
 
         /// <summary>
@@ -671,8 +670,7 @@ namespace SmartTracker.ViewModels.Settings
             {
                 case "StaticZoomMap":
                     // Parsing uses the current culture, and bad text throws a FormatException that
-                    // is reported as Error. Unlike SaveAppConfiguration, this path never updates
-                    // CommonsSettings.APP_CONFIGURATION_PARAMS.
+                    // is reported as Error.
                     configApp.DistanceStaticCameraMap = double.Parse(this.TextForInput);
                     break;
                 case "DynamicZoomMap1":
@@ -694,6 +692,7 @@ namespace SmartTracker.ViewModels.Settings
             }
 
             this.settingsService.AddOrUpdateValueForGroup("AppConfigurationV3", configApp);
+            CommonsSettings.APP_CONFIGURATION_PARAMS = configApp;
         }
 
         private async Task<ResultSettingsSent> ApplyAndSaveGpsConfiguration()

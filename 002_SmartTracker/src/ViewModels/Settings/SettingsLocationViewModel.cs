@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using ReactiveUI;
+using System.Reactive;
 using SmartTracker.Common;
 using SmartTracker.Enums;
 using SmartTracker.Models.Configurations;
@@ -47,9 +48,9 @@ namespace SmartTracker.ViewModels.Settings
         /// <summary>
         /// Gets the command to save selected options.
         /// </summary>
-        public ReactiveCommand SendCommand { get => sendCommand; }
+        public ReactiveCommand<Unit, Unit> SendCommand { get => sendCommand; }
 
-        private ReactiveCommand sendCommand;
+        private ReactiveCommand<Unit, Unit> sendCommand;
         private LocationServiceConfiguration selectedConfiguration;
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using ReactiveUI;
+using System.Reactive;
 using SmartTracker.Common;
 using SmartTracker.Enums;
 using SmartTracker.Models;
@@ -30,9 +31,9 @@ namespace SmartTracker.ViewModels.Tracker
         private readonly IScreenService screenService;
         private readonly ISmartLocationService smartLocationService;
 
-        private ReactiveCommand panicCommand;
-        private ReactiveCommand checkInCommand;
-        private ReactiveCommand takePictureCommand;
+        private ReactiveCommand<Unit, Unit> panicCommand;
+        private ReactiveCommand<Unit, Unit> checkInCommand;
+        private ReactiveCommand<Unit, Unit> takePictureCommand;
 
         private GpsData gpsData;
         private ActivityStatus activityStatus;
@@ -66,9 +67,9 @@ namespace SmartTracker.ViewModels.Tracker
             Dispose(false);
         }
 
-        public ReactiveCommand PanicCommand { get => panicCommand; }
-        public ReactiveCommand CheckInCommand { get => checkInCommand; }
-        public ReactiveCommand TakePictureCommand { get => takePictureCommand; }
+        public ReactiveCommand<Unit, Unit> PanicCommand { get => panicCommand; }
+        public ReactiveCommand<Unit, Unit> CheckInCommand { get => checkInCommand; }
+        public ReactiveCommand<Unit, Unit> TakePictureCommand { get => takePictureCommand; }
         public GpsData GpsData
         {
             get => gpsData;
@@ -277,13 +278,13 @@ namespace SmartTracker.ViewModels.Tracker
 
                     SendEventToRequestBuffer(EventIdEnums.CheckIn);
 
-                    Notification = Settings.Status;
+                    Notification = global::Tracker.Common.Common.Settings.Status;
                 }
                 catch (Exception ex)
                 {
                     logService.Info(ex.Message, ex);
                     NotificationError = true;
-                    Notification = Settings.Status;
+                    Notification = global::Tracker.Common.Common.Settings.Status;
                 }
                 finally
                 {
@@ -303,13 +304,13 @@ namespace SmartTracker.ViewModels.Tracker
                 NotificationError = !IsConnected;
                 Notification = localizationService.GetText("Statuses.SendingPanic");
                 SendEventToRequestBuffer(EventIdEnums.Panic);
-                Notification = Settings.Status;
+                Notification = global::Tracker.Common.Common.Settings.Status;
             }
             catch (Exception ex)
             {
                 logService.Info(ex.Message, ex);
                 NotificationError = true;
-                Notification = Settings.Status;
+                Notification = global::Tracker.Common.Common.Settings.Status;
             }
 
             Notification = null;

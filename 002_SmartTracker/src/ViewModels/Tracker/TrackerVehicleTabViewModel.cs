@@ -17,7 +17,7 @@ namespace SmartTracker.ViewModels.Tracker
 
         #region PRIVATE FIELD
         readonly ILocalizationService localizationService;
-        ReactiveList<VehicleStates> vehicleStates;
+        System.Collections.ObjectModel.ObservableCollection<VehicleStates> vehicleStates;
         #endregion
 
         #region CONSTRUCTOR
@@ -28,13 +28,13 @@ namespace SmartTracker.ViewModels.Tracker
         public TrackerVehicleTabViewModel(IDependencyService dependencyService) : base(dependencyService)
         {
             localizationService = this.dependencyService.Get<ILocalizationService>();
-            vehicleStates = new ReactiveList<VehicleStates>();
+            vehicleStates = new System.Collections.ObjectModel.ObservableCollection<VehicleStates>();
             InitializeVehicleStates();
         }
         #endregion
 
         #region PROPERIES
-        public ReactiveList<VehicleStates> VehicleStates
+        public System.Collections.ObjectModel.ObservableCollection<VehicleStates> VehicleStates
         {
             set => this.RaiseAndSetIfChanged(ref vehicleStates, value);
             get => vehicleStates;

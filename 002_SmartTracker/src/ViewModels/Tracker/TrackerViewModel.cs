@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using SmartTracker.Views.Statistics;
 using SmartTracker.Common;
 using SmartTracker.Views.Trips;
-using SmartTracker.Views.Device;
 using Tracker.Common.Providers.WebApi;
 using SmartTracker.Views.Score;
 

@@ -7,6 +7,7 @@ using ReactiveUI;
 using Xamarin.Forms;
 
 using SmartTracker.Services;
+using Tracker.Common.Services;
 using SmartTracker.Common;
 using SmartTracker.Helpers.FileHelpers;
 using SmartTracker.ViewModels.Base;

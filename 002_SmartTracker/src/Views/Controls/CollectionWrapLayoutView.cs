@@ -13,11 +13,11 @@ namespace SmartTracker.Views.Controls
     public class CollectionWrapLayoutView : StackLayout
     {
         public static readonly BindableProperty ItemsSourceProperty =
-            BindableProperty.Create(nameof(ItemsSource), typeof(ReactiveList<VehicleStates>), typeof(CollectionWrapLayoutView), new ReactiveList<VehicleStates>(), BindingMode.TwoWay, propertyChanged: OnItemsSourceChanged);
+            BindableProperty.Create(nameof(ItemsSource), typeof(System.Collections.ObjectModel.ObservableCollection<VehicleStates>), typeof(CollectionWrapLayoutView), new System.Collections.ObjectModel.ObservableCollection<VehicleStates>(), BindingMode.TwoWay, propertyChanged: OnItemsSourceChanged);
 
-        public ReactiveList<VehicleStates> ItemsSource
+        public System.Collections.ObjectModel.ObservableCollection<VehicleStates> ItemsSource
         {
-            get { return (ReactiveList<VehicleStates>)GetValue(ItemsSourceProperty); }
+            get { return (System.Collections.ObjectModel.ObservableCollection<VehicleStates>)GetValue(ItemsSourceProperty); }
             set { SetValue(ItemsSourceProperty, value); }
         }
 
@@ -58,7 +58,7 @@ namespace SmartTracker.Views.Controls
             {
                 var control = (CollectionWrapLayoutView)bindable;
                 control.ResetList();
-                OnItemsSourceChanged(bindable, new ReactiveList<VehicleStates>(), control.ItemsSource);
+                OnItemsSourceChanged(bindable, new System.Collections.ObjectModel.ObservableCollection<VehicleStates>(), control.ItemsSource);
             }
         }
 
@@ -103,13 +103,13 @@ namespace SmartTracker.Views.Controls
                 // Before the first layout pass Width is not positive, so no rows are built.
                 if (newValue != null && newValue != oldValue && control.Width > 0)
                 {
-                    var list = (ReactiveList<VehicleStates>)newValue;
+                    var list = (System.Collections.ObjectModel.ObservableCollection<VehicleStates>)newValue;
 
                     List<VehicleStates> listToConstruct;
 
                     if (oldValue != null)
                     {
-                        var old = ((ReactiveList<VehicleStates>)oldValue);
+                        var old = ((System.Collections.ObjectModel.ObservableCollection<VehicleStates>)oldValue);
                         // Only items absent from the old list are added, and existing rows are
                         // kept. Except also drops duplicates.
                         listToConstruct = list.Except(old).ToList();

@@ -7,7 +7,6 @@ using System.Windows.Input;
 
 namespace SmartTracker.Views.Controls
 {
-    [XamlFilePath("Views\\Controls\\TripControl.xaml")]
     public partial class TripControl : ContentView
     {
 

@@ -21,7 +21,7 @@ namespace SmartTracker.Views.Home
         {
             base.OnParentSet();
 
-            (Parent.Parent.Parent as HomeView).WhenAnyValue(pv => pv.CurrentView)
+            (Parent?.Parent?.Parent as HomeView)?.WhenAnyValue(pv => pv.CurrentView)
                             .Subscribe(async value => await CurrentPageChanged(value));
         }
 

@@ -48,7 +48,7 @@ namespace SmartTracker.Views.Home
         {
             base.OnParentSet();
 
-            (this.Parent.Parent.Parent as HomeView).WhenAnyValue(pv => pv.CurrentView)
+            (this.Parent?.Parent?.Parent as HomeView)?.WhenAnyValue(pv => pv.CurrentView)
                 .Subscribe(async (value) => await CurrentPageChanged(value));
         }
 

@@ -34,12 +34,12 @@ namespace SmartTracker.Views.Login
             this.LblPasswordTouchHere.GestureRecognizers.Add(tapGestureRecognizer);
 
             registerDisposable.Add(this.OneWayBind(this.ViewModel, vm => vm.DoLoginAsyncCommand, v => v.BtnDoLoginWithText.Command));
-            registerDisposable.Add(this.Bind(this.ViewModel, vm => vm.AppName, v => v.LblNameOfApp.Text));
+            registerDisposable.Add(this.OneWayBind(this.ViewModel, vm => vm.AppName, v => v.LblNameOfApp.Text));
             // User is two-way bound to EntryUser.Text twice; any change to one binding should be
             // made to both.
             registerDisposable.Add(this.Bind(this.ViewModel, vm => vm.User, v => v.EntryUser.Text));
-            registerDisposable.Add(this.Bind(this.ViewModel, vm => vm.CustomLoginTextTitle, v => v.LblCustomTextTitle.Text));
-            registerDisposable.Add(this.Bind(this.ViewModel, vm => vm.CustomLoginTextDesc, v => v.LblCustomTextDesc.Text));
+            registerDisposable.Add(this.OneWayBind(this.ViewModel, vm => vm.CustomLoginTextTitle, v => v.LblCustomTextTitle.Text));
+            registerDisposable.Add(this.OneWayBind(this.ViewModel, vm => vm.CustomLoginTextDesc, v => v.LblCustomTextDesc.Text));
             registerDisposable.Add(this.Bind(this.ViewModel, vm => vm.User, v => v.EntryUser.Text));
             registerDisposable.Add(this.Bind(this.ViewModel, vm => vm.Password, v => v.EntryPassword.Text));
 

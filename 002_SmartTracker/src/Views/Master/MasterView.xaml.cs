@@ -16,7 +16,7 @@ namespace SmartTracker.Views.Master
         public MasterView()
         {
             InitializeComponent();
-            this.Style = (Style)Application.Current.Resources["MasterViewStyle"];
+            this.Style = (Style)Xamarin.Forms.Application.Current.Resources["MasterViewStyle"];
         }
 
         /// <summary>

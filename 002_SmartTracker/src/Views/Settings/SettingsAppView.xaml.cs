@@ -82,12 +82,12 @@ namespace SmartTracker.Views.Settings
             // These timing values are stored in milliseconds and shown as seconds through the
             // converter. The binding is one-way, so edits go through the navigation commands bound
             // to the same cells.
-            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.FastDrivingStatusMilliseconds, v => v.CellFastDrivingMiliseconds.OptionText, new MilisecondsToSecondsStringConverter()));
-            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.SlowDrivingStatusMilliseconds, v => v.CellSlowDrivingMilliseconds.OptionText, new MilisecondsToSecondsStringConverter()));
-            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.WalkingStatusMilliseconds, v => v.CellWalkingMilliseconds.OptionText, new MilisecondsToSecondsStringConverter()));
-            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.StoppedStatusMilliseconds, v => v.CellStoppedMilliseconds.OptionText, new MilisecondsToSecondsStringConverter()));
-            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.DetectionIntervalMillis, v => v.CellDetectionIntervalMilliseconds.OptionText, new MilisecondsToSecondsStringConverter()));
-            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.CustomConfigurationMilliseconds, v => v.CellCustomMiliseconds.OptionText, new MilisecondsToSecondsStringConverter()));
+            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.FastDrivingStatusMilliseconds, v => v.CellFastDrivingMiliseconds.OptionText, null, new MilisecondsToSecondsStringConverter()));
+            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.SlowDrivingStatusMilliseconds, v => v.CellSlowDrivingMilliseconds.OptionText, null, new MilisecondsToSecondsStringConverter()));
+            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.WalkingStatusMilliseconds, v => v.CellWalkingMilliseconds.OptionText, null, new MilisecondsToSecondsStringConverter()));
+            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.StoppedStatusMilliseconds, v => v.CellStoppedMilliseconds.OptionText, null, new MilisecondsToSecondsStringConverter()));
+            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.DetectionIntervalMillis, v => v.CellDetectionIntervalMilliseconds.OptionText, null, new MilisecondsToSecondsStringConverter()));
+            result.Add(this.OneWayBind(ViewModel, v => v.GpsConfiguration.CustomConfigurationMilliseconds, v => v.CellCustomMiliseconds.OptionText, null, new MilisecondsToSecondsStringConverter()));
 
 
             // These distance, speed and limit values are bound two-way to the cell text, so a

@@ -35,17 +35,17 @@ namespace SmartTracker.Views.Settings
         }
 
         /// <summary>
-        /// Maps the view model's (kind, path) pair to an image source; any other kind yields null,
+        /// Maps the view model's (kind, path) pair to an image source; no pair yet yields null,
         /// which leaves the image empty.
         /// </summary>
         private ImageSource ImageSourceConverter(Tuple<TypePath, string> path)
         {
             ImageSource result = null;
-            if (path.Item1 == TypePath.File)
+            if (path?.Item1 == TypePath.File || path?.Item1 == TypePath.Local)
             {
                 result = ImageSource.FromFile(path.Item2);
             }
-            else if (path.Item1 == TypePath.Url)
+            else if (path?.Item1 == TypePath.Url)
             {
                 // A relative or malformed URL throws here, since only absolute URIs are accepted.
                 result = ImageSource.FromUri(new Uri(path.Item2, UriKind.Absolute));

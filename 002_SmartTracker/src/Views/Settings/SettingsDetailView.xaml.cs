@@ -44,17 +44,23 @@ namespace SmartTracker.Views.Settings
             switch (ViewModel.TypeDetail)
             {
                 case SettingsNavigationType.ChangePassword:
+                case SettingsNavigationType.Password:
                     MainContent.Content = new SettingsDetailPasswordView(ViewModel);
                     break;
                 case SettingsNavigationType.ChangeName:
                 case SettingsNavigationType.ChangeNickName:
+                case SettingsNavigationType.Input:
+                case SettingsNavigationType.InputGpsConfiguration:
                     MainContent.Content = new SettingsDetailInputTextView(ViewModel);
                     break;
                 case SettingsNavigationType.ChangeGender:
                 case SettingsNavigationType.ChangeCountry:
+                case SettingsNavigationType.PopUp:
+                case SettingsNavigationType.InputLocationProvider:
                     MainContent.Content = new SettingsDetailEnumView(ViewModel);
                     break;
                 case SettingsNavigationType.ChangeImage:
+                case SettingsNavigationType.ChangeImageUser:
                     MainContent.Content = new SettingsDetailChangeImageView(ViewModel);
                     break;
             }

@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SmartTracker.Views.Statistics
 {
-    [XamlFilePath("Views\\Statistics\\StatisticsView.xaml")]
     public partial class StatisticsView : BaseReactiveTabbedView<StatisticsViewModel>
     {
         private bool loaded;

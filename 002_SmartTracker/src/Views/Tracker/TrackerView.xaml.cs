@@ -2,6 +2,7 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using SmartTracker.Services;
+using Tracker.Common.Services;
 using SmartTracker.Views.Base;
 using ReactiveUI;
 using ReactiveUI.XamForms;

@@ -9,6 +9,8 @@ namespace Tracker.Common.Enums.Api
 		Default = 0,
 		Low = 1,
 		High = 2,
-		Custom = 3
+		Custom = 3,
+		Undefined = Unknow,
+		Advaried = 4
 	}
 }

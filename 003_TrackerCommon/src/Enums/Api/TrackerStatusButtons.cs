@@ -8,6 +8,9 @@ namespace Tracker.Common.Enums.Api
 		CheckIn = 0,
 		Camera = 1,
 		Panic = 2,
-		ServiceInit = 3
+		ServiceInit = 3,
+		Reset = 4,
+		StartStopTest = 5,
+		ShareRoute = 6
 	}
 }

@@ -7,6 +7,9 @@ namespace Tracker.Common.Enums.Api
 	{
 		Status = 0,
 		Vehicle = 1,
-		Events = 2
+		Events = 2,
+		General = 3,
+		Score = 4,
+		Robbing = 5
 	}
 }

@@ -7,6 +7,8 @@ namespace Tracker.Common.Enums.Settings
 	{
 		Ok = 0,
 		Error = 1,
-		ValidationNotOk = 2
+		ValidationNotOk = 2,
+		Fail = 3,
+		Success = 4
 	}
 }

@@ -6,6 +6,8 @@ namespace Tracker.Common.Enums.Units
 	public enum DistanceUnits
 	{
 		Km = 1,
-		Miles = 2
+		Miles = 2,
+		Kilometers = Km,
+		mph = Miles
 	}
 }

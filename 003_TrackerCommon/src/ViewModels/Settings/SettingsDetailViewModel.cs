@@ -20,9 +20,9 @@ namespace Tracker.Common.ViewModels.Settings
     public class SettingsDetailViewModel : BaseViewModel
     {
         readonly INavigationService navigationService;
-        readonly ISettingsService settingsService;
+        readonly IConfigurationService settingsService;
         private ObservableCollection<string> options;
-        private ReactiveCommand sendCommand;
+        private ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> sendCommand;
         private Keyboard typeKeyboard;
 
         private string optionSelected;
@@ -38,7 +38,7 @@ namespace Tracker.Common.ViewModels.Settings
         public SettingsDetailViewModel(IDependencyService dependencyService) : base(dependencyService)
         {
             navigationService = this.dependencyService.Get<INavigationService>();
-            settingsService = this.dependencyService.Get<ISettingsService>();
+            settingsService = this.dependencyService.Get<IConfigurationService>();
         }
         #endregion
 
@@ -54,7 +54,7 @@ namespace Tracker.Common.ViewModels.Settings
             set => this.RaiseAndSetIfChanged(ref options, value);
         }
 
-        public ReactiveCommand SendCommand => sendCommand;
+        public ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> SendCommand => sendCommand;
 
         public Keyboard TypeKeyboard
         {

@@ -28,10 +28,10 @@ namespace Tracker.Common.Views.Base
             logService = dependencyService.Get<ILogService>();
             localizationService = dependencyService.Get<ILocalizationService>();
             // An empty back title leaves only the arrow on the next page's back button.
-            NavigationPage.SetBackButtonTitle(this, "");
+            Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "");
             // Throws if the application resources lack "BaseViewStyle", so that key must exist
             // before any page is built.
-            Style = (Style)Application.Current.Resources["BaseViewStyle"];
+            Style = (Style)Xamarin.Forms.Application.Current.Resources["BaseViewStyle"];
 
             this.WhenActivated((registerDisposable) =>
             {
@@ -69,7 +69,7 @@ namespace Tracker.Common.Views.Base
         {
             // Any nonzero bottom inset counts as a notched device; a zero inset, as on non-iOS
             // platforms, leaves the flag false.
-            Settings.IS_IPHONEX = !(On<iOS>().SafeAreaInsets().Bottom == 0);
+            Common.Settings.IS_IPHONEX = !(On<iOS>().SafeAreaInsets().Bottom == 0);
         }
     }
 }

@@ -354,7 +354,7 @@ namespace SmartTracker.ViewModels.Statistics.Base
             AreaSeries areaSeries = new AreaSeries
             {
                 StrokeThickness = 0,
-                Smooth = true,
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline,
                 Fill = this.plotColor.ToOxyColor()
             };
 

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace SmartTracker.Helpers.TaskHelpers
+{
+    public interface ILimitedConcurrencySchedulerFactory
+    {
+        TaskScheduler Create(int maxDegreeOfParallelism);
+    }
+}

@@ -1,0 +1,11 @@
+using SmartTracker.Enums;
+
+namespace SmartTracker.Services
+{
+    public interface IBatteryService
+    {
+        int GetBatteryStatus();
+
+        BatteryPhoneStatus GetBatteryChargingStatus();
+    }
+}

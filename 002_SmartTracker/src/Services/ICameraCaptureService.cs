@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace SmartTracker.Services
+{
+    public interface ICameraCaptureService
+    {
+        Task TakePicture();
+    }
+}

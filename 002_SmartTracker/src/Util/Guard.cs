@@ -1,0 +1,6 @@
+namespace SmartTracker.Util
+{
+    public static class Guard
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Tracker.Common.Models.Api
+{
+	/// <summary>
+	/// A device record.
+	/// </summary>
+	public class DeviceData
+	{
+		public StateData State { get; set; }
+	}
+}

@@ -1,0 +1,31 @@
+// Stands in for ReactiveUI.XamForms' ReactiveContentPage<T>: a ContentPage whose ViewModel and BindingContext follow each other.
+using Xamarin.Forms;
+
+namespace ReactiveUI.XamForms
+{
+    public class ReactiveContentPage<TViewModel> : ContentPage, IViewFor<TViewModel> where TViewModel : class
+    {
+        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create(nameof(ViewModel), typeof(TViewModel),
+            typeof(ReactiveContentPage<TViewModel>), propertyChanged: (b, o, n) => b.BindingContext = n);
+
+        static ReactiveContentPage() => ActivationForViewFetcher.EnsureRegistered();
+
+        public TViewModel ViewModel
+        {
+            get => (TViewModel)GetValue(ViewModelProperty);
+            set => SetValue(ViewModelProperty, value);
+        }
+
+        object IViewFor.ViewModel
+        {
+            get => ViewModel;
+            set => ViewModel = (TViewModel)value;
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            ViewModel = BindingContext as TViewModel;
+        }
+    }
+}

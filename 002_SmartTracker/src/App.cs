@@ -80,9 +80,14 @@ namespace SmartTracker
             _ = RequestBufferService.RestoreBuffer();
         }
 
+        /// <summary>
+        /// The buffer waiting to be sent is saved in case the process ends in the background; on
+        /// resume the queue is still in memory, so the saved copy is dropped.
+        /// </summary>
         protected override void OnSleep()
         {
             RunningInBackground = true;
+            RequestBufferService?.SaveBuffer();
         }
 
         /// <summary>
@@ -91,6 +96,7 @@ namespace SmartTracker
         protected override void OnResume()
         {
             RunningInBackground = false;
+            RequestBufferService?.DeleteAllSerializedObjects();
             if (NotificationService != null)
             {
                 MessagingCenter.Send<object>(NotificationService, CommonsSettings.MESSAGE_CENTER_APP_INITIALIZED);

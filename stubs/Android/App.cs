@@ -60,8 +60,26 @@ namespace Android
             return receivers.Count;
         }
 
+        /// <summary>A fix from the device's location sensors (speed in m/s), given to the location providers' listeners.</summary>
+        public static void ReportLocation(double latitude, double longitude, float speed = 0) =>
+            MainLoop.Post(() => Android.Locations.LocationManager.Instance.Report(latitude, longitude, speed));
+
+        /// <summary>An activity the device's recognition detects, by its DetectedActivity name (InVehicle, OnBicycle, OnFoot, Still, Unknown, Tilting, Walking, Running).</summary>
+        public static void ReportActivity(string name)
+        {
+            var type = (int)(typeof(Android.Gms.Location.DetectedActivity).GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase)?.GetValue(null)
+                ?? throw new ArgumentException("Unknown activity " + name));
+            MainLoop.Post(() => Android.Gms.Location.ActivityRecognitionClient.Instance.Report(type));
+        }
+
         /// <summary>The Forms pages on the screen, outermost first.</summary>
         public static IReadOnlyList<Xamarin.Forms.Page> ShownPages => Xamarin.Forms.Platform.Android.Platform.Shown;
+
+        /// <summary>The alert dialogs open, the last one in front.</summary>
+        public static IReadOnlyList<Xamarin.Forms.Internals.AlertArguments> Alerts => Xamarin.Forms.Platform.Android.Platform.Alerts;
+
+        /// <summary>A press on the front dialog's accept (true) or cancel (false) button.</summary>
+        public static void AnswerAlert(bool accept) => Xamarin.Forms.Platform.Android.Platform.Answer(accept);
 
         /// <summary>The notifications in the status bar, by id.</summary>
         public static IReadOnlyDictionary<int, Notification> Notifications => NotificationManager.Instance.Active;
@@ -167,6 +185,7 @@ namespace Android.Content
     {
         public const string NotificationService = "notification";
         public const string LayoutInflaterService = "layout_inflater";
+        public const string LocationService = "location";
 
         public virtual Resources Resources => Resources.System;
 
@@ -174,6 +193,7 @@ namespace Android.Content
         {
             LayoutInflaterService => new Android.Views.LayoutInflater(this),
             NotificationService => NotificationManager.Instance,
+            LocationService => Android.Locations.LocationManager.Instance,
             _ => null
         };
 
@@ -208,6 +228,8 @@ namespace Android.Content
         internal Type ComponentType { get; }
 
         public Intent PutExtra(string name, string value) => Put(name, value);
+
+        public Java.Lang.Object GetParcelableExtra(string name) => Extras != null && Extras.Values.TryGetValue(name, out var value) ? value as Java.Lang.Object : null;
 
         public Intent PutExtra(string name, IParcelable value) => Put(name, value);
 
@@ -526,7 +548,8 @@ namespace Android.App
             var record = Get(intent.ComponentType, flags.HasFlag(Bind.AutoCreate));
             if (record == null)
                 return false;
-            record.Connections.Add(conn);
+            if (!record.Connections.Contains(conn))
+                record.Connections.Add(conn);
             var binder = record.Binder ??= record.Service.OnBind(intent);
             MainLoop.Post(() => conn.OnServiceConnected(ComponentName.Of(intent.ComponentType), binder));
             return true;
@@ -588,6 +611,8 @@ namespace Android.App
     public class PendingIntent : Java.Lang.Object
     {
         internal PendingIntent(IReadOnlyList<Intent> intents) { Intents = intents; }
+
+        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(new[] { intent });
 
         internal IReadOnlyList<Intent> Intents { get; }
     }

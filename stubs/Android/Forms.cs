@@ -477,10 +477,21 @@ namespace Xamarin.Forms.Platform.Android
 
         internal static IReadOnlyList<Page> Shown => shown;
 
+        /// <summary>The alert dialogs open, the last one in front; a button press answers and closes the front one.</summary>
+        internal static readonly List<AlertArguments> Alerts = new List<AlertArguments>();
+
+        internal static void Answer(bool accept)
+        {
+            var alert = Alerts[Alerts.Count - 1];
+            Alerts.Remove(alert);
+            alert.SetResult(accept);
+        }
+
         internal static void Attach(Application application)
         {
             app = application;
             application.NavigationProxy.Inner = new ModalNavigation();
+            MessagingCenter.Subscribe<Page, AlertArguments>(application, Page.AlertSignalName, (page, alert) => Alerts.Add(alert));
             application.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName != nameof(Application.MainPage))

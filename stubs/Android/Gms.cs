@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Android.App;
 using Android.Content;
 using Android.Gms.Maps.Model;
 using Android.Graphics;
@@ -11,6 +12,8 @@ namespace Android.Gms.Location
 {
     public class DetectedActivity : Java.Lang.Object, IParcelable
     {
+        public const int InVehicle = 0, OnBicycle = 1, OnFoot = 2, Still = 3, Unknown = 4, Tilting = 5, Walking = 7, Running = 8;
+
         public DetectedActivity(int activityType, int confidence)
         {
             Type = activityType;
@@ -36,6 +39,41 @@ namespace Android.Gms.Location
         /// <summary>The result the recognition put into the intent, or null.</summary>
         public static ActivityRecognitionResult ExtractResult(Intent intent) =>
             intent?.Extras?.Values.Values.OfType<ActivityRecognitionResult>().FirstOrDefault();
+    }
+}
+
+namespace Android.Gms.Location
+{
+    public static class ActivityRecognition
+    {
+        public static ActivityRecognitionClient GetClient(Context context) => ActivityRecognitionClient.Instance;
+    }
+
+    /// <summary>Keeps the pending intents that asked for activity updates; each activity the device detects starts their services with the result.</summary>
+    public class ActivityRecognitionClient : Java.Lang.Object
+    {
+        internal static readonly ActivityRecognitionClient Instance = new ActivityRecognitionClient();
+        readonly List<PendingIntent> requests = new List<PendingIntent>();
+
+        public System.Threading.Tasks.Task RequestActivityUpdatesAsync(long detectionIntervalMillis, PendingIntent callbackIntent)
+        {
+            requests.Remove(callbackIntent);
+            requests.Add(callbackIntent);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        public System.Threading.Tasks.Task RemoveActivityUpdatesAsync(PendingIntent callbackIntent)
+        {
+            requests.Remove(callbackIntent);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        internal void Report(int activityType)
+        {
+            var result = new ActivityRecognitionResult(new List<DetectedActivity> { new DetectedActivity(activityType, 100) }, 0, 0);
+            foreach (var intent in requests.Select(r => r.Intents[0]).ToList())
+                Application.Context.StartService(new Intent(intent, intent.ComponentType).PutExtra("com.google.android.location.internal.EXTRA_ACTIVITY_RESULT", result));
+        }
     }
 }
 

@@ -666,6 +666,44 @@ namespace Android.Locations
         public float Bearing { get; set; }
     }
 
+    public interface ILocationListener
+    {
+        void OnLocationChanged(Location location);
+    }
+
+    /// <summary>Hands each fix the device reports to the listeners, with the provider they asked for, unless it lies nearer than their minimum distance to the last fix they got.</summary>
+    public class LocationManager : Java.Lang.Object
+    {
+        public const string GpsProvider = "gps";
+        public const string NetworkProvider = "network";
+        internal static readonly LocationManager Instance = new LocationManager();
+        readonly Dictionary<ILocationListener, (string Provider, float MinDistance, Location Last)> requests = new Dictionary<ILocationListener, (string, float, Location)>();
+
+        public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener) =>
+            requests[listener] = (provider, minDistanceM, requests.TryGetValue(listener, out var request) ? request.Last : null);
+
+        public void RemoveUpdates(ILocationListener listener) => requests.Remove(listener);
+
+        internal void Report(double latitude, double longitude, float speed)
+        {
+            foreach (var (listener, request) in requests.ToList())
+            {
+                var location = new Location(request.Provider) { Latitude = latitude, Longitude = longitude, Speed = speed, Accuracy = 5 };
+                if (request.Last != null && Meters(request.Last, location) < request.MinDistance)
+                    continue;
+                requests[listener] = (request.Provider, request.MinDistance, location);
+                listener.OnLocationChanged(location);
+            }
+        }
+
+        static double Meters(Location a, Location b)
+        {
+            double Rad(double degrees) => degrees * Math.PI / 180;
+            var h = Math.Pow(Math.Sin(Rad(b.Latitude - a.Latitude) / 2), 2) + Math.Cos(Rad(a.Latitude)) * Math.Cos(Rad(b.Latitude)) * Math.Pow(Math.Sin(Rad(b.Longitude - a.Longitude) / 2), 2);
+            return 2 * 6371000 * Math.Asin(Math.Sqrt(h));
+        }
+    }
+
     public class GpsStatus : Java.Lang.Object
     {
         public interface IListener

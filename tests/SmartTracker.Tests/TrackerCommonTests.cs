@@ -24,27 +24,37 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
 
-namespace SmartTracker.Tests
+namespace Tracker.Common.Tests
 {
     // A local HttpListener in the place of the user and viewer servers, which the code calls over https on the default port:
     // requests to the host "tracker.test" are redirected to it (as plain http) before they leave the handler.
-    // It answers user "ann"/"secret" and records the last request.
+    // It answers user "ann"/"secret" and records the last request. The services and AppInfo values it sets are put back when it ends.
     public sealed class TrackerCommonServer : IDisposable, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
         readonly HttpListener listener = new HttpListener();
         readonly IDisposable subscription;
         readonly int port;
 
+        readonly List<Action> restore = new List<Action>();
+
         public string LastRequest, LastBody, LastAuthorization, LastAppKey;
+        public readonly MemorySettings Settings = new MemorySettings();
 
         public TrackerCommonServer()
         {
             // DependencyService needs the platform's assembly list; the job tests' host may have set a full platform already.
             try { _ = Device.PlatformServices; }
             catch (InvalidOperationException) { Device.PlatformServices = DispatchProxy.Create<IPlatformServices, AssembliesOnlyPlatform>(); }
-            AppInfo.API_KEY = "key-1";
-            AppInfo.ClientName = "client";
+            var saved = (AppInfo.API_KEY, AppInfo.ClientName, AppInfo.HTTP_PORT_USER, AppInfo.HTTP_HOSTNAME_USER, AppInfo.HTTP_HOSTNAME_VIEWER, AppInfo.HTTP_HOSTNAME_DEVICE, AppInfo.HTTP_HOSTNAME_DEVICE_CONFIG);
+            restore.Add(() => (AppInfo.API_KEY, AppInfo.ClientName, AppInfo.HTTP_PORT_USER, AppInfo.HTTP_HOSTNAME_USER, AppInfo.HTTP_HOSTNAME_VIEWER, AppInfo.HTTP_HOSTNAME_DEVICE, AppInfo.HTTP_HOSTNAME_DEVICE_CONFIG) = saved);
+            (AppInfo.API_KEY, AppInfo.ClientName, AppInfo.HTTP_PORT_USER) = ("key-1", "client", 0);
             AppInfo.HTTP_HOSTNAME_USER = AppInfo.HTTP_HOSTNAME_VIEWER = AppInfo.HTTP_HOSTNAME_DEVICE = AppInfo.HTTP_HOSTNAME_DEVICE_CONFIG = "tracker.test";
+            Use<ILogService>(new NullLog());
+            Use<ISettingsService>(Settings);
+            Use<ICultureService>(new CultureService());
+            Use<ILocalizationService>(new LocalizationService());
+            Use<IPersistanceProvider>(new PersistanceProvider());
+            Use<IWebApiProvider>(new WebApiProvider());
 
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -54,6 +64,13 @@ namespace SmartTracker.Tests
             listener.Start();
             _ = ServeAsync();
             subscription = DiagnosticListener.AllListeners.Subscribe(this);
+        }
+
+        void Use<T>(T instance) where T : class
+        {
+            var previous = CustomDependencyService.Instance.Get<T>();
+            restore.Add(() => CustomDependencyService.Instance.Register(previous));
+            CustomDependencyService.Instance.Register(instance);
         }
 
         async Task ServeAsync()
@@ -97,31 +114,34 @@ namespace SmartTracker.Tests
         {
             subscription.Dispose();
             listener.Stop();
+            restore.ForEach(action => action());
         }
     }
 
     public class AssembliesOnlyPlatform : DispatchProxy
     {
         protected override object Invoke(MethodInfo method, object[] args) =>
-            method.Name == nameof(IPlatformServices.GetAssemblies) ? AppDomain.CurrentDomain.GetAssemblies() : null;
+            method.Name == nameof(IPlatformServices.GetAssemblies) ? AppDomain.CurrentDomain.GetAssemblies()
+            : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
     }
 
+    // The services and AppInfo are process-wide, so these tests run alone, not beside the job tests.
+    [CollectionDefinition("TrackerCommon", DisableParallelization = true)]
+    public class TrackerCommonCollection
+    {
+    }
+
+    [Collection("TrackerCommon")]
     public class TrackerCommonTests : IClassFixture<TrackerCommonServer>
     {
         static readonly LoginData Ann = new LoginData { User = "ann", Password = "secret" };
         readonly TrackerCommonServer server;
-        readonly MemorySettings settings = new MemorySettings();
+        readonly MemorySettings settings;
 
         public TrackerCommonTests(TrackerCommonServer server)
         {
             this.server = server;
-            var services = CustomDependencyService.Instance;
-            services.Register<ILogService>(new NullLog());
-            services.Register<ISettingsService>(settings);
-            services.Register<ICultureService>(new CultureService());
-            services.Register<ILocalizationService>(new LocalizationService());
-            services.Register<IPersistanceProvider>(new PersistanceProvider());
-            services.Register<IWebApiProvider>(new WebApiProvider());
+            settings = server.Settings;
         }
 
         static StateData State(int? status, double? odometer, params Digital[] digitals) => new StateData
@@ -210,36 +230,36 @@ namespace SmartTracker.Tests
             Assert.Equal("User", new TranslateExtension { Text = "LoginUser" }.ProvideValue(null));
             Assert.Equal("NoSuchKey", new TranslateExtension { Text = "NoSuchKey" }.ProvideValue(null));
         }
+    }
 
-        class MemorySettings : ISettingsService
-        {
-            readonly Dictionary<string, string> values = new Dictionary<string, string>();
+    public class MemorySettings : ISettingsService
+    {
+        readonly Dictionary<string, string> values = new Dictionary<string, string>();
 
-            public void Init() { }
-            public string GetValueOrDefaultForGroup(string key, string defaultValue) => values.TryGetValue(key, out var v) ? v : defaultValue;
-            public T GetValueOrDefaultForGroup<T>(string key) => SecureStoreRead<T>(key);
-            public void AddOrUpdateValueForGroup(string key, string value) => values[key] = value;
-            public void AddOrUpdateValueForGroup<T>(string key, T value) => SecureStoreSave(key, value);
-            public void RemoveValueForGroup(string key) => values.Remove(key);
-            public bool SecureStoreSave(string key, string data) { values[key] = data; return true; }
-            public string SecureStoreRead(string key) => values.TryGetValue(key, out var v) ? v : null;
-            public bool SecureStoreSave<T>(string key, T value) => SecureStoreSave(key, JsonConvert.SerializeObject(value));
-            public T SecureStoreRead<T>(string key) => values.TryGetValue(key, out var v) ? JsonConvert.DeserializeObject<T>(v) : default;
-            public bool SecureStoreRemove(string key) => values.Remove(key);
-        }
+        public void Init() { }
+        public string GetValueOrDefaultForGroup(string key, string defaultValue) => values.TryGetValue(key, out var v) ? v : defaultValue;
+        public T GetValueOrDefaultForGroup<T>(string key) => SecureStoreRead<T>(key);
+        public void AddOrUpdateValueForGroup(string key, string value) => values[key] = value;
+        public void AddOrUpdateValueForGroup<T>(string key, T value) => SecureStoreSave(key, value);
+        public void RemoveValueForGroup(string key) => values.Remove(key);
+        public bool SecureStoreSave(string key, string data) { values[key] = data; return true; }
+        public string SecureStoreRead(string key) => values.TryGetValue(key, out var v) ? v : null;
+        public bool SecureStoreSave<T>(string key, T value) => SecureStoreSave(key, JsonConvert.SerializeObject(value));
+        public T SecureStoreRead<T>(string key) => values.TryGetValue(key, out var v) ? JsonConvert.DeserializeObject<T>(v) : default;
+        public bool SecureStoreRemove(string key) => values.Remove(key);
+    }
 
-        class NullLog : ILogService
-        {
-            public string LastLogText => null;
-            public string FilePath => null;
-            public void Error(Exception ex) { }
-            public void Error(string message) { }
-            public void Error(string message, Exception ex) { }
-            public void Info(string message) { }
-            public void Info(string message, Exception ex) { }
-            public Task<string> GetFileText(bool deleteOldFile) => Task.FromResult("");
-            public byte[] GetArrayBytesLog() => new byte[0];
-            public void RestartLog() { }
-        }
+    public class NullLog : ILogService
+    {
+        public string LastLogText => null;
+        public string FilePath => null;
+        public void Error(Exception ex) { }
+        public void Error(string message) { }
+        public void Error(string message, Exception ex) { }
+        public void Info(string message) { }
+        public void Info(string message, Exception ex) { }
+        public Task<string> GetFileText(bool deleteOldFile) => Task.FromResult("");
+        public byte[] GetArrayBytesLog() => new byte[0];
+        public void RestartLog() { }
     }
 }

@@ -12,6 +12,7 @@ using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 using XColor = Xamarin.Forms.Color;
 
+[assembly: ExportRenderer(typeof(AdaptativeLabel), typeof(SmartTracker.Droid.Renderers.AdaptativeLabelRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class AdaptativeLabelRenderer : VisualElementRenderer<AdaptativeLabel>

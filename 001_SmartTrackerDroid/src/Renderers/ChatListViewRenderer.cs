@@ -4,7 +4,7 @@ using SmartTracker.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(Xamarin.Forms.ListView), typeof(ChatListViewRenderer))]
+[assembly: ExportRenderer(typeof(SmartTracker.Views.Controls.ChatListView), typeof(ChatListViewRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class ChatListViewRenderer : ListViewRenderer

@@ -10,6 +10,7 @@ using Xamarin.Forms.Platform.Android;
 using AImage = Android.Media.Image;
 
 
+[assembly: ExportRenderer(typeof(CircleImage), typeof(SmartTracker.Droid.Renderers.CircleImageRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     /// <summary>

@@ -5,6 +5,7 @@ using SmartTracker.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CircleView), typeof(SmartTracker.Droid.Renderers.CircleViewRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     /// <summary>

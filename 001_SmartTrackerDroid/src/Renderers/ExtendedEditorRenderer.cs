@@ -12,6 +12,7 @@ using System.Timers;
 using Android.OS;
 using static Android.OS.AsyncTask;
 
+[assembly: ExportRenderer(typeof(ExtendedEditor), typeof(SmartTracker.Droid.Renderers.ExtendedEditorRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class ExtendedEditorRenderer : EditorRenderer

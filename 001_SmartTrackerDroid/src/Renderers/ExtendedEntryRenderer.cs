@@ -10,6 +10,7 @@ using SmartTracker.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ExtendedEntry), typeof(SmartTracker.Droid.Renderers.ExtendedEntryRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class ExtendedEntryRenderer : EntryRenderer

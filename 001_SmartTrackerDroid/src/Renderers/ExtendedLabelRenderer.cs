@@ -4,6 +4,7 @@ using SmartTracker.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ExtendedLabel), typeof(SmartTracker.Droid.Renderers.ExtendedLabelRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class ExtendedLabelRenderer : LabelRenderer

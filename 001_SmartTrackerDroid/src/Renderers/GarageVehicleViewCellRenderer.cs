@@ -28,6 +28,7 @@ using Xamarin.Forms.Internals;
 using Path = System.IO.Path;
 using Environment = System.Environment;
 
+[assembly: ExportCell(typeof(GarageVehicleViewCell), typeof(SmartTracker.Droid.Renderers.GarageVehicleViewCellRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class GarageVehicleViewCellRenderer : ViewCellRenderer

@@ -18,6 +18,7 @@ using Android.Support.V4.Content;
 using Android.Graphics.Drawables;
 using Android.Views.Animations;
 
+[assembly: ExportRenderer(typeof(Button), typeof(SmartTracker.Droid.Renderers.GenericButtonRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     /// <summary>

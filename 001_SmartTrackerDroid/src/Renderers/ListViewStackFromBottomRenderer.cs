@@ -12,6 +12,7 @@ using SmartTracker.ViewModels.Messages;
 using Android.Animation;
 using Android.App;
 
+[assembly: ExportRenderer(typeof(SmartTracker.Views.Controls.ListViewStackFromBottom), typeof(SmartTracker.Droid.Renderers.ListViewStackFromBottomRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class ListViewStackFromBottomRenderer : ListViewRenderer

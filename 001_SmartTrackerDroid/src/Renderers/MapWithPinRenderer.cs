@@ -15,6 +15,7 @@ using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 
+[assembly: ExportRenderer(typeof(MapWithPin), typeof(SmartTracker.Droid.Renderers.MapWithPinRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     /// <summary>

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using static Xamarin.Forms.Forms;
 
+[assembly: ExportCell(typeof(MessageViewCell), typeof(SmartTracker.Droid.Renderers.MessageRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     public class MessageRenderer : ViewCellRenderer

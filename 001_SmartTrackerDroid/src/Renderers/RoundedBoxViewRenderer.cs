@@ -3,6 +3,7 @@ using SmartTracker.Droid.Renderers.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(SmartTracker.Views.Controls.RoundedBoxView), typeof(SmartTracker.Droid.Renderers.RoundedBoxViewRenderer))]
 namespace SmartTracker.Droid.Renderers
 {
     using System.ComponentModel;

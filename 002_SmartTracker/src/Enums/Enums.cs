@@ -32,7 +32,7 @@ namespace SmartTracker.Enums
 
     public enum GarageDetailViewEnum { DataDetail, MapDetail }
 
-    public enum PushCommandTypeEnums { }
+    public enum PushCommandTypeEnums { PositionRequest = (int)EventIdEnums.PositionRequest }
 
     public enum ActivityStatus { Unknown, Driving, Walking, Stopped }
 

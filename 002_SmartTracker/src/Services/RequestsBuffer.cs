@@ -114,6 +114,7 @@ namespace SmartTracker.Services
                     lock (lockRequestsBuffer)
                     {
                         instance.Remove(first);
+                        requestsBufferService.Instance = new LinkedList<BufferedItem>(instance);
                     }
                 }
                 else

@@ -32,6 +32,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
         private IDisposable subscriptionActivity;
         private IDisposable subscriptionNativeConfiguration;
         private IDisposable subscriptionProvider;
+        private IDisposable subscriptionLocation;
         private static LocationServiceConnection locationServiceConnection;
         /// <summary>
         /// Holds the most recently constructed instance, which StopLocation uses to reach the
@@ -143,15 +144,21 @@ namespace SmartTracker.Droid.Services.SmartLocationService
         }
 
         /// <summary>
-        /// Unbinds and disposes the shared connection, stops the service and drops all
-        /// subscriptions. Because the connection is nulled first, the LocationService check below
-        /// sees null and StopSelf is skipped.
+        /// Stops the service, unbinds and disposes the shared connection and drops all
+        /// subscriptions.
         /// </summary>
         public bool StopLocation()
         {
             try
             {
                 logService.Info("StopLocationService");
+                //Finalizar tarea en segundo plano
+                if (instance.LocationService != null)
+                {
+                    logService.Info("Stopping the LocationService");
+                    instance.LocationService.StopSelf();
+                }
+
                 if (locationServiceConnection != null)
                 {
                     
@@ -159,13 +166,6 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                     Application.Context.UnbindService(locationServiceConnection);
                     locationServiceConnection?.Dispose();
                     locationServiceConnection = null;
-                }
-
-                //Finalizar tarea en segundo plano
-                if (instance.LocationService != null)
-                {
-                    logService.Info("Stopping the LocationService");
-                    instance.LocationService.StopSelf();
                 }
                 this.subscriptionActivity?.Dispose();
                 this.subscriptionActivity = null;
@@ -175,6 +175,9 @@ namespace SmartTracker.Droid.Services.SmartLocationService
 
                 this.subscriptionNativeConfiguration?.Dispose();
                 this.subscriptionNativeConfiguration = null;
+
+                this.subscriptionLocation?.Dispose();
+                this.subscriptionLocation = null;
 
                 App.SendEventAsync(EventIdEnums.ReactiveActivityDetectionStopped);
 
@@ -189,8 +192,13 @@ namespace SmartTracker.Droid.Services.SmartLocationService
 
         public GpsData GetLastPosition()
         {
-            // If the service is not bound, lastLocation is null and reading its members throws.
+            // If the service is not bound or has no fix yet, there is no position.
             var lastLocation = this.LocationService?.LastLocation;
+            if (lastLocation == null)
+            {
+                return null;
+            }
+
             // Speed is converted from m/s to km/h, and the timestamp is the device time now, not
             // the time of the fix.
             var gps = new GpsData
@@ -201,6 +209,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                 Speed = SmartLocationHelper.MsToKmh(lastLocation.Speed),
                 Altitude = lastLocation.Altitude,
                 Heading = (int)lastLocation.Bearing,
+                ProviderUsed = this.Provider,
                 TimeStamp = DateTime.Now
             };
 
@@ -264,6 +273,19 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                         .Subscribe(configuration =>
                         {
                             this.NativeLocationConfiguration = configuration;
+                        },
+                        e =>
+                        {
+                            this.logService.Info(e.Message, e);
+                        });
+
+                    // Each new fix becomes the current position and goes out as a Position frame.
+                    this.subscriptionLocation = this.subscriptionLocation ?? this.LocationService.WhenAnyValue(x => x.LastLocation)
+                        .Where(location => location != null)
+                        .Subscribe(location =>
+                        {
+                            CurrentGeoposition.CurrentStaticLocation = this.GetLastPosition();
+                            App.SendEventAsync(EventIdEnums.Position);
                         },
                         e =>
                         {

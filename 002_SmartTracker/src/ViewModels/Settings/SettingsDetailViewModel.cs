@@ -606,6 +606,9 @@ namespace SmartTracker.ViewModels.Settings
                     // A name that matches no case leaves every value unchanged, but it is still
                     // logged.
                     break;
+                case nameof(CommonsSettings.GPS_CONFIGURATION_PARAMS.CustomConfigurationMeters):
+                    CommonsSettings.GPS_CONFIGURATION_PARAMS.CustomConfigurationMeters = floatConv;
+                    break;
             }
             this.logService.Info($"Configuration gps \"{configurationName}\" changed to {valueToApply}");
         }

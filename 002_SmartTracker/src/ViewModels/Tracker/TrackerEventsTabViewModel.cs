@@ -72,7 +72,7 @@ namespace SmartTracker.ViewModels.Tracker
         #region PRIVATE METHODS
         private async Task GetEventFromCacheToListView()
         {
-            var listEventMessage = await persistanceService.GetObjectAsync<List<EventMessage>>("EventMessage");
+            var listEventMessage = await persistanceService.GetObjectAsync<List<EventMessage>>("EventMessage") ?? new List<EventMessage>();
             // The changed flag is reset right after reading, so a later write to the cache can
             // raise DataChanged again.
             persistanceService.ResetDataChanged();

@@ -7,7 +7,7 @@ namespace SmartTracker.Views.Controls
 {
     /// <summary>
     /// Shows one item of ItemsSource at a time, each built from ItemTemplate (or its selector) as a
-    /// direct child. A swipe moves Position, which raises PositionSelected.
+    /// direct child. A swipe moves Position, which raises PositionSelected, as does showing new items.
     /// </summary>
     public class CarouselLayout : Grid
     {
@@ -76,8 +76,8 @@ namespace SmartTracker.Views.Controls
 
             if (Position >= Children.Count && Children.Count > 0)
                 Position = 0;
-            else
-                ShowPosition();
+            else if (Children.Count > 0)
+                OnPositionChanged();
         }
 
         private void OnPositionChanged()

@@ -1,9 +1,10 @@
+using System;
 using Xamarin.Forms;
 
 namespace SmartTracker.Views.Controls
 {
     /// <summary>
-    /// A banner that shows Text while it has any, coloured as an error when NotificationError is set.
+    /// A banner that shows Text (for a few seconds after it is cleared), coloured as an error when NotificationError is set.
     /// </summary>
     public class NotificationControl : ContentView
     {
@@ -36,8 +37,16 @@ namespace SmartTracker.Views.Controls
         private static void OnNotificationChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (NotificationControl)bindable;
-            control.label.Text = control.Text;
-            control.IsVisible = !string.IsNullOrEmpty(control.Text);
+            if (!string.IsNullOrEmpty(control.Text))
+            {
+                control.label.Text = control.Text;
+                control.IsVisible = true;
+            }
+            else
+            {
+                // Callers clear the text right after setting it, so the banner stays a few seconds.
+                Device.StartTimer(TimeSpan.FromSeconds(3), () => { control.IsVisible = !string.IsNullOrEmpty(control.Text); return false; });
+            }
             control.BackgroundColor = control.NotificationError ? Color.FromHex("#D32F2F") : Color.FromHex("#388E3C");
         }
     }

@@ -13,7 +13,7 @@ namespace SmartTracker.Views.Home
     public partial class HomeView : BaseReactiveContentPage<HomeViewModel>
     {
 		/// <summary>
-		/// Page currently shown by the carousel; set only when the user selects a position.
+		/// Page currently shown by the carousel; set when the carousel shows its items or the user selects a position.
 		/// </summary>
 		private BaseReactiveViewModel currentView;
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -41,10 +43,11 @@ namespace SmartTracker.Views.Tracker
 
 		private void AddPages()
 		{
-			foreach (TrackerViewTab viewTab in CommonsSettings.TrackerViewTabs)
+			// Tab order follows the configured list; tab kinds with no Page resource key in the XAML
+			// are skipped, and a list with none of them shows every page.
+			var tabs = CommonsSettings.TrackerViewTabs.Where(x => this.Resources.ContainsKey(x.ToString())).ToList();
+			foreach (TrackerViewTab viewTab in tabs.Any() ? tabs : new List<TrackerViewTab> { TrackerViewTab.Status, TrackerViewTab.Vehicle, TrackerViewTab.Events })
 			{
-				// Tab order follows the configured list, and each tab kind's name must match a
-				// Page resource key in the XAML; a missing key throws.
 				this.Children.Add((Page)this.Resources[viewTab.ToString()]);
 			}
 		}

@@ -72,12 +72,11 @@ namespace SmartTracker.Views.Trips
         }
 
         /// <summary>
-        /// Throws UriFormatException when the URL is null, empty or relative, since only absolute
-        /// URIs are accepted.
+        /// A null or empty URL (a trip not loaded yet) gives no image; any other must be absolute.
         /// </summary>
         ImageSource ImageFromUrlConverter(string url)
         {
-            return ImageSource.FromUri(new Uri(url, UriKind.Absolute));
+            return string.IsNullOrEmpty(url) ? null : ImageSource.FromUri(new Uri(url, UriKind.Absolute));
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace Tracker.Common.Enums.Api
 {
 	/// <summary>
-	/// -1 marks a configuration that is not known.
+	/// -1 marks a configuration that is not known; the app settings page names Custom "Advaried".
 	/// </summary>
 	public enum LocationServiceConfiguration
 	{
@@ -11,6 +11,6 @@ namespace Tracker.Common.Enums.Api
 		High = 2,
 		Custom = 3,
 		Undefined = Unknow,
-		Advaried = 4
+		Advaried = Custom
 	}
 }

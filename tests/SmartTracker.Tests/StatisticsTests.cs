@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reactive.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using OxyPlot.Series;
+using Refit;
+using SmartTracker.Enums;
+using SmartTracker.Services;
+using SmartTracker.ViewModels.Statistics;
+using Tracker.Common.Models.Api.StatisticsView;
+using Tracker.Common.Providers.WebApi;
+using Tracker.Common.Services;
+using Xunit;
+
+namespace SmartTracker.Tests
+{
+    // Rules of a statistics tab: which period it asks the server for, and the summary it writes.
+    public class StatisticsTests
+    {
+        static readonly DateTime Friday = new DateTime(2025, 1, 31);
+
+        static StatisticsDriveScoringTabViewModel Tab(List<object[]> asked, params StatisticsData[] answers)
+        {
+            var queue = new Queue<StatisticsData>(answers);
+            var api = Fake.Of<IApiUserMethods>((m, a) =>
+            {
+                asked?.Add(a);
+                var data = queue.Count > 0 ? queue.Dequeue() : null;
+                return Task.FromResult(data == null ? null : new ApiResponse<StatisticsData>(new HttpResponseMessage(HttpStatusCode.OK) { RequestMessage = new HttpRequestMessage() }, data, new RefitSettings()));
+            });
+            var services = new FakeServices();
+            services.Map[typeof(IWebApiProvider)] = Fake.Of<IWebApiProvider>((m, a) => m.Name == "get_ApiUser" ? api : null);
+            return new StatisticsDriveScoringTabViewModel(services);
+        }
+
+        [Theory]
+        [InlineData(DateBy.Week, 5)]
+        [InlineData(DateBy.Monthly, 1)]
+        [InlineData(DateBy.Year, 2025)]
+        public async Task ChosenDateIsAskedAsTheNumberOfItsWeekMonthOrYear(DateBy kind, int filter)
+        {
+            CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+            var asked = new List<object[]>();
+            var tab = Tab(asked);
+
+            await tab.SelectedTagCommand.Execute((int)kind);
+            await tab.ChangedDateAsyncCommand.Execute(Friday);
+
+            Assert.Equal(new object[] { "Score", (int)kind, filter }, asked.Single());
+        }
+
+        [Theory]
+        [InlineData(7.5, 6, "DifferenceUp", "1.5")]
+        [InlineData(6, 6, "DifferenceDown", "0")]
+        public async Task SummarySaysUpOrDownAndByHowMuchFromTheLastPeriod(double average, double last, string word, string difference)
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            var tab = Tab(null, new StatisticsData { AverageValue = average, LastPeriodAverageValue = last, PlotPoints = new List<PlotPoint> { new PlotPoint { Date = Friday, Data = average } } });
+            tab.DateShownKind = DateBy.Monthly;
+
+            await tab.ChangedDateAsyncCommand.Execute(Friday);
+
+            Assert.Equal($"{Localization.GetText(word)} {difference} {Localization.GetText("FromLast")} {Localization.GetText("Monthly")}", tab.StatisticsData.ResumeText);
+            Assert.Single(((AreaSeries)tab.PlotModel.Series.Single()).Points);
+        }
+
+        [Fact]
+        public async Task NoAnswerKeepsTheLastSummary()
+        {
+            var data = new StatisticsData { AverageValue = 3, PlotPoints = new List<PlotPoint>() };
+            var tab = Tab(null, data);
+            await tab.ChangedDateAsyncCommand.Execute(Friday);
+
+            await tab.ChangedDateAsyncCommand.Execute(Friday.AddMonths(-1));
+
+            Assert.Same(data, tab.StatisticsData);
+            Assert.False(tab.IsBusy);
+        }
+    }
+
+    // Test double for an interface: the answer given, else a default (a finished task for async members).
+    public class Fake : DispatchProxy
+    {
+        Func<MethodInfo, object[], object> answer;
+
+        public static T Of<T>(Func<MethodInfo, object[], object> answer = null) where T : class
+        {
+            var fake = DispatchProxy.Create<T, Fake>();
+            ((Fake)(object)fake).answer = answer;
+            return fake;
+        }
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            var type = method.ReturnType;
+            var result = answer?.Invoke(method, args);
+            if (result != null || type == typeof(void))
+                return result;
+            if (type == typeof(Task))
+                return Task.CompletedTask;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+                return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(type.GetGenericArguments()).Invoke(null, new[] { Default(type.GetGenericArguments()[0]) });
+            return Default(type);
+        }
+
+        static object Default(Type type) => type.IsValueType ? Activator.CreateInstance(type) : null;
+    }
+
+    // The view models' services: the ones given, else fakes.
+    public class FakeServices : IDependencyService
+    {
+        public readonly Dictionary<Type, object> Map = new Dictionary<Type, object>();
+
+        public T Get<T>() where T : class => Map.TryGetValue(typeof(T), out var service) ? (T)service : Fake.Of<T>();
+    }
+}

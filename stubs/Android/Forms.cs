@@ -62,6 +62,8 @@ namespace Xamarin.Forms
         {
             Context = activity;
             MainLoop.Attach();
+            // ReactiveUI's registration on the phone: its main-thread scheduler is the main loop.
+            ReactiveUI.RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(SynchronizationContext.Current);
             Load(activity.GetType().Assembly, new HashSet<string>());
             Device.PlatformServices = new AndroidPlatformServices();
             Device.Info = new AndroidDeviceInfo();
@@ -120,7 +122,7 @@ namespace Xamarin.Forms
 
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
 
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on this device.");
+            public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStore();
 
             /// <summary>No browser on this device: the address goes to the log.</summary>
             public void OpenUriAction(Uri uri) => global::Android.Util.Log.Info("Forms", "Open " + uri);
@@ -145,6 +147,26 @@ namespace Xamarin.Forms
             /// <summary>A fixed size for native views: the stand-in does not measure text.</summary>
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) =>
                 new SizeRequest(new Size(Math.Min(widthConstraint, 100), Math.Min(heightConstraint, 40)));
+        }
+
+        /// <summary>The app's private storage (Forms keeps downloaded images there): a folder under the user's local data.</summary>
+        sealed class IsolatedStore : IIsolatedStorageFile
+        {
+            static readonly string root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IsolatedStorage");
+
+            static string Full(string path) => Path.Combine(root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
 
         /// <summary>Animations are off on this device, as in its developer options: each one ends at the next turn of the main loop.</summary>
@@ -588,6 +610,8 @@ namespace Xamarin.Forms.Platform.Android
                 renderers.Add(visual, renderer);
                 renderer.SetElement(visual);
             }
+            if (element is VisualElement shownElement)
+                shownElement.IsPlatformEnabled = true;
             if (watched.TryGetValue(element, out _))
                 return;
             watched.Add(element, null);

@@ -110,7 +110,7 @@ namespace SmartTracker.Host
             return text.ToString();
         });
 
-        /// <summary>A touch on the named element (a list's row when given); gives what went wrong, or null.</summary>
+        /// <summary>A touch on the named element (a list's row when given) or tab title; gives what went wrong, or null.</summary>
         public static string Tap(string name, int? row = null) => OnMain(() =>
         {
             var alert = AndroidDevice.Alerts.LastOrDefault();
@@ -125,7 +125,12 @@ namespace SmartTracker.Host
             switch (element)
             {
                 case null:
-                    return $"no {name} on the screen";
+                    // A tab's title in a tabbed page's bar.
+                    var tab = shown.OfType<TabbedPage>().SelectMany(t => t.Children.Select(c => (Bar: t, Page: c))).FirstOrDefault(x => x.Page.Title == name);
+                    if (tab.Bar == null)
+                        return $"no {name} on the screen";
+                    tab.Bar.CurrentPage = tab.Page;
+                    return null;
                 case ListView list when row != null:
                     list.NotifyRowTapped(row.Value, null);
                     return null;
@@ -135,6 +140,14 @@ namespace SmartTracker.Host
                 case Switch toggle:
                     toggle.IsToggled = !toggle.IsToggled;
                     return null;
+                case Picker picker when row != null:
+                    picker.SelectedIndex = row.Value;
+                    return null;
+            }
+            if (Descendants(element).OfType<Switch>().FirstOrDefault() is Switch inner)
+            {
+                inner.IsToggled = !inner.IsToggled;
+                return null;
             }
             var button = element as Button;
             for (var e = element; button == null && e != null; e = e.Parent)
@@ -146,9 +159,9 @@ namespace SmartTracker.Host
                     return null;
                 }
             }
-            button = button ?? Visible(element).OfType<Button>().FirstOrDefault();
+            button = button ?? Descendants(element).OfType<Button>().FirstOrDefault();
             if (button == null || !button.IsEnabled)
-                return $"{name} does not take a touch";
+                return button == null ? $"{name} does not take a touch" : $"{name} is disabled";
             ((IButtonController)button).SendClicked();
             return null;
         });
@@ -213,12 +226,14 @@ namespace SmartTracker.Host
                         Walk(child);
             }
             Walk(page);
-            found.AddRange(page.ToolbarItems.Select(t => (t.AutomationId ?? t.Text, (Element)t)));
+            found.AddRange(page.ToolbarItems.Select(t => (names.TryGetValue(t, out var n) ? n : t.AutomationId ?? t.Text, (Element)t)));
             return found;
         }
 
         static IEnumerable<Element> Visible(Element element) =>
             ((IElementController)element).LogicalChildren.Where(c => !(c is Page) && (c as VisualElement)?.IsVisible != false);
+
+        static IEnumerable<Element> Descendants(Element element) => Visible(element).SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         static string Text(Element element)
         {
@@ -237,7 +252,7 @@ namespace SmartTracker.Host
                 case Switch toggle:
                     return toggle.IsToggled ? "on" : "off";
                 case Image image:
-                    return (image.Source as FileImageSource)?.File;
+                    return (image.Source as FileImageSource)?.File ?? (image.Source as UriImageSource)?.Uri?.ToString();
                 case Picker picker:
                     return picker.SelectedItem?.ToString();
                 case MenuItem item:

@@ -1,11 +1,12 @@
-// Stands in for the phone's launcher and touch screen: starts the app and reads screen, tap NAME [ROW], type NAME TEXT, back, location LAT LON [SPEED], activity NAME and quit on standard input.
+// Stands in for the phone's launcher and touch screen: starts the app and reads screen, tap NAME [ROW], type NAME TEXT, back, location LAT LON [SPEED], activity NAME, push msg TEXT, push command N and quit on standard input.
 using System;
 using System.Globalization;
+using System.Linq;
 using Android;
 using SmartTracker.Host;
 
 Device.Start();
-Console.WriteLine("commands: screen | tap NAME [ROW] | type NAME TEXT | back | location LAT LON [SPEED] | activity NAME | quit");
+Console.WriteLine("commands: screen | tap NAME [ROW] | type NAME TEXT | back | location LAT LON [SPEED] | activity NAME | push msg TEXT | push command N | quit");
 string line;
 while ((line = Console.ReadLine()) != null)
 {
@@ -18,8 +19,9 @@ while ((line = Console.ReadLine()) != null)
         "back" => Device.Back(),
         "location" when words.Length > 2 => Location(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)),
         "activity" when words.Length > 1 => Activity(words[1]),
+        "push" when words.Length > 2 && (words[1] == "msg" || words[1] == "command") => Push(words[1], words[2]),
         "quit" => "quit",
-        _ => "commands: screen | tap NAME [ROW] | type NAME TEXT | back | location LAT LON [SPEED] | activity NAME | quit"
+        _ => "commands: screen | tap NAME [ROW] | type NAME TEXT | back | location LAT LON [SPEED] | activity NAME | push msg TEXT | push command N | quit"
     };
     if (result == "quit")
         break;
@@ -54,3 +56,12 @@ static string Activity(string name)
         return e.Message + " (InVehicle, OnBicycle, OnFoot, Still, Unknown, Tilting, Walking, Running)";
     }
 }
+
+// A push notification from the messaging service, as GCM delivers it: the text of a message or the number of a command; gives the notifications shown.
+static string Push(string kind, string value) => Device.OnMain(() =>
+{
+    AndroidDevice.SendBroadcast(new Android.Content.Intent(Gcm.Client.Constants.INTENT_FROM_GCM_MESSAGE)
+        .PutExtra(kind == "msg" ? "msg" : SmartTracker.Common.DefaultInfo.PushCommandTypeParemeter, value));
+    var shown = string.Join(Environment.NewLine, AndroidDevice.Notifications.Select(n => $"notification {n.Key}: {n.Value.Text}"));
+    return shown.Length > 0 ? shown : null;
+});

@@ -71,6 +71,8 @@ portal.MapGet("/trip/{id:int}", (HttpContext c, int id) => Auth(c, false, u => S
 portal.MapGet("/statistics/{type}/{date:int}/{filter:int}", (HttpContext c, string type, int date, int filter) => Auth(c, false, u =>
 	Enum.TryParse<Stat>(type, true, out var s) && date >= 0 && date <= 2 ? Stj(data.Statistics(u, s, date, filter)) : Results.BadRequest()));
 app.MapGet("/outbound/device/1.0/config", () => Stj(data.Seed["DeviceConfig"].ToObject<ConfigDeviceModel>())).RequireHost("www.portal.example");
+// The config's admin side (not called by the app): a PUT replaces the device config served until the server stops ("null": none, so 404).
+app.MapPut("/outbound/device/1.0/config", async (HttpContext c) => { data.Seed["DeviceConfig"] = JToken.Parse(await new StreamReader(c.Request.Body).ReadToEndAsync()); return Results.Ok(); }).RequireHost("www.portal.example");
 app.MapGet("/images/{name}", (string name) => Results.Bytes(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAQAAAC1HAwCAAAAC0lEQVR42mNkYAAAAAYAAjCB0C8AAAAASUVORK5CYII="), "image/png")).RequireHost("www.portal.example");
 // The map's geocoder: addresses near a position, or positions of an address.
 app.MapGet("/geocode", (double? lat, double? lon, string address) => Json(lat.HasValue && lon.HasValue
@@ -109,6 +111,9 @@ app.MapPost("/", async (HttpContext c) =>
 	frame["Received"] = DateTime.UtcNow;
 	return data.Keep("Frames", frame, Results.Ok());
 }).RequireHost("test.devicehub.example");
+// What the hub has kept (the frames and the files they carried), for whoever checks it; the app reads nothing back.
+app.MapGet("/", () => Json(new JArray(data.All("Frames")))).RequireHost("test.devicehub.example");
+app.MapGet("/files/{name}", (string name) => Results.Bytes(data.Read(name), "application/octet-stream")).RequireHost("test.devicehub.example");
 
 // www.gateway.example: text frames and file uploads.
 app.MapPost("/{client}/listener/Lip", (string client, string frame) => data.Keep("Frames", new JObject { ["Client"] = client, ["Frame"] = frame, ["Received"] = DateTime.UtcNow }, Results.Ok()))
@@ -199,6 +204,8 @@ class Data
 		System.IO.File.WriteAllBytes(Path.Combine(stateDir, "files", name), bytes);
 		return name;
 	}
+
+	public byte[] Read(string name) => System.IO.File.ReadAllBytes(Path.Combine(stateDir, "files", Path.GetFileName(name)));
 
 	public JObject Page(string list, int limit, int offset, string order, string name, Func<JToken, bool> status)
 	{

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net.Http;
+using System.Threading;
 using System.Windows.Input;
+using Android;
 using SmartTracker.Common;
 using SmartTracker.Enums;
 using SmartTracker.Extensions;
@@ -11,9 +14,43 @@ using SmartTracker.Services;
 using SmartTracker.ViewModels.Messaging;
 using Xamarin.Forms;
 using Xunit;
+using Device = SmartTracker.Host.Device;
 
 namespace SmartTracker.Tests
 {
+    // Job: menu → Messaging; the conversation comes oldest first, a sent message reaches the server and shows in the list.
+    [Collection("App")]
+    public class MessagingJobTests
+    {
+        static void Until(Func<bool> shown)
+        {
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (!shown() && DateTime.UtcNow < end)
+                Thread.Sleep(100);
+            Assert.True(shown());
+        }
+
+        [Fact]
+        public void SentMessageReachesTheServerAndShowsInTheConversation()
+        {
+            RendererTests.LogIn();
+            Assert.Null(Device.Tap("BtnNavigateToMessaging"));
+            Assert.True(Device.WaitFor("MessagingView", TimeSpan.FromSeconds(10)));
+            Until(() => Device.Screen().Contains("ChatListView 0: "));
+            var times = Device.OnMain(() => ((MessagingViewModel)AndroidDevice.ShownPages.Last(p => p.GetType().Name == "MessagingView").BindingContext).Events.Select(m => m.Created).ToList());
+            Assert.Equal(times.OrderBy(t => t), times);
+
+            var text = "On my way " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.Null(Device.Type("EntryInputBox", text));
+            Assert.Null(Device.Tap("BtnSendMessage"));
+
+            Until(() => Device.Screen().Contains("EntryInputBox: " + Environment.NewLine));
+            Assert.Matches($"ChatListView \\d+: {text} \\|", Device.Screen());
+            using var http = new HttpClient();
+            Assert.Contains(text, http.GetStringAsync("http://www.messages.example/outbound/data/v1/messages?format=json&app=Test&identifier=" + CommonsSettings.PHONE_ID).Result);
+        }
+    }
+
     // Rules of the chat: time order, no message twice, nothing blank sent.
     public class MessagingTests
     {

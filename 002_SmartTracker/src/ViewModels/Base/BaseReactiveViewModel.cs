@@ -171,7 +171,9 @@ namespace SmartTracker.ViewModels.Base
 
             try
             {
-                return await operation;
+                var result = await operation;
+                // A rejected login (expired or changed password) takes the refresh-token path below.
+                return (result as Refit.IApiResponse)?.StatusCode == System.Net.HttpStatusCode.Unauthorized ? throw new RefreshtokenException() : result;
             }
             catch (RefreshtokenException)
             {

@@ -79,9 +79,9 @@ namespace SmartTracker.ViewModels.Garage
                 subscription = subscription ?? persistanceService.LoadAndFetchAsync($"GarageDetail{VehicleSelected.Id}",
                                                                                     async () =>
                                                                                     {
-                                                                                        // The whole response is cached here, not just its
-                                                                                        // Content, and the handler below unwraps it.
-                                                                                        return (await ExecuteInternetBoundAsync(webApiProvider.ApiUser.GetGarageDetail(VehicleSelected.Id)));
+                                                                                        // Only the response Content is cached; a whole
+                                                                                        // response does not serialize.
+                                                                                        return (await ExecuteInternetBoundAsync(webApiProvider.ApiUser.GetGarageDetail(VehicleSelected.Id)))?.Content;
                                                                                     })
                                               .ObserveOn(RxApp.MainThreadScheduler)
                                               .Subscribe((x) =>
@@ -89,7 +89,7 @@ namespace SmartTracker.ViewModels.Garage
                                                   // When no content arrives, the vehicle passed in
                                                   // from the list stays shown instead of being
                                                   // replaced by null.
-                                                  VehicleSelected = x?.Content ?? VehicleSelected;
+                                                  VehicleSelected = x ?? VehicleSelected;
                 });
             }
             catch (Exception ex)

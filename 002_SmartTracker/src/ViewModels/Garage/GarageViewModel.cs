@@ -80,14 +80,14 @@ namespace SmartTracker.ViewModels.Garage
                                                "GarageList",
                                                async () =>
                                                {
-                                                   return (await ExecuteInternetBoundAsync(webApiProvider.ApiUser.GetGarageList()));
+                                                   return (await ExecuteInternetBoundAsync(webApiProvider.ApiUser.GetGarageList()))?.Content;
                                                })
                                               .ObserveOn(RxApp.MainThreadScheduler)
                                               .Subscribe((x) =>
                 {
-                    // A missing response, Content or Vehicles list gives an empty collection
-                    // rather than null, so bindings always get a collection.
-                    VehicleList = new ObservableCollection<VehicleData>(x?.Content?.Vehicles ?? new List<VehicleData>());
+                    // A missing Content or Vehicles list gives an empty collection rather than
+                    // null, so bindings always get a collection.
+                    VehicleList = new ObservableCollection<VehicleData>(x?.Vehicles ?? new List<VehicleData>());
                 });
             }
             catch (Exception ex)

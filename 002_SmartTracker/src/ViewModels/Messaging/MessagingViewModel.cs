@@ -100,7 +100,8 @@ namespace SmartTracker.ViewModels.Messaging
             // Drops the sub-second part, so 12:34:56.789 becomes 12:34:56.000. Server timestamps
             // are parsed with "yyyyMMddHHmmss" and have no sub-second part either, so both kinds
             // of message share the same precision.
-            DateTime created = DateTime.UtcNow.AddTicks(-DateTime.UtcNow.Ticks % TimeSpan.TicksPerSecond);
+            DateTime created = DateTime.UtcNow;
+            created = created.AddTicks(-created.Ticks % TimeSpan.TicksPerSecond);
             var message = new Message(1, InputText, created.ToLocalTime());
             if (this.fromServer)
             {

@@ -87,13 +87,11 @@ namespace SmartTracker.Views.Base
             // The shortcut is only bound in driver mode and only when the toolbar has items.
             if (CommonsSettings.TrackerDriverModeEnabled && ToolbarItems.Any())
             {
-                // A toolbar item without an AutomationId would throw here, since Equals is called
-                // on it.
-                toolbarItem = ToolbarItems.FirstOrDefault(x => x.AutomationId.Equals("trackerItem"));
+                // A page with its own toolbar items (Send) has no shortcut, so nothing is bound.
+                toolbarItem = ToolbarItems.FirstOrDefault(x => x.AutomationId == "trackerItem");
 
-                registerDisposable.Add(
-                    this.BindCommand(ViewModel, vm => vm.NavigateToTracker, v => v.toolbarItem)
-                );
+                if (toolbarItem != null)
+                    registerDisposable.Add(this.BindCommand(ViewModel, vm => vm.NavigateToTracker, v => v.toolbarItem));
             }
 
             // Hands the same disposable to the view model so its activation work ends with the

@@ -5,6 +5,8 @@ namespace Tracker.Common.Models.Api
 	/// </summary>
 	public class AlertData
 	{
+		public string Id { get; set; }
+		public string Name { get; set; }
 		public StateData State { get; set; }
 	}
 }

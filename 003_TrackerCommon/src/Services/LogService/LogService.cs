@@ -146,6 +146,9 @@ namespace Tracker.Common.Services.LogService
                 FileName = fullPath,
                 Layout = layout,
                 DeleteOldFileOnStartup = false,
+                // Reopened for each write, so a write after RestartLog empties the file starts at
+                // its beginning.
+                KeepFileOpen = false,
             };
         }
 

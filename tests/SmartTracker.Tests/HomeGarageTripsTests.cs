@@ -91,6 +91,8 @@ namespace SmartTracker.Tests
             Assert.True(Device.WaitFor("TripDetailView", TimeSpan.FromSeconds(10)));
             Shows("LblDistance", "60 km");
             Device.Back();
+            Assert.True(Device.WaitFor("HomeView", TimeSpan.FromSeconds(10)));
+            Shows("LblTripsValue", "2");
         }
 
         [Fact]

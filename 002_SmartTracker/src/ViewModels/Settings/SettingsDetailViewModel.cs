@@ -451,6 +451,7 @@ namespace SmartTracker.ViewModels.Settings
                     jobject[OptionName] = TextForInput;
                     userConfigured = JsonConvert.DeserializeObject<UserConfigurationParams>(jobject.ToString());
                     this.settingsService.AddOrUpdateValueForGroup("UserConfiguration", userConfigured);
+                    CommonsSettings.USER_CONFIGURATION_PARAMS = userConfigured;
                 }
                 else
                 {

@@ -113,6 +113,8 @@ namespace SmartTracker.Tests
             finally
             {
                 host.Kill(true);
+                host.WaitForExit();
+                Directory.Delete(copy, true);
             }
         }
 

@@ -50,7 +50,7 @@ namespace SmartTracker.Tests
 
         static void Open(string button, string page)
         {
-            RendererTests.LogIn();
+            TrackerTests.LogIn();
             Assert.Null(Device.Tap(button));
             Assert.True(Device.WaitFor(page, TimeSpan.FromSeconds(10)));
         }
@@ -98,7 +98,7 @@ namespace SmartTracker.Tests
         [Fact]
         public void HomeOpensOnItsFirstEnabledPanelWithThatPanelsData()
         {
-            RendererTests.LogIn();
+            TrackerTests.LogIn();
             CommonsSettings.DrivingBehaviourModeEnabled = false;
             try
             {

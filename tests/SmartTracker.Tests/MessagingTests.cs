@@ -33,7 +33,7 @@ namespace SmartTracker.Tests
         [Fact]
         public void SentMessageReachesTheServerAndShowsInTheConversation()
         {
-            RendererTests.LogIn();
+            TrackerTests.LogIn();
             Assert.Null(Device.Tap("BtnNavigateToMessaging"));
             Assert.True(Device.WaitFor("MessagingView", TimeSpan.FromSeconds(10)));
             Until(() => Device.Screen().Contains("ChatListView 0: "));

@@ -23,26 +23,6 @@ namespace SmartTracker.Tests
     [Collection("App")]
     public class RendererTests
     {
-        /// <summary>Brings the app to its menu, logging in as the driver where needed.</summary>
-        internal static void LogIn()
-        {
-            var end = DateTime.UtcNow.AddSeconds(60);
-            while (!Device.Showing.Contains("MasterView") && DateTime.UtcNow < end)
-            {
-                Device.OnMain(() => AndroidDevice.Alerts.Count > 0 ? Device.Back() : null);
-                if (Device.Showing.Contains("TrackerView"))
-                    Device.Tap("trackerItem");
-                else if (Device.Showing.Contains("LoginView") && Device.Type("EntryUser", "driver") == null)
-                {
-                    Device.Type("EntryPassword", "Driver#2025");
-                    Device.Tap("LblPasswordTouchHere");
-                    Device.WaitFor("MasterView", TimeSpan.FromSeconds(15));
-                }
-                Thread.Sleep(200);
-            }
-            Assert.Contains("MasterView", Device.Showing);
-        }
-
         static T On<T>(Func<T> func) => Device.OnMain(func);
 
         static Page Shown(string name) => AndroidDevice.ShownPages.First(p => p.GetType().Name == name);
@@ -50,7 +30,7 @@ namespace SmartTracker.Tests
         [Fact]
         public void MessageRowsAndTheMapAreDrawnByTheirRenderers()
         {
-            LogIn();
+            TrackerTests.LogIn();
             Device.Tap("BtnNavigateToMessaging");
             Assert.True(Device.WaitFor("MessagingView", TimeSpan.FromSeconds(10)));
             Thread.Sleep(500);

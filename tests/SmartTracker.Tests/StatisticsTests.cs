@@ -41,7 +41,7 @@ namespace SmartTracker.Tests
         [Fact]
         public void ScoreTabShowsThePeriodAndItsChangeAndMovesBetweenPeriods()
         {
-            RendererTests.LogIn();
+            TrackerTests.LogIn();
             Assert.Null(Device.Tap("BtnNavigateToStatistics"));
             Assert.True(Device.WaitFor("StatisticsDriveScoringTabView", TimeSpan.FromSeconds(10)));
             // The seed's driver has one trip in January 2025 (score 90) and one in the December before (70).

@@ -107,7 +107,7 @@ namespace SmartTracker.Tests
         [Fact]
         public void LoginViewLogsInAndHandsTheRootToTheCallersNavigation()
         {
-            RendererTests.LogIn();
+            TrackerTests.LogIn();
             var navigation = new CallerNavigation();
             services.Register<INavigationService>(navigation);
             services.Register<ILoginService>(new LoginService());
@@ -137,7 +137,7 @@ namespace SmartTracker.Tests
         [Fact]
         public void SettingsDetailViewSavesTheChosenOptionAndCloses()
         {
-            RendererTests.LogIn();
+            TrackerTests.LogIn();
             var navigation = new CallerNavigation();
             var configuration = new CallerConfiguration();
             services.Register<INavigationService>(navigation);

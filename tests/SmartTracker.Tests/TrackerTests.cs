@@ -50,7 +50,7 @@ namespace SmartTracker.Tests
                 else if (Device.Showing.Contains("LoginView") && Device.Type("EntryUser", "driver") == null)
                 {
                     Device.Type("EntryPassword", "Driver#2025");
-                    Device.Tap("LblPasswordTouchHere");
+                    Device.Tap("BtnDoLoginWithText");
                     Device.WaitFor("MasterView", TimeSpan.FromSeconds(15));
                 }
                 Thread.Sleep(200);

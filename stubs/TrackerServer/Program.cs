@@ -181,7 +181,11 @@ class Data
 
 	public IEnumerable<Trip> TripsOf(string user) => trips.Where(t => t.Driver == user);
 
-	public IEnumerable<JToken> All(string list) => (Seed[list] ?? new JArray()).Concat(state[list] ?? new JArray());
+	public IEnumerable<JToken> All(string list)
+	{
+		lock (state)
+			return (Seed[list] ?? new JArray()).Concat(state[list] ?? new JArray()).ToList();
+	}
 
 	public JToken Find(string list, string id) => Seed[list].FirstOrDefault(j => (string)j["Id"] == id);
 

@@ -14,7 +14,7 @@ namespace SmartTracker.Droid.Renderers
             base.OnElementChanged(e);
 
             // SetClipToPadding(false) lets items scroll through the padding, so the padding only
-            // shows at the ends of the list. The renderer is exported for every ListView.
+            // shows at the ends of the list. The renderer is exported for ChatListView.
             this.Control.SetPadding(10, 20, 10, 20);
             this.Control.SetClipToPadding(false);
             this.Control.ChoiceMode = ChoiceMode.None;

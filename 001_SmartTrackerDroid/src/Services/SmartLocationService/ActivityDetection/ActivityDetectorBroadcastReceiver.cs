@@ -11,7 +11,8 @@ using SmartTracker.Droid.Services.SmartLocationService.BackgroundService;
 namespace SmartTracker.Droid.Services.SmartLocationService.ActivityDetection
 {
 	/// <summary>
-	/// LocationService registers it for "DetectedActivityBroadcast"; a broadcast before OnReceiveImpl is set is dropped.
+	/// OnReceiveImpl has no default, so a broadcast that arrives before it is assigned throws a
+	/// NullReferenceException in OnReceive.
 	/// </summary>
 	[IntentFilter(new string[] { "android.intent.action.BOOT_COMPLETED" })]
 	public class ActivityDetectorBroadcastReceiver : BroadcastReceiver
@@ -19,6 +20,6 @@ namespace SmartTracker.Droid.Services.SmartLocationService.ActivityDetection
 		// Objeto referente ao evento que consegue todos os objetos em qualquer caso.
 		public Action<Context, Intent> OnReceiveImpl { set; get; }        
 		// Quando for recebido algum broadcast é acionada a chamando da função que ira tratar os objetos recebidos
-		public override void OnReceive(Context context, Intent intent) => OnReceiveImpl?.Invoke(context, intent);
+		public override void OnReceive(Context context, Intent intent) => OnReceiveImpl(context, intent);
     }
 }

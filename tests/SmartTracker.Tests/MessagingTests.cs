@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using System.Windows.Input;
 using Android;
 using SmartTracker.Common;
@@ -22,21 +21,13 @@ namespace SmartTracker.Tests
     [Collection("App")]
     public class MessagingJobTests
     {
-        static void Until(Func<bool> shown)
-        {
-            var end = DateTime.UtcNow.AddSeconds(10);
-            while (!shown() && DateTime.UtcNow < end)
-                Thread.Sleep(100);
-            Assert.True(shown());
-        }
-
         [Fact]
         public void SentMessageReachesTheServerAndShowsInTheConversation()
         {
             TrackerTests.LogIn();
             Assert.Null(Device.Tap("BtnNavigateToMessaging"));
             Assert.True(Device.WaitFor("MessagingView", TimeSpan.FromSeconds(10)));
-            Until(() => Device.Screen().Contains("ChatListView 0: "));
+            Assert.True(TrackerTests.Eventually(() => Device.Screen().Contains("ChatListView 0: "), 10));
             var times = Device.OnMain(() => ((MessagingViewModel)AndroidDevice.ShownPages.Last(p => p.GetType().Name == "MessagingView").BindingContext).Events.Select(m => m.Created).ToList());
             Assert.Equal(times.OrderBy(t => t), times);
 
@@ -44,7 +35,7 @@ namespace SmartTracker.Tests
             Assert.Null(Device.Type("EntryInputBox", text));
             Assert.Null(Device.Tap("BtnSendMessage"));
 
-            Until(() => Device.Screen().Contains("EntryInputBox: " + Environment.NewLine));
+            Assert.True(TrackerTests.Eventually(() => Device.Screen().Contains("EntryInputBox: " + Environment.NewLine), 10));
             Assert.Matches($"ChatListView \\d+: {text} \\|", Device.Screen());
             using var http = new HttpClient();
             Assert.Contains(text, http.GetStringAsync("http://www.messages.example/outbound/data/v1/messages?format=json&app=Test&identifier=" + CommonsSettings.PHONE_ID).Result);

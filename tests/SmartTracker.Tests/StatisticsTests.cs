@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Http;
 using System.Reactive.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using Android;
 using OxyPlot.Series;
@@ -30,14 +29,6 @@ namespace SmartTracker.Tests
         static T Tab<T>(Func<StatisticsDriveScoringTabViewModel, T> read) => Device.OnMain(() =>
             read((StatisticsDriveScoringTabViewModel)((TabbedPage)AndroidDevice.ShownPages.Last(p => p is TabbedPage)).Children[0].BindingContext));
 
-        static void Until(Func<bool> shown)
-        {
-            var end = DateTime.UtcNow.AddSeconds(10);
-            while (!shown() && DateTime.UtcNow < end)
-                Thread.Sleep(100);
-            Assert.True(shown());
-        }
-
         [Fact]
         public void ScoreTabShowsThePeriodAndItsChangeAndMovesBetweenPeriods()
         {
@@ -45,24 +36,24 @@ namespace SmartTracker.Tests
             Assert.Null(Device.Tap("BtnNavigateToStatistics"));
             Assert.True(Device.WaitFor("StatisticsDriveScoringTabView", TimeSpan.FromSeconds(10)));
             // The seed's driver has one trip in January 2025 (score 90) and one in the December before (70).
-            Until(() => Device.Screen().Contains("LblTextDifferenceFromLast: Up 20 from last month"));
+            Assert.True(TrackerTests.Eventually(() => Device.Screen().Contains("LblTextDifferenceFromLast: Up 20 from last month"), 10));
             var tabs = Device.OnMain(() => ((TabbedPage)AndroidDevice.ShownPages.Last(p => p is TabbedPage)).Children.ToList());
             Assert.Equal(5, tabs.Count);
             foreach (var tab in tabs.Skip(1).Append(tabs[0]))
             {
                 Device.OnMain(() => ((TabbedPage)tab.Parent).CurrentPage = tab);
-                Until(() => Device.Screen().Contains($"page: {tab.GetType().Name}") && Device.Screen().Contains(" from last month"));
+                Assert.True(TrackerTests.Eventually(() => Device.Screen().Contains($"page: {tab.GetType().Name}") && Device.Screen().Contains(" from last month"), 10));
             }
 
             Assert.Null(Device.Tap("LblTag2"));
-            Until(() => Tab(vm => vm.Filter) == DateTime.Now.Year && Device.Screen().Contains(" from last year"));
+            Assert.True(TrackerTests.Eventually(() => Tab(vm => vm.Filter) == DateTime.Now.Year && Device.Screen().Contains(" from last year"), 10));
             for (var year = DateTime.Now.Year; year > 2025; year--)
             {
                 Assert.Null(Device.Tap("ChevronLeft"));
-                Until(() => Tab(vm => vm.Filter) == year - 1);
+                Assert.True(TrackerTests.Eventually(() => Tab(vm => vm.Filter) == year - 1, 10));
             }
 
-            Until(() => Device.Screen().Contains("LblTextDifferenceFromLast: Up 20 from last year"));
+            Assert.True(TrackerTests.Eventually(() => Device.Screen().Contains("LblTextDifferenceFromLast: Up 20 from last year"), 10));
             Assert.Contains("LblValueFromLast: 90", Device.Screen());
             Assert.Equal(new[] { 90.0 }, Tab(vm => ((AreaSeries)vm.PlotModel.Series.Single()).Points.Select(p => p.Y).ToArray()));
         }

@@ -108,11 +108,16 @@ namespace SmartTracker
         /// </summary>
         public static async Task SendEventAsync(EventIdEnums eventId, string value = null)
         {
-            await RequestBufferService.SendToBuffer(new BufferedItem
-            {
-                EventMessage = EventMessage.Create(BatteryService.GetBatteryStatus(), DateTime.UtcNow, eventId, BatteryService.GetBatteryChargingStatus(),
-                                                   Connection.IsConnected, CommonsSettings.IS_MAP_VIEW_OPENNED, SmartLocation.ActivityStatus, value)
-            });
+            await RequestBufferService.SendToBuffer(new BufferedItem { EventMessage = CreateEventMessage(eventId, value) });
+        }
+
+        /// <summary>
+        /// The event as sent now, with the current battery, connection, map view and activity.
+        /// </summary>
+        public static EventMessage CreateEventMessage(EventIdEnums eventId, string value = null)
+        {
+            return EventMessage.Create(BatteryService.GetBatteryStatus(), DateTime.UtcNow, eventId, BatteryService.GetBatteryChargingStatus(),
+                                       Connection.IsConnected, CommonsSettings.IS_MAP_VIEW_OPENNED, SmartLocation.ActivityStatus, value);
         }
     }
 }

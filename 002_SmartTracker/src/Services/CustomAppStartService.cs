@@ -15,6 +15,39 @@ using Xamarin.Forms;
 namespace SmartTracker.Services {
     public class CustomAppStartService : ICustomAppStartService {
         /// <summary>
+        /// The tracker pages' first page, chosen by the configured tabs.
+        /// </summary>
+        public static Page TrackerFirstPage() {
+            Page firstPage = null;
+            // Several tabs show the tabbed TrackerView, and a single tab opens that tab's
+            // page directly.
+            if (CommonsSettings.TrackerViewTabs.Count > 1) {
+                firstPage = new TrackerView();
+            }
+            else {
+
+                // An empty tab list gives the enum's default value here, which lands in
+                // whichever case that value matches.
+                switch (CommonsSettings.TrackerViewTabs.FirstOrDefault()) {
+                    case TrackerViewTab.Status:
+                        firstPage = new TrackerStatusTabView();
+                        break;
+                    case TrackerViewTab.Vehicle:
+                        firstPage = new TrackerVehicleTabView();
+                        break;
+                    case TrackerViewTab.Events:
+                        firstPage = new TrackerEventsTabView();
+                        break;
+                    // for error case only
+                    default:
+                        firstPage = new TrackerView();
+                        break;
+                }
+            }
+            return firstPage;
+        }
+
+        /// <summary>
         /// With no page given, builds the start page from settings, and with a page given, only
         /// swaps MainPage on the UI thread.
         /// </summary>
@@ -23,32 +56,7 @@ namespace SmartTracker.Services {
                 // Personal mode without driver mode gets a plain navigation page with no side
                 // menu, and every other combination gets the menu layout.
                 if (CommonsSettings.TrackerPersonalModeEnabled && !CommonsSettings.TrackerDriverModeEnabled) {
-                    Page firstPage = null;
-                    // Several tabs show the tabbed TrackerView, and a single tab opens that tab's
-                    // page directly.
-                    if (CommonsSettings.TrackerViewTabs.Count > 1) {
-                        firstPage = new TrackerView();
-                    }
-                    else {
-
-                        // An empty tab list gives the enum's default value here, which lands in
-                        // whichever case that value matches.
-                        switch (CommonsSettings.TrackerViewTabs.FirstOrDefault()) {
-                            case TrackerViewTab.Status:
-                                firstPage = new TrackerStatusTabView();
-                                break;
-                            case TrackerViewTab.Vehicle:
-                                firstPage = new TrackerVehicleTabView();
-                                break;
-                            case TrackerViewTab.Events:
-                                firstPage = new TrackerEventsTabView();
-                                break;
-                            // for error case only
-                            default:
-                                firstPage = new TrackerView();
-                                break;
-                        }
-                    }
+                    Page firstPage = TrackerFirstPage();
                     var navigationPage = new NavigationPage(firstPage);
                     // Records Home as the current root even though a tracker page is the one
                     // shown.

@@ -1,11 +1,7 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using ReactiveUI;
-using SmartTracker.Common;
 using SmartTracker.ViewModels.Base;
-using SmartTracker.Views.Tracker;
-using Tracker.Common.Enums.Api;
 using Xamarin.Forms;
 
 namespace SmartTracker.Services
@@ -67,34 +63,11 @@ namespace SmartTracker.Services
 
         /// <summary>
         /// Replaces the main page with the tracker pages, chosen by tab as CustomAppStartService
-        /// does for personal mode.
+        /// chooses them for personal mode.
         /// </summary>
         public void PushToTrackerAsNewApp()
         {
-            Page firstPage;
-            if (CommonsSettings.TrackerViewTabs.Count > 1)
-            {
-                firstPage = new TrackerView();
-            }
-            else
-            {
-                switch (CommonsSettings.TrackerViewTabs.FirstOrDefault())
-                {
-                    case TrackerViewTab.Status:
-                        firstPage = new TrackerStatusTabView();
-                        break;
-                    case TrackerViewTab.Vehicle:
-                        firstPage = new TrackerVehicleTabView();
-                        break;
-                    case TrackerViewTab.Events:
-                        firstPage = new TrackerEventsTabView();
-                        break;
-                    default:
-                        firstPage = new TrackerView();
-                        break;
-                }
-            }
-            Application.Current.MainPage = CreateNavigationPage(firstPage);
+            Application.Current.MainPage = CreateNavigationPage(CustomAppStartService.TrackerFirstPage());
         }
 
         private static NavigationPage CreateNavigationPage(Page page)

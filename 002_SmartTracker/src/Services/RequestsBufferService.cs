@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using ReactiveUI;
-using SmartTracker.Common;
 using SmartTracker.Enums;
 using SmartTracker.Models;
 
@@ -36,14 +35,13 @@ namespace SmartTracker.Services
         }
 
         /// <summary>
-        /// Builds the event message from the current battery, connection, map and activity state,
-        /// as CameraCaptureService does.
+        /// Buffers the event as App builds it now, as CameraCaptureService does.
         /// </summary>
         public Task SendToBuffer(EventIdEnums eventId)
         {
             return RequestsBuffer.SendToBuffer(new BufferedItem
             {
-                EventMessage = EventMessage.Create(App.BatteryService.GetBatteryStatus(), DateTime.UtcNow, eventId, App.BatteryService.GetBatteryChargingStatus(), App.Connection.IsConnected, CommonsSettings.IS_MAP_VIEW_OPENNED, App.SmartLocation.ActivityStatus),
+                EventMessage = App.CreateEventMessage(eventId),
                 // RequestsBuffer sends a log file only when a name is set; PrepareLog reads the log itself.
                 ImageName = eventId == EventIdEnums.LogFile ? App.LogService?.FilePath ?? string.Empty : null
             });

@@ -46,7 +46,9 @@ namespace SmartTracker.Tests
             }
 
             Assert.Null(Device.Tap("LblTag2"));
-            Assert.True(TrackerTests.Eventually(() => Tab(vm => vm.Filter) == DateTime.Now.Year && Device.Screen().Contains(" from last year"), 10));
+            // The calendar takes the year mode from the view model through the main loop; a tap before that moves a month.
+            Assert.True(TrackerTests.Eventually(() => Tab(vm => vm.Filter) == DateTime.Now.Year && Device.Screen().Contains(" from last year")
+                && Device.OnMain(() => tabs[0].FindByName<SmartTracker.Views.Controls.HorizontalCalendar>("HorizontalCalendar").DateShownType) == DateBy.Year, 10));
             for (var year = DateTime.Now.Year; year > 2025; year--)
             {
                 Assert.Null(Device.Tap("ChevronLeft"));

@@ -42,6 +42,9 @@ namespace Android
             activity.PerformResume();
         }
 
+        /// <summary>Whether the activity is in front: resumed, not paused.</summary>
+        public static bool InFront(Activity activity) => activity.InFront;
+
         /// <summary>The back button.</summary>
         public static void Back(Activity activity) => activity.OnBackPressed();
 
@@ -429,16 +432,14 @@ namespace Android.App
 
         protected virtual void OnStop() => Application.Dispatch(c => c.OnActivityStopped(this));
 
-        protected virtual void OnDestroy() => Application.Dispatch(c => c.OnActivityDestroyed(this));
-
-        public virtual void OnBackPressed() => Finish();
-
-        public void Finish()
+        /// <summary>As Android 12 and later do for the task's root activity (the only one here): moved to the background, not finished.</summary>
+        public virtual void OnBackPressed()
         {
             PerformPause();
             PerformStop();
-            OnDestroy();
         }
+
+        internal bool InFront => resumed;
 
         internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
 

@@ -22,11 +22,15 @@ namespace SmartTracker.Host
         static AlertArguments[] alerts = new AlertArguments[0];
         static volatile string[] showing = new string[0];
         static Thread mainThread;
+        static bool wasInFront = true;
 
         /// <summary>Where "page: NAME" goes as each page is shown.</summary>
         public static TextWriter Output { get; set; } = Console.Out;
 
         public static Android.App.Activity Activity { get; private set; }
+
+        /// <summary>Whether the app's activity is in front, not paused.</summary>
+        public static bool InFront => Activity != null && AndroidDevice.InFront(Activity);
 
         /// <summary>Every page shown since the start, in order.</summary>
         public static IReadOnlyList<string> PagesShown
@@ -184,6 +188,38 @@ namespace SmartTracker.Host
             return (string)null;
         });
 
+        /// <summary>The launcher icon: the activity, moved to the background by back or the home button, comes back in front.</summary>
+        public static string Open() => OnMain(() =>
+        {
+            AndroidDevice.Foreground(Activity);
+            return (string)null;
+        });
+
+        /// <summary>The app closed as the process ends: its activity is paused and stopped first.</summary>
+        public static void Close() => OnMain(() =>
+        {
+            AndroidDevice.Background(Activity);
+            return 0;
+        });
+
+        /// <summary>A swipe on the named element, taken by it or the nearest element holding it with a swipe that way; gives what went wrong, or null.</summary>
+        public static string Swipe(string name, SwipeDirection direction) => OnMain(() =>
+        {
+            var element = Find(name);
+            if (element == null)
+                return $"no {name} on the screen";
+            for (var e = element; e != null; e = e.Parent)
+            {
+                var swipe = (e as View)?.GestureRecognizers.OfType<SwipeGestureRecognizer>().FirstOrDefault(s => s.Direction.HasFlag(direction));
+                if (swipe != null)
+                {
+                    swipe.SendSwiped((View)e, direction);
+                    return null;
+                }
+            }
+            return $"{name} does not take a swipe";
+        });
+
         public static T OnMain<T>(Func<T> func) => Xamarin.Forms.Device.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
 
         /// <summary>Prints the pages that have come on the screen since the last turn of the queue.</summary>
@@ -198,6 +234,11 @@ namespace SmartTracker.Host
             }
             shown = now;
             showing = now.Select(p => p.GetType().Name).ToArray();
+            if (InFront != wasInFront)
+            {
+                wasInFront = InFront;
+                Output.WriteLine(wasInFront ? "app: in front" : "app: in the background");
+            }
             foreach (var alert in AndroidDevice.Alerts.Except(alerts))
                 Output.WriteLine(Describe(alert));
             alerts = AndroidDevice.Alerts.ToArray();

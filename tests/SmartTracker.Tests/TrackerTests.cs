@@ -87,6 +87,7 @@ namespace SmartTracker.Tests
         {
             OpenTracker();
             var since = DateTime.UtcNow;
+            Assert.Contains("StackButtons: Check in | Photo | Panic" + Environment.NewLine, Device.Screen());
 
             Assert.Null(Device.Tap("BtnCheckIn"));
 

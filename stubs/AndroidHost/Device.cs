@@ -154,14 +154,10 @@ namespace SmartTracker.Host
                 return null;
             }
             var button = element as Button;
-            for (var e = element; button == null && e != null; e = e.Parent)
+            if (button == null && Nearest<TapGestureRecognizer>(element, g => true) is (View view, TapGestureRecognizer tap))
             {
-                var gesture = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-                if (gesture != null)
-                {
-                    typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(gesture, new object[] { e });
-                    return null;
-                }
+                typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tap, new object[] { view });
+                return null;
             }
             button = button ?? Descendants(element).OfType<Button>().FirstOrDefault();
             if (button == null || !button.IsEnabled)
@@ -208,17 +204,20 @@ namespace SmartTracker.Host
             var element = Find(name);
             if (element == null)
                 return $"no {name} on the screen";
-            for (var e = element; e != null; e = e.Parent)
-            {
-                var swipe = (e as View)?.GestureRecognizers.OfType<SwipeGestureRecognizer>().FirstOrDefault(s => s.Direction.HasFlag(direction));
-                if (swipe != null)
-                {
-                    swipe.SendSwiped((View)e, direction);
-                    return null;
-                }
-            }
-            return $"{name} does not take a swipe";
+            if (!(Nearest<SwipeGestureRecognizer>(element, s => s.Direction.HasFlag(direction)) is (View view, SwipeGestureRecognizer swipe)))
+                return $"{name} does not take a swipe";
+            swipe.SendSwiped(view, direction);
+            return null;
         });
+
+        /// <summary>The element, or the nearest one holding it, with a gesture of the kind that takes the touch; its view and gesture, or null.</summary>
+        static (View View, T Gesture)? Nearest<T>(Element element, Func<T, bool> takes) where T : GestureRecognizer
+        {
+            for (var e = element; e != null; e = e.Parent)
+                if ((e as View)?.GestureRecognizers.OfType<T>().FirstOrDefault(takes) is T gesture)
+                    return ((View)e, gesture);
+            return null;
+        }
 
         public static T OnMain<T>(Func<T> func) => Xamarin.Forms.Device.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
 

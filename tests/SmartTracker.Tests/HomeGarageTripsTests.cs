@@ -170,6 +170,16 @@ namespace SmartTracker.Tests
             });
 
             Assert.Equal(new object[] { "3", "2", true, false, "5", "4", "IconoTriangleUpWhite.png", "IconoTriangleDownWhite.png" }, shown);
+
+            // A trend that turns positive shows the up arrow alone.
+            Assert.Equal((true, false), Device.OnMain(() =>
+            {
+                var vm = new HomeGamificationViewModel(new FakeServices());
+                var view = Bound(vm);
+                vm.Data = new HomeGamificationData { GlobalTrend = -2 };
+                vm.Data = new HomeGamificationData { GlobalTrend = 1 };
+                return (view.FindByName<Image>("ImgTrendUp").IsVisible, view.FindByName<Image>("ImgTrendDown").IsVisible);
+            }));
         }
 
         [Fact]
@@ -190,6 +200,12 @@ namespace SmartTracker.Tests
 
             Assert.Equal("7", Device.OnMain(() => view.FindByName<Label>("LblPosition").Text));
             Assert.Equal(new[] { "RegisterExceptionAndWarnUserAsync: " + Localization.GetText("NotInternetConnection") }, warned);
+
+            // The tracker panel keeps its trip too, so its detail has one to open.
+            var tracker = new HomeTrackerViewModel(services);
+            await tracker.AppearingAsync();
+            await Task.Delay(300);
+            Assert.NotNull(tracker.Data?.LastTrip);
         }
 
         [Fact]

@@ -46,6 +46,19 @@ namespace SmartTracker.Tests
             Assert.True(Eventually(() => Frames("position", since).Count(f => (double)f["longitude"] == -3.7038) == 2));
             Assert.Equal(new[] { 36.0, 72.0 }, Frames("position", since).Where(f => (double)f["longitude"] == -3.7038).Select(f => (double)f["speed"]));
             Assert.True(Eventually(() => Frames("activityChanged", since).Any(f => (string)f["eventValue"] == "Driving")));
+
+            // With miles chosen, 72 km/h shows as 44 mph.
+            var user = CommonsSettings.USER_CONFIGURATION_PARAMS;
+            try
+            {
+                CommonsSettings.USER_CONFIGURATION_PARAMS = new UserConfigurationParams { Distance = Tracker.Common.Enums.Units.DistanceUnits.Miles };
+                AndroidDevice.ReportLocation(40.4368, -3.7038, 20);
+                Assert.True(Eventually(() => Device.Screen().Contains("LblSpeed: 44")), Device.Screen());
+            }
+            finally
+            {
+                CommonsSettings.USER_CONFIGURATION_PARAMS = user;
+            }
         }
 
         [Fact]

@@ -32,11 +32,15 @@ namespace SmartTracker.Tests
             Assert.Equal(times.OrderBy(t => t), times);
 
             var text = "On my way " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Assert.Null(Device.Type("EntryInputBox", text));
-            Assert.Null(Device.Tap("BtnSendMessage"));
-
-            Assert.True(TrackerTests.Eventually(() => Device.Screen().Contains("EntryInputBox: " + Environment.NewLine), 10));
+            foreach (var sent in new[] { text, text + " again" })
+            {
+                Assert.Null(Device.Type("EntryInputBox", sent));
+                Assert.Null(Device.Tap("BtnSendMessage"));
+                Assert.True(TrackerTests.Eventually(() => Device.Screen().Contains("EntryInputBox: " + Environment.NewLine), 10));
+            }
             Assert.Matches($"ChatListView \\d+: {text} \\|", Device.Screen());
+            // Both come from this phone, the second as much as the first.
+            Assert.Equal(new[] { 1, 1 }, Device.OnMain(() => ((MessagingViewModel)AndroidDevice.ShownPages.Last(p => p.GetType().Name == "MessagingView").BindingContext).Events.Where(m => m.Value.StartsWith(text)).Select(m => m.Direction).ToArray()));
             using var http = new HttpClient();
             Assert.Contains(text, http.GetStringAsync("http://www.messages.example/outbound/data/v1/messages?format=json&app=Test&identifier=" + CommonsSettings.PHONE_ID).Result);
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using SmartTracker.Common;
 using SmartTracker.Enums;
 using SmartTracker.Helpers.Translate;
 using SmartTracker.Models;
@@ -30,6 +32,13 @@ namespace SmartTracker.Tests
             var message = new EventMessage { EventID = EventIdEnums.Panic, Created = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc) };
 
             Assert.Equal(",20240101000000,1,0.000000,0.000000,0,0,0,0,0,0,0,0,0,", message.ToString());
+        }
+
+        [Fact]
+        public void WeekOfMonthCountsFromTheFirstEvenWhenJanuaryStartsInLastYearsWeek()
+        {
+            // German weeks start on Monday; January 1, 2027 is a Friday in the last week of 2026.
+            Assert.Equal(2, new DateTime(2027, 1, 4).GetWeekNumberOfMonth(new CultureInfo("de-DE")));
         }
 
         [Theory]

@@ -18,7 +18,8 @@ namespace SmartTracker.Tests
             while (!Device.PagesShown.Contains("LoginView") && DateTime.UtcNow < end)
             {
                 // Offline, the splash warns of no connection first; the user closes the warning.
-                Device.OnMain(() => AndroidDevice.Alerts.Count > 0 ? Device.Back() : null);
+                if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
+                    Device.Back();
                 Thread.Sleep(200);
             }
 

@@ -38,17 +38,27 @@ namespace SmartTracker.Tests
         /// <summary>Waits until no splash is on the screen (an earlier start has picked its page).</summary>
         static void Settle() => Assert.True(TrackerTests.Eventually(() =>
         {
-            Device.OnMain(() => AndroidDevice.Alerts.Count > 0 ? Device.Back() : null);
+            if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
+                Device.Back();
             return Device.Showing.Count > 0 && !Device.Showing.Contains("ExtendedSplashView");
         }, 60));
 
-        /// <summary>The app starts again from its splash, as a new launch does; gives the pages shown until it picked one.</summary>
+        /// <summary>
+        /// The app starts again from its splash, as a new launch does (its dialogs answered); gives the pages shown until it
+        /// picked one. The splash picks after its 5 s wait, so a page that an earlier screen puts up sooner is not its pick.
+        /// </summary>
         static List<string> Relaunch()
         {
             Settle();
             var before = Device.PagesShown.Count;
+            var picked = DateTime.UtcNow.AddSeconds(6);
             Device.OnMain(() => Application.Current.MainPage = new ExtendedSplashView());
-            Assert.True(TrackerTests.Eventually(() => Device.PagesShown.Skip(before).Contains("ExtendedSplashView") && !Device.Showing.Contains("ExtendedSplashView"), 30));
+            Assert.True(TrackerTests.Eventually(() =>
+            {
+                if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
+                    Device.Back();
+                return Device.PagesShown.Skip(before).Contains("ExtendedSplashView") && !Device.Showing.Contains("ExtendedSplashView") && DateTime.UtcNow > picked;
+            }, 30));
             Thread.Sleep(300);
             return Device.PagesShown.Skip(before).ToList();
         }
@@ -119,6 +129,8 @@ namespace SmartTracker.Tests
             Assert.Null(Device.Tap("BtnLogOut"));
             Assert.True(Device.WaitFor("LoginView", Wait));
             Assert.Null(Settings.SecureStoreRead<LoginData>("LoginData"));
+            Assert.False(CommonsSettings.IS_USER_LOGGED);
+            Assert.Null(CommonsSettings.USER_CONFIGURATION_PARAMS);
         }
 
         [Fact]
@@ -134,8 +146,13 @@ namespace SmartTracker.Tests
         });
 
         [Fact]
-        public void WithoutAServedConfigTheDefaultDriverConfigIsUsed() => WithConfig("null", () =>
+        public void WithoutAServedConfigTheSavedOneIsUsedElseTheDefaultDriverConfig() => WithConfig("null", () =>
         {
+            Settings.AddOrUpdateValueForGroup("DeviceSetupV1", new ConfigDeviceModel { TrackerDriverModeEnabled = true, MessagingModeEnabled = true });
+            Relaunch();
+            Assert.True(CommonsSettings.MessagingModeEnabled);
+
+            Settings.RemoveValueForGroup("DeviceSetupV1");
             Relaunch();
             Assert.Equal(AppModeEnum.Driver, CommonsSettings.CurrentAppMode);
             Assert.True(CommonsSettings.TrackerDriverModeEnabled);

@@ -94,6 +94,10 @@ namespace SmartTracker.Tests
             await tab.ChangedDateAsyncCommand.Execute(Friday);
 
             Assert.Equal(new object[] { "Score", (int)kind, filter }, asked.Single());
+
+            // Shown again, the tab asks for a month: the chosen one, else the current one.
+            await tab.AppearingAsync();
+            Assert.Equal(new object[] { "Score", (int)DateBy.Monthly, kind == DateBy.Monthly ? filter : DateTime.Now.Month }, asked.Last());
         }
 
         [Theory]

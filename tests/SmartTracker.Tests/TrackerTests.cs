@@ -44,7 +44,8 @@ namespace SmartTracker.Tests
             var end = DateTime.UtcNow.AddSeconds(60);
             while (!Device.Showing.Contains("MasterView") && DateTime.UtcNow < end)
             {
-                Device.OnMain(() => AndroidDevice.Alerts.Count > 0 ? Device.Back() : null);
+                if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
+                    Device.Back();
                 if (Device.Showing.Contains("TrackerView"))
                     Device.Tap("trackerItem");
                 else if (Device.Showing.Contains("LoginView") && Device.Type("EntryUser", "driver") == null)
@@ -151,6 +152,10 @@ namespace SmartTracker.Tests
                     RequestsBuffer.AddToBuffer(Item(EventIdEnums.CheckIn, "b"));
                     Device.OnMain(() => { AndroidDevice.Background(Device.Activity); return 0; });
                     Assert.Single(Directory.GetFiles(folder));
+                    // A later save of the same queue replaces the first.
+                    Thread.Sleep(1100);
+                    App.RequestBufferService.SerializeBuffer().Wait();
+                    Assert.Single(Directory.GetFiles(folder));
 
                     // The process ends; the next start restores what was saved.
                     RequestsBuffer.Instance = new LinkedList<BufferedItem>();
@@ -181,6 +186,12 @@ namespace SmartTracker.Tests
                 RequestsBuffer.DequeueAsync().Wait();
                 RequestsBuffer.DequeueAsync().Wait();
 
+                Assert.Equal(new[] { EventIdEnums.LogFile }, RequestsBuffer.Instance.Select(i => i.EventMessage.EventID));
+
+                // A drain, as after a restore, tries the rejected item once and ends, keeping it.
+                App.RequestBufferService.SerializeBuffer().Wait();
+                RequestsBuffer.Instance = new LinkedList<BufferedItem>();
+                Assert.True(System.Threading.Tasks.Task.Run(() => App.RequestBufferService.RestoreBuffer()).Wait(TimeSpan.FromSeconds(20)));
                 Assert.Equal(new[] { EventIdEnums.LogFile }, RequestsBuffer.Instance.Select(i => i.EventMessage.EventID));
             }
             finally

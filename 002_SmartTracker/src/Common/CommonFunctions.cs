@@ -15,8 +15,11 @@ namespace SmartTracker.Common
         public static int GetWeekNumberOfMonth(this DateTime date, CultureInfo culture)
         {
             // Week of month is the year week of the date minus that of the 1st, plus one, so the
-            // 1st is always week 1 and days before the first FirstDayOfWeek share it.
-            return GetWeekNumber(date, culture) - GetWeekNumber(new DateTime(date.Year, date.Month, 1), culture) + 1;
+            // 1st is always week 1 and days before the first FirstDayOfWeek share it. Weeks are
+            // counted from January 1 (CalendarWeekRule.FirstDay), so early January never falls in
+            // a week of the year before.
+            return culture.Calendar.GetWeekOfYear(date, CalendarWeekRule.FirstDay, culture.DateTimeFormat.FirstDayOfWeek)
+                   - culture.Calendar.GetWeekOfYear(new DateTime(date.Year, date.Month, 1), CalendarWeekRule.FirstDay, culture.DateTimeFormat.FirstDayOfWeek) + 1;
         }
 
         public static int GetWeekNumber(this DateTime date)

@@ -34,8 +34,8 @@ namespace SmartTracker.Services {
 
             var options = new StoreCameraMediaOptions { DefaultCamera = CameraDevice.Rear };
 
-            // ContinueWith with an async lambda gives back a nested task, so awaiting it only
-            // waits until the lambda reaches its first await and not until buffering completes.
+            // ContinueWith with an async lambda gives back a nested task; Unwrap waits for it, so
+            // buffering has completed, and its errors reach the caller, when this returns.
             await mediaPicker.TakePhotoAsync(options).ContinueWith(
                 async t => {
                     if (t.IsFaulted) {
@@ -43,7 +43,8 @@ namespace SmartTracker.Services {
                         // sees them.
                         logService.Error("TakePicture error",t.Exception);
                     }
-                    else if (!t.IsCanceled) {
+                    // A cancelled camera gives no file, and nothing is buffered.
+                    else if (!t.IsCanceled && t.Result != null) {
                         var mediaFile = t.Result;
 
                         // If RequestBufferService is null, the null-conditional yields a null task
@@ -51,7 +52,7 @@ namespace SmartTracker.Services {
                         await App.RequestBufferService?.SendToBuffer(new BufferedItem() { EventMessage = EventMessage.Create(App.BatteryService.GetBatteryStatus(), DateTime.UtcNow, EventIdEnums.Photo, App.BatteryService.GetBatteryChargingStatus(), App.Connection.IsConnected, CommonsSettings.IS_MAP_VIEW_OPENNED, App.SmartLocation.ActivityStatus), ImageName = mediaFile.Path });
 
                     }
-                });
+                }).Unwrap();
         }
 
     }

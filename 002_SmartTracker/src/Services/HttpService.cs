@@ -79,9 +79,8 @@ namespace SmartTracker.Services {
             // reused between calls.
             using (var client = CreateClient(authorizationToken, authorizationScheme, useTimeOut)) {
                 HttpResponseMessage response = await client.GetAsync(url);
-                // The status code is not checked, so an error response body is still deserialized
-                // into T.
-                if (response != null) {
+                // An error status gives default(T); its body is not read as T.
+                if (response != null && response.IsSuccessStatusCode) {
 
                     return await ProcessJson<T>(response.Content);
                 }
@@ -92,7 +91,7 @@ namespace SmartTracker.Services {
         private async Task<T> PostAsync<T>(string url, HttpContent content, string authorizationToken = "", string authorizationScheme = "", bool useTimeOut = false) {
             using (var client = CreateClient(authorizationToken, authorizationScheme, useTimeOut)) {
                 HttpResponseMessage response = await client.PostAsync(url, content);
-                if (response != null) {
+                if (response != null && response.IsSuccessStatusCode) {
                     return await ProcessJson<T>(response.Content);
                 }
             }
@@ -102,7 +101,7 @@ namespace SmartTracker.Services {
         private async Task<T> PutAsync<T>(string url, HttpContent content, string authorizationToken = "", string authorizationScheme = "", bool useTimeOut = false) {
             using (var client = CreateClient(authorizationToken, authorizationScheme, useTimeOut)) {
                 HttpResponseMessage response = await client.PutAsync(url, content);
-                if (response != null) {
+                if (response != null && response.IsSuccessStatusCode) {
                     return await ProcessJson<T>(response.Content);
                 }
             }
@@ -112,7 +111,7 @@ namespace SmartTracker.Services {
         private async Task<T> DeleteAsync<T>(string url, string authorizationToken = "", string authorizationScheme = "", bool useTimeOut = false) {
             using (var client = CreateClient(authorizationToken, authorizationScheme, useTimeOut)) {
                 HttpResponseMessage response = await client.DeleteAsync(url);
-                if (response != null) {
+                if (response != null && response.IsSuccessStatusCode) {
                     return await ProcessJson<T>(response.Content);
                 }
             }

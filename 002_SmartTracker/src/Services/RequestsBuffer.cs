@@ -496,10 +496,9 @@ namespace SmartTracker.Services
             try
             {
                 string serializedFilesFolder = GetSerializedFilesFolder();
-                // The name carries the UTC time to the second, so separate saves produce separate
-                // files. Two saves within the same second write to the same file, and the later
-                // one wins.
-                string filePath = Path.Combine(serializedFilesFolder, $"serializedBuffer_{DateTime.UtcNow:dd.MM.yyyy-HH.mm.ss}.json");
+                // Every save writes the same file, so a later save of the queue replaces the
+                // earlier one instead of being restored beside it.
+                string filePath = Path.Combine(serializedFilesFolder, "serializedBuffer.json");
 
                 if (!Directory.Exists(serializedFilesFolder))
                 {
@@ -512,13 +511,14 @@ namespace SmartTracker.Services
                 }
 
                 // The file is created first only to log its name; this call then writes the
-                // content over it. Write errors are swallowed, and the queue stays in memory
-                // either way.
+                // content over it. Write errors are logged, and the queue stays in memory either
+                // way.
                 File.WriteAllText(filePath, jsonString);
                 logService.Info("Buffer was serialized");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logService.Error("Buffer was not serialized", ex);
             }
         }
 
@@ -631,10 +631,10 @@ namespace SmartTracker.Services
             {
                 deqLocker = true;
 
-                // Drains the queue one item at a time until it is empty or the connection drops. A
-                // failed item is appended again by DequeueAsync, so the loop keeps going while
-                // connected and items keep failing.
-                while (instance.Count > 0 && App.Connection.IsConnected)
+                // Tries each queued item once, one at a time, while connected. A failed item is
+                // appended again by DequeueAsync and waits for the next drain, so a server that keeps
+                // rejecting it is not asked again at once.
+                for (var left = instance.Count; left > 0 && App.Connection.IsConnected; left--)
                 {
                     await DequeueAsync();
                 }

@@ -30,7 +30,8 @@ namespace SmartTracker.Util
     /// <summary>
     /// Awaiting this moves the continuation onto a task started by the given factory. When the
     /// token is already cancelled it completes at once, and GetResult throws
-    /// OperationCanceledException.
+    /// OperationCanceledException. The task itself is started without the token, so a cancel that
+    /// comes after IsCompleted still runs the continuation.
     /// </summary>
     public class OffThreadAwaitable : System.Runtime.CompilerServices.INotifyCompletion
     {
@@ -42,7 +43,7 @@ namespace SmartTracker.Util
             System.Threading.CancellationToken token)
         {
             this.perform = new Action<Action>(c => taskFactory.StartNew(c,
-                token,
+                System.Threading.CancellationToken.None,
                 options,
                 taskFactory.Scheduler ?? System.Threading.Tasks.TaskScheduler.Default));
             this.token = token;

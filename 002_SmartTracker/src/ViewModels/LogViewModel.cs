@@ -74,9 +74,9 @@ namespace SmartTracker.ViewModels
         {
             await base.AppearingAsync();
 
-            // A new subscription is made on each appearance and is never disposed, so repeated
-            // appearances add lines more than once.
-            logService
+            // The subscription is made on the first appearance and kept, so a line is added once
+            // however often the page appears.
+            subscription = subscription ?? logService
                 .WhenAnyValue(x => x.LastLogText)
                 .Subscribe((x) =>
                 {

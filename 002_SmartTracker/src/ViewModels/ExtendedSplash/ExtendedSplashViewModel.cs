@@ -82,10 +82,9 @@ namespace SmartTracker.ViewModels.ExtendedSplash
             MessagingCenter.Send<object>(App.NotificationService, CommonsSettings.MESSAGE_CENTER_APP_INITIALIZED);
             await Task.Delay(TimeSpan.FromSeconds(5));
 
-            // A null result means no connection, a token failure or any other error. The null is
-            // swapped for a default config, so CheckConfiguration never gets null from here and
-            // the saved-copy path in CheckSavedSettings is not reached from this call.
-            var config = (await ExecuteInternetBoundAsync(webApiProvider.ApiDeviceConfig.GetConfig()))?.Content ?? ConfigDeviceModel.CreateDefault();
+            // A null result means no connection, a token failure or any other error. CheckConfiguration
+            // then takes the saved copy through CheckSavedSettings, or the default when none is saved.
+            var config = (await ExecuteInternetBoundAsync(webApiProvider.ApiDeviceConfig.GetConfig()))?.Content;
 
             if (CommonsSettings.UITestModeEnabled)
             {
@@ -443,10 +442,10 @@ namespace SmartTracker.ViewModels.ExtendedSplash
         }
 
         /// <summary>
-        /// Returns true when no version is stored, when the part counts differ, or when any part is
-        /// larger. Examples: "4.1.0" after "4.0.9" gives true, "4.0.10" after "4.1.0" also gives
-        /// true, and "4.1" after "4.1.0" gives true. Parts that are not numbers throw from
-        /// int.Parse.
+        /// Returns true when no version is stored, when the part counts differ, or when the first
+        /// part that differs is larger. Examples: "4.1.0" after "4.0.9" gives true, "4.0.10" after
+        /// "4.1.0" gives false, and "4.1" after "4.1.0" gives true. Parts that are not numbers
+        /// throw from int.Parse.
         /// </summary>
         private bool IsAnUpdate(string version)
         {
@@ -470,9 +469,9 @@ namespace SmartTracker.ViewModels.ExtendedSplash
 
             for (int i = 0; i < currentVersionInt.Count(); i++)
             {
-                if (currentVersionInt[i] > lastVersionInt[i])
+                if (currentVersionInt[i] != lastVersionInt[i])
                 {
-                    return true;
+                    return currentVersionInt[i] > lastVersionInt[i];
                 }
             }
 

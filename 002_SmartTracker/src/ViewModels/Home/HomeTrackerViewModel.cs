@@ -110,10 +110,10 @@ namespace SmartTracker.ViewModels.Home
             try
             {
 
-            // Falls back to kilometres when no user configuration parameters are loaded.
+            // Falls back to kilometres and litres when no user configuration parameters are loaded.
             DistanceUnits = TranslateUnit.Instance.Translate(CommonsSettings.USER_CONFIGURATION_PARAMS?.Distance??global::Tracker.Common.Enums.Units.DistanceUnits.Kilometers);
             TimeUnits = TranslateUnit.Instance.Translate("Hours");
-            ConsumptionUnits = TranslateUnit.Instance.Translate(CommonsSettings.USER_CONFIGURATION_PARAMS.Consumption);
+            ConsumptionUnits = TranslateUnit.Instance.Translate(CommonsSettings.USER_CONFIGURATION_PARAMS?.Consumption ?? ConsupmtionUnits.Liters);
 
                 // Reuses the existing subscription if one is still active. It is only recreated
                 // after DissapearingAsync has disposed it and set it to null.
@@ -122,9 +122,10 @@ namespace SmartTracker.ViewModels.Home
                                                async () =>
                                                {
                                                    // Only the response Content is stored and cached. A
-                                                   // missing response gives null.
+                                                   // missing response gives null, which keeps the data shown.
                                                    return (await ExecuteInternetBoundAsync(webApihttpProvider.ApiUser.GetTrackerData()))?.Content;
                                                })
+                                              .Where(x => x != null)
                                               .ObserveOn(RxApp.MainThreadScheduler)
                                               .Subscribe((x) =>
                 {

@@ -179,8 +179,12 @@ namespace SmartTracker.ViewModels.Master
         {
             await this.reactiveNavigationService.PopToRootAsync(false);
             this.DismissMasterPage();
-            // Overwriting "LoginData" with default replaces the stored credentials.
+            // Overwriting "LoginData" with default replaces the stored credentials; the user's
+            // profile and the logged-in flag go with them.
             this.settingsService.SecureStoreSave<global::Tracker.Common.Models.LoginData>("LoginData", default);
+            this.settingsService.RemoveValueForGroup("UserConfiguration");
+            CommonsSettings.USER_CONFIGURATION_PARAMS = null;
+            CommonsSettings.IS_USER_LOGGED = false;
             Application.Current.MainPage = new LoginView();
         }
 

@@ -111,7 +111,6 @@ namespace SmartTracker.ViewModels.Messaging
             else
             {
                 message.Direction = 1;
-                this.fromServer = true;
             }
 
             lock (this.lockMessages)

@@ -618,11 +618,11 @@ namespace SmartTracker.ViewModels.Settings
         /// Guarda la configuración actual del GPS.
         /// </summary>
         /// <param name="name">El nombre si se guarda algún custom.</param>
-        private void SaveGPSConfiguration(string name = "0")
+        private async Task SaveGPSConfiguration(string name = "0")
         {
-            // The call is not awaited, so a failed save is never seen by
-            // ApplyAndSaveGpsConfiguration. The default key suffix is "0".
-            this.persistanceService.SaveAsync("GpsCustomParams-" + name, CommonsSettings.GPS_CONFIGURATION_PARAMS);
+            // The save is awaited, so a failed save reaches ApplyAndSaveGpsConfiguration as an
+            // error. The default key suffix is "0".
+            await this.persistanceService.SaveAsync("GpsCustomParams-" + name, CommonsSettings.GPS_CONFIGURATION_PARAMS);
             this.logService.Info($"Configuration gps saved.");
         }
 
@@ -733,7 +733,7 @@ namespace SmartTracker.ViewModels.Settings
                 }
                 // This order matters: the new values are stored before the location service
                 // restarts, so it starts with them.
-                SaveGPSConfiguration();
+                await SaveGPSConfiguration();
                 await this.smartLocationService.InitLocationAsync();
 
                 return ResultSettingsSent.Success;

@@ -220,9 +220,9 @@ namespace SmartTracker.ViewModels.Tracker
 
         protected virtual void Dispose(bool disposing)
         {
-            // Runs once whether called from Dispose or the finalizer, and both paths release
-            // keep-screen-on and clear the map-view flag.
-            if (!disposedValue)
+            // Runs once, from Dispose only: keep-screen-on and the map-view flag are shared with
+            // the status screen that is open now, so the finalizer of an old instance leaves them.
+            if (!disposedValue && disposing)
             {
                 screenService.DontKeepScreenOn();
                 disposedValue = true;
@@ -336,10 +336,13 @@ namespace SmartTracker.ViewModels.Tracker
 
             IsConnected = networkConnectionChecker.Check();
 
-            // Address keeps its previous value while offline.
+            // Address keeps its previous value while offline, and a lookup that ends after a newer
+            // fix arrived is dropped.
             if (IsConnected)
             {
-                Address = await geocoderService.GetAddressesForPosition(new Position(location.Latitude, location.Longitude));
+                var address = await geocoderService.GetAddressesForPosition(new Position(location.Latitude, location.Longitude));
+                if (GpsData == location)
+                    Address = address;
             }
         }
 

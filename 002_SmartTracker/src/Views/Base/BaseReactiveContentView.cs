@@ -33,8 +33,8 @@ namespace SmartTracker.Views.Base
                 CreateBindings();
             }
 
-            // AppearingAsync runs on every parent change, including when the view is detached.
-            if (ViewModel != null)
+            // AppearingAsync runs on every parent change that attaches the view, not on detach.
+            if (ViewModel != null && Parent != null)
             {
                 await ViewModel.AppearingAsync();
             }

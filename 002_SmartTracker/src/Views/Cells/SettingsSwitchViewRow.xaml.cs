@@ -19,9 +19,10 @@ namespace SmartTracker.Views.Cells
         public SettingsSwitchViewRow()
         {
             // Must run first, because it creates LblTitleText and MainSwitch, which the change
-            // callbacks write to.
+            // callbacks write to. Only the inner grid binds to this row, so the row itself keeps
+            // the page's binding context for its own Text and SwitchIsTrue.
             InitializeComponent();
-            BindingContext = this;
+            MainStack.BindingContext = this;
         }
 
         public string Text

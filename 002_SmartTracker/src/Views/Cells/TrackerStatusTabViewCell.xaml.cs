@@ -24,12 +24,12 @@ namespace SmartTracker.Views.Cells
         {
             base.OnBindingContextChanged();
 
-            if (BindingContext != null)
+            // An item without events leaves the row empty.
+            if ((BindingContext as TrackerEventData)?.Events?.Count > 0)
             {
                 var item = this.BindingContext as TrackerEventData;
 
-                // Only the first event of the item is shown; the row assumes Events holds at least
-                // one entry.
+                // Only the first event of the item is shown.
                 EventData data = item?.Events?.ToList()[0];
 
                 // Date and time follow the UI culture, so the text differs per device language.

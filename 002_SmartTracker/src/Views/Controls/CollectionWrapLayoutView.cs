@@ -40,7 +40,7 @@ namespace SmartTracker.Views.Controls
         }
 
         public static readonly BindableProperty FillColorProperty =
-            BindableProperty.Create("ItemFillColor", typeof(Color), typeof(VehicleStateControl), Color.Default, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(FillColor), typeof(Color), typeof(CollectionWrapLayoutView), Color.Default, BindingMode.TwoWay);
 
         public Color FillColor
         {

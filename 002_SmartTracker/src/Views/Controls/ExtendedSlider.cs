@@ -39,6 +39,8 @@ namespace SmartTracker.Views.Controls
 
         public ExtendedSlider(double min, double max, double curr) :
             base(min, max, curr)
-        { }
+        {
+            ValueChanged += OnSliderValueChanged;
+        }
     }
 }

@@ -153,7 +153,7 @@ namespace SmartTracker.Views.Controls
                 MainStack.Children.Clear();
                 var i = 0;
 
-                foreach (var value in Tags)
+                foreach (var value in Tags ?? new List<string>())
                 {
                     MainStack.Children.Add(GetLabel(value, i));
                     i++;

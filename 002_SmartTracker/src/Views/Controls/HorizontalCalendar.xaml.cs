@@ -28,6 +28,7 @@ namespace SmartTracker.Views.Controls
         readonly string monthDayPattern;
         readonly string shortDatePattern;
 
+        // A label update that comes while another animation runs waits for it to end.
         bool isExecutingAnimation;
 
         public HorizontalCalendar()
@@ -215,7 +216,7 @@ namespace SmartTracker.Views.Controls
 
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (isExecutingAnimation) return;
+                while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
                 await SetLabelsWithAnimationToLeft(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), st.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
@@ -225,11 +226,11 @@ namespace SmartTracker.Views.Controls
 
         void SetLabelsByMonthWithAnimationToLeft()
         {
-            if (isExecutingAnimation) return;
-            isExecutingAnimation = true;
-
             Device.BeginInvokeOnMainThread(async () =>
             {
+                while (isExecutingAnimation) await Task.Delay(50);
+                isExecutingAnimation = true;
+
                 var timeToLeft = DateToShow.AddMonths(-1).ToString("MMM", Culture).ToUpper();
                 var mainText = DateToShow.ToString("Y", Culture).ToUpper();
                 var timetoRight = DateToShow.AddMonths(1).ToString("MMM", Culture).ToUpper();
@@ -241,11 +242,11 @@ namespace SmartTracker.Views.Controls
 
         void SetLabelsByYearWithAnimationToLeft()
         {
-            if (isExecutingAnimation) return;
-            isExecutingAnimation = true;
-
             Device.BeginInvokeOnMainThread(async () =>
             {
+                while (isExecutingAnimation) await Task.Delay(50);
+                isExecutingAnimation = true;
+
                 var timeToLeft = DateToShow.AddYears(-1).ToString("yyyy", Culture).ToUpper();
                 var mainText = DateToShow.ToString("yyyy", Culture);
                 var timetoRight = DateToShow.AddYears(1).ToString("yyyy", Culture).ToUpper();
@@ -273,7 +274,7 @@ namespace SmartTracker.Views.Controls
 
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (isExecutingAnimation) return;
+                while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
                 await SetLabelsWithAnimationToRight(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), st.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
@@ -285,7 +286,7 @@ namespace SmartTracker.Views.Controls
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (isExecutingAnimation) return;
+                while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
                 var timeToLeft = DateToShow.AddMonths(-1).ToString("MMM", Culture).ToUpper();
@@ -301,7 +302,7 @@ namespace SmartTracker.Views.Controls
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (isExecutingAnimation) return;
+                while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
 
@@ -334,7 +335,7 @@ namespace SmartTracker.Views.Controls
 
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (isExecutingAnimation) return;
+                while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
                 await SetLabelsWithAnimationFadeTo(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), st.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
@@ -346,7 +347,7 @@ namespace SmartTracker.Views.Controls
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (isExecutingAnimation) return;
+                while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
                 var timeToLeft = DateToShow.AddMonths(-1).ToString("MMM", Culture).ToUpper();
@@ -362,7 +363,7 @@ namespace SmartTracker.Views.Controls
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (isExecutingAnimation) return;
+                while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
 
@@ -413,7 +414,7 @@ namespace SmartTracker.Views.Controls
             await Task.WhenAll(new List<Task>
             {
                 LblMain.FadeTo(0, 100),
-                LblMain.TranslateTo(LblMain.X - LblMain.Width, 0, 100)
+                LblMain.TranslateTo(-LblMain.Width, 0, 100)
             });
 
             LblMain.Text = mainText;
@@ -440,7 +441,7 @@ namespace SmartTracker.Views.Controls
             await Task.WhenAll(new List<Task>
             {
                 LblMain.FadeTo(0, 100),
-                LblMain.TranslateTo(LblMain.X + LblMain.Width, 0, 100)
+                LblMain.TranslateTo(LblMain.Width, 0, 100)
             });
 
             LblMain.Text = mainText;

@@ -66,7 +66,9 @@ namespace SmartTracker.Views.Controls
         static void PointsPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var instance = bindable as SegmentTripControl;
-            // Every change to Points builds a new stack of event rows.
+            // Every change to Points builds a new stack of event rows in place of the last one.
+            if (instance.stackPointEvents != null)
+                instance.MainGrid.Children.Remove(instance.stackPointEvents);
             instance.stackPointEvents = new StackLayout();
             instance.stackPointEvents.Orientation = StackOrientation.Vertical;
 
@@ -86,12 +88,17 @@ namespace SmartTracker.Views.Controls
             // across columns 0 to 2 of row 1.
             instance.MainGrid.Children.Add(instance.stackPointEvents, 0, 3, 1, 2);
 
-            // With fewer than two events, rows 0 and 2 are collapsed to zero height. Nothing here
-            // sets them back.
+            // With fewer than two events, rows 0 and 2 are collapsed to zero height; more events
+            // give them back their 28.
             if (instance.Points.Count() < 2)
             {
                 instance.MainGrid.RowDefinitions[0].Height = 0;
                 instance.MainGrid.RowDefinitions[2].Height = 0;
+            }
+            else
+            {
+                instance.MainGrid.RowDefinitions[0].Height = 28;
+                instance.MainGrid.RowDefinitions[2].Height = 28;
             }
 
             // Deferred to the main thread so the z-order changes run after the new children are in

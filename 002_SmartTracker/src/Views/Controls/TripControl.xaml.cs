@@ -58,15 +58,17 @@ namespace SmartTracker.Views.Controls
         {
             var control = bindable as TripControl;
             var uiControl = control.GridTripControl;
-            // Each change of TapCommand adds another recognizer and never removes the earlier one,
-            // so setting it twice fires both commands on one tap.
+            // Each change of TapCommand replaces the earlier recognizer, so one tap runs only the
+            // command set last.
             var tgr = new TapGestureRecognizer { Command = (ICommand)newValue };
+            uiControl.GestureRecognizers.Clear();
             uiControl.GestureRecognizers.Add(tgr);
 
             // On Android the map image gets the same recognizer, so a tap on it also runs the
             // command.
             if (Device.RuntimePlatform == Device.Android)
             {
+                control.ImgMap.GestureRecognizers.Clear();
                 control.ImgMap.GestureRecognizers.Add(tgr);
             }
 

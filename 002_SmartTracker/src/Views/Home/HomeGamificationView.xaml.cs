@@ -103,9 +103,9 @@ namespace SmartTracker.Views.Home
             {
                 transitionalYAnimationPosition = 20;
 
-                // Only the matching arrow is made visible and neither is hidden again, so after
-                // the trend changes sign both arrows can be showing.
+                // Only the matching arrow is shown.
                 trendUpImage.IsVisible = true;
+                trendDownImage.IsVisible = false;
 
                 SetAnimations(trendUpImage, trendLabel, LblName, imageSrc, transitionalYAnimationPosition);
             }
@@ -114,6 +114,7 @@ namespace SmartTracker.Views.Home
                 transitionalYAnimationPosition = -20;
 
                 trendDownImage.IsVisible = true;
+                trendUpImage.IsVisible = false;
 
                 SetAnimations(trendDownImage, trendLabel, LblName, imageSrc, transitionalYAnimationPosition);
             }

@@ -6,6 +6,7 @@ using System.Reactive.Disposables;
 using Xamarin.Forms.Xaml;
 using SmartTracker.Views.Base;
 using System;
+using System.Threading.Tasks;
 
 namespace SmartTracker.Views.Login
 {
@@ -28,9 +29,11 @@ namespace SmartTracker.Views.Login
         protected override CompositeDisposable CreateBindings(CompositeDisposable registerDisposable)
         {
             // Tapping the password hint label runs the same login command as the button, so both
-            // entry points share its can-execute state.
+            // entry points share its can-execute state. The recognizer of an earlier activation is
+            // replaced, so one tap runs the command once.
             var tapGestureRecognizer = new TapGestureRecognizer();
             tapGestureRecognizer.Command = this.ViewModel.DoLoginAsyncCommand;
+            this.LblPasswordTouchHere.GestureRecognizers.Clear();
             this.LblPasswordTouchHere.GestureRecognizers.Add(tapGestureRecognizer);
 
             registerDisposable.Add(this.OneWayBind(this.ViewModel, vm => vm.DoLoginAsyncCommand, v => v.BtnDoLoginWithText.Command));
@@ -65,19 +68,19 @@ namespace SmartTracker.Views.Login
                     // reverse transition takes 1000 ms.
                     if (value)
                     {
-                        // After each fade finishes, opacity is set again to the target value so
-                        // the icon ends fully shown or hidden.
-                        this.ImageUserValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => this.ImageUserValidated.Opacity = 1);
-                        this.ImagePassValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => this.ImagePassValidated.Opacity = 1);
-                        this.ImageUserNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => this.ImageUserNotValidated.Opacity = 0);
-                        this.ImagePassNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => this.ImagePassNotValidated.Opacity = 0);
+                        // After each fade finishes, opacity is set again to the target value, on
+                        // the main thread, so the icon ends fully shown or hidden.
+                        this.ImageUserValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => this.ImageUserValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
+                        this.ImagePassValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => this.ImagePassValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
+                        this.ImageUserNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => this.ImageUserNotValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
+                        this.ImagePassNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => this.ImagePassNotValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
                     }
                     else
                     {
-                        this.ImageUserValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => this.ImageUserValidated.Opacity = 0);
-                        this.ImagePassValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => this.ImagePassValidated.Opacity = 0);
-                        this.ImageUserNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => this.ImageUserNotValidated.Opacity = 1);
-                        this.ImagePassNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => this.ImagePassNotValidated.Opacity = 1);
+                        this.ImageUserValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => this.ImageUserValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
+                        this.ImagePassValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => this.ImagePassValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
+                        this.ImageUserNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => this.ImageUserNotValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
+                        this.ImagePassNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => this.ImagePassNotValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
                     }
                     // The button's success state follows validation directly, whichever branch
                     // ran.

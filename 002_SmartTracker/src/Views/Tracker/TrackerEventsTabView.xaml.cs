@@ -16,9 +16,13 @@ namespace SmartTracker.Views.Tracker
         public TrackerEventsTabView()
         {
             InitializeComponent();
+        }
 
-            // Subscribed once in the constructor but removed on every disappearing, so after the
-            // page has been left once, event rows keep their selection highlight.
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Subscribed on every appearing and removed on every disappearing, so tapped rows
+            // lose their selection highlight each time the page is shown.
             LstEvents.ItemSelected += LstEvents_ItemSelected;
         }
 

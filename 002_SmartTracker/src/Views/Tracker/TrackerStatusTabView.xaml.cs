@@ -188,7 +188,7 @@ namespace SmartTracker.Views.Tracker
         {
             // This keeps repeated OnAppearing calls from adding the configured buttons twice. It
             // relies on the stack holding only these buttons.
-            if (CommonsSettings.TrackerStatusButtons.Count == StackButtons.Children.Count)
+            if (StackButtons.Children.Count > 0)
                 return;
 
             // Actions
@@ -251,17 +251,17 @@ namespace SmartTracker.Views.Tracker
                 MapWithPin.GpsData = gpsData;
 
                 // Speed shows as zero whenever activity recognition is on but no activity is known
-                // yet, even if the fix reports movement. Zero or negative speeds also show as
-                // zero.
-                if ((CommonsSettings.APP_CONFIGURATION_PARAMS.ShowActivityRecognition && ViewModel.ActivityStatus == ActivityStatus.Unknown) || gpsData.Speed <= 0)
+                // yet (none before the view model is set), even if the fix reports movement. Zero
+                // or negative speeds also show as zero.
+                if ((CommonsSettings.APP_CONFIGURATION_PARAMS.ShowActivityRecognition && (ViewModel?.ActivityStatus ?? ActivityStatus.Unknown) == ActivityStatus.Unknown) || gpsData.Speed <= 0)
                 {
                     LblSpeed.Text = "0";
                 }
                 else if (CommonsSettings.USER_CONFIGURATION_PARAMS != null && CommonsSettings.USER_CONFIGURATION_PARAMS.Distance == DistanceUnits.mph)
                 {
-                    // Only the mph branch converts: the speed is divided by 3.6 and truncated to
-                    // an int, so 72 gives 20. The other branches show the raw value.
-                    LblSpeed.Text = ((int)(gpsData.Speed / 3.6)).ToString();
+                    // Only the mph branch converts: the km/h are divided by 1.609344 and truncated
+                    // to an int, so 72 gives 44. The other branches show the raw value.
+                    LblSpeed.Text = ((int)(gpsData.Speed / 1.609344)).ToString();
                 }
                 else
                 {

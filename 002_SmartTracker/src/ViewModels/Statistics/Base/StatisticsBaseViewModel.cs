@@ -57,7 +57,7 @@ namespace SmartTracker.ViewModels.Statistics.Base
 
         private StatisticsData statisticsData;
 
-        public StatisticsBaseViewModel() : base(CustomDependencyService.Instance)
+        public StatisticsBaseViewModel() : this(CustomDependencyService.Instance)
         {
         }
 
@@ -194,12 +194,15 @@ namespace SmartTracker.ViewModels.Statistics.Base
         }
 
         /// <summary>
-        /// Each appearance resets the view to the monthly period. Filter is kept, so the last
-        /// chosen month, week or year number is reloaded.
+        /// Each appearance resets the view to the monthly period. A chosen month is kept and
+        /// reloaded; a week or year number gives way to the current month, which the calendar
+        /// shows when its period changes.
         /// </summary>
         public override async Task AppearingAsync()
         {
             await base.AppearingAsync();
+            if (this.DateShownKind != DateBy.Monthly)
+                this.Filter = DateTime.Now.Month;
             this.SelectedTag = 1;
             this.DateShownKind = DateBy.Monthly;
             await this.LoadDataToSetPlotModel();
@@ -278,7 +281,7 @@ namespace SmartTracker.ViewModels.Statistics.Base
             }
 
             // The last word is localized using the period enum's name as the key.
-            statisticsData.ResumeText = $"{differenceUpDownText} {differenceValue} {Localization.GetText("FromLast")} {Localization.GetText(this.DateShownKind.ToString())}";
+            statisticsData.ResumeText = $"{differenceUpDownText} {Math.Round(differenceValue, 2)} {Localization.GetText("FromLast")} {Localization.GetText(this.DateShownKind.ToString())}";
             this.StatisticsData = statisticsData;
             this.IsBusy = false;
             // The plot is built from the property just set, after the busy flag is cleared.

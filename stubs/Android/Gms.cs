@@ -127,6 +127,13 @@ namespace Android.Gms.Maps
 
         public void Clear() => shapes.Clear();
 
+        /// <summary>A finger panning the map: the camera looks at the target, and the map says so.</summary>
+        public void Pan(LatLng target)
+        {
+            CameraPosition.Target = target;
+            CameraChange?.Invoke(this, new CameraChangeEventArgs(CameraPosition));
+        }
+
         public void SetInfoWindowAdapter(IInfoWindowAdapter adapter) => InfoWindowAdapter = adapter;
 
         public Marker AddMarker(MarkerOptions options) => Add(new Marker(this, options.Position, options.Icon));

@@ -146,12 +146,30 @@ namespace Gcm.Client
 
 namespace ByteSmith.WindowsAzure.Messaging
 {
-    /// <summary>The hub is out of reach of this device: calls succeed and change nothing.</summary>
+    /// <summary>The hub is out of reach of this device: it keeps the registration ids made on it, in memory.</summary>
     public class NotificationHub
     {
+        static readonly HashSet<string> registrations = new HashSet<string>();
+
         public NotificationHub(string notificationHubPath, string connectionString) { }
 
-        public Task UnregisterAllAsync(string registrationId) => Task.CompletedTask;
+        /// <summary>The registration ids the hub would push to.</summary>
+        public static IReadOnlyCollection<string> Registrations
+        {
+            get { lock (registrations) return registrations.ToList(); }
+        }
+
+        public Task UnregisterAllAsync(string registrationId)
+        {
+            lock (registrations) registrations.Remove(registrationId);
+            return Task.CompletedTask;
+        }
+
+        public Task RegisterNativeAsync(string registrationId)
+        {
+            lock (registrations) registrations.Add(registrationId);
+            return Task.CompletedTask;
+        }
     }
 }
 

@@ -36,6 +36,16 @@ namespace SmartTracker.Tests
         }
 
         [Fact]
+        public void ARegisteredDeviceIsOnTheHubForItsPushes()
+        {
+            var id = "registration-" + Guid.NewGuid().ToString("N");
+
+            Push(new Intent(Gcm.Client.Constants.INTENT_FROM_GCM_REGISTRATION_CALLBACK).PutExtra(Gcm.Client.Constants.EXTRA_REGISTRATION_ID, id));
+
+            Assert.True(Eventually(() => ByteSmith.WindowsAzure.Messaging.NotificationHub.Registrations.Contains(id)));
+        }
+
+        [Fact]
         public void APushCommandForThePositionSendsTheCurrentPosition()
         {
             LogIn();

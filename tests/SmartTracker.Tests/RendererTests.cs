@@ -44,7 +44,10 @@ namespace SmartTracker.Tests
                 {
                     var message = (Message)cell.BindingContext;
                     var row = Platform.GetCellView(cell);
-                    Assert.Equal(message.Value, row.FindViewById<TextView>(SmartTracker.Droid.Resource.Id.message).Text);
+                    var text = row.FindViewById<TextView>(SmartTracker.Droid.Resource.Id.message);
+                    Assert.Equal(message.Value, text.Text);
+                    // The cell's font size is in scaled pixels, so it grows with the screen's density.
+                    Assert.Equal((float)cell.MessaggeFontSize * text.Resources.DisplayMetrics.Density, text.TextSize);
                     var bubble = (PorterDuffColorFilter)row.FindViewById<LinearLayout>(SmartTracker.Droid.Resource.Id.rowParent).Background.ColorFilter;
                     var side = message.Direction == 1 ? cell.BubbleClientSideColor : cell.BubbleServerSideColor;
                     Assert.Equal(side.ToAndroid().ToArgb(), bubble.Color.ToArgb());
@@ -69,6 +72,10 @@ namespace SmartTracker.Tests
                 var marker = native.Map.Shapes.OfType<Marker>().Single();
                 Assert.Equal((40.5, -3.25), (marker.Position.Latitude, marker.Position.Longitude));
                 Assert.Single(native.Map.Shapes.OfType<Circle>());
+                // The user pans away: the accuracy circle stays on the vehicle.
+                native.Map.Pan(new LatLng(41, -3));
+                var circle = native.Map.Shapes.OfType<Circle>().Single();
+                Assert.Equal((40.5, -3.25), (circle.Center.Latitude, circle.Center.Longitude));
                 return 0;
             });
             Device.Tap("trackerItem");
@@ -111,6 +118,9 @@ namespace SmartTracker.Tests
             OnPage(new View[] { box, entry }, () =>
             {
                 var entryRenderer = (ExtendedEntryRenderer)Platform.GetRenderer(entry);
+                Assert.Null(entryRenderer.Control.Background);
+                // Typing keeps the border of an entry that has one.
+                entry.Text = "typed";
                 Assert.Null(entryRenderer.Control.Background);
                 entry.HasBorder = false;
                 Assert.Equal(0, ((ColorDrawable)entryRenderer.Control.Background).Color.A);

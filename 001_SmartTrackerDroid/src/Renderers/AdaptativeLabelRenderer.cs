@@ -82,7 +82,7 @@ namespace SmartTracker.Droid.Renderers
                         x = -textBounds.Left;
                         break;
                     case TextAlignment.Center:
-                        x = Width / 2 - textBounds.CenterX() - textBounds.Left;
+                        x = Width / 2 - textBounds.CenterX();
                         break;
                     case TextAlignment.End:
                         x = Width - textBounds.Width() - textBounds.Left;

@@ -34,6 +34,7 @@ namespace SmartTracker.Droid.Renderers
             if (e.PropertyName == "CircleFillColor")
             {
                 FillBackGroundColor((CircleView)sender);
+                Invalidate();
             }
         }
 
@@ -58,7 +59,8 @@ namespace SmartTracker.Droid.Renderers
                 SetLayerType(Android.Views.LayerType.Software, null);
             }
 
-            // A new Paint replaces the old one on each colour change. The next OnDraw picks it up.
+            // A new Paint replaces the old one on each colour change. The next OnDraw, which a
+            // change asks for, picks it up.
             paintBg = new Paint() { Color = circle.CircleFillColor.ToAndroid(), AntiAlias = true };
             paintBg.SetStyle(Paint.Style.Fill);
         }

@@ -35,8 +35,8 @@ namespace SmartTracker.Droid.Renderers
         {
             base.OnElementPropertyChanged(sender, e);
 
-            // Any property change clears the background, whatever HasBorder is set to.
-            if (Control != null)
+            // Any property change clears the background again when the entry has no border.
+            if (Control != null && Element is ExtendedEntry extendedEntry && !extendedEntry.HasBorder)
                 Control.SetBackgroundColor(Android.Graphics.Color.Transparent);
         }
     }

@@ -149,6 +149,10 @@ namespace SmartTracker.Droid.Renderers
 
         private void NativeMap_CameraChange(object sender, GoogleMap.CameraChangeEventArgs e)
         {
+            // Before the first fix there is no vehicle to draw the circle around.
+            if (mapWithPin.GpsData == null)
+                return;
+
             var uiColor = droidColor;
             // Math.Round(63.75) is 64, which is about 25% opacity of the navigation bar colour.
             uiColor.A = (byte)Math.Round(63.75);
@@ -158,7 +162,8 @@ namespace SmartTracker.Droid.Renderers
             // The radius is the larger of half the accuracy and that floor. Accuracy 30 with a 4
             // km edge gives 200 m.
             var radius = (mapWithPin.GpsData.Accuracy / 2) < distance ? distance : (mapWithPin.GpsData.Accuracy / 2);
-            var circle = new CircleOptions().InvokeCenter(e.Position.Target).InvokeRadius(radius).InvokeFillColor(uiColor);
+            // The circle stays on the vehicle, wherever the camera looks.
+            var circle = new CircleOptions().InvokeCenter(new LatLng(mapWithPin.GpsData.Latitude, mapWithPin.GpsData.Longitude)).InvokeRadius(radius).InvokeFillColor(uiColor);
 
             circle.InvokeStrokeColor(droidColor.ToArgb());
 

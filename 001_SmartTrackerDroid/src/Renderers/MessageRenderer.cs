@@ -48,10 +48,10 @@ namespace SmartTracker.Droid.Renderers
                 message.SetTextColor(messageCell.MessaggeTextColor.ToAndroid());
                 date.SetTextColor(messageCell.DateTextColor.ToAndroid());
 
-                // Sizes are in raw pixels, so the cell's font sizes are not scaled by screen
-                // density.
-                message.SetTextSize(Android.Util.ComplexUnitType.Px, (float)messageCell.MessaggeFontSize);
-                date.SetTextSize(Android.Util.ComplexUnitType.Px, (float)messageCell.DateFontSize);
+                // The cell's font sizes are scaled pixels, as Forms sizes are, so they follow the
+                // screen density.
+                message.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)messageCell.MessaggeFontSize);
+                date.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)messageCell.DateFontSize);
 
                 Android.Views.View _chatRow = (Android.Views.View)itemView.FindViewById<LinearLayout>(Resource.Id.rowParent);
                 // The rowParent in both layouts must have a background drawable, or the calls

@@ -34,10 +34,11 @@ namespace SmartTracker.Droid.Renderers
         {
             base.OnElementPropertyChanged(sender, e);
 
-            // The first BackgroundColor change only marks the view initialised without building
-            // it. Later colour or CornerRadius changes rebuild it.
+            // The first property change, BackgroundColor included, builds the background and marks
+            // the view initialised. Later colour or CornerRadius changes rebuild it.
             if (e.PropertyName == RoundedBoxView.BackgroundColorProperty.PropertyName && !this.isInitialized)
             {
+                this.InitializeFrom(this.formControl);
                 this.isInitialized = true;
             }
             else if (e.PropertyName == RoundedBoxView.BackgroundColorProperty.PropertyName && this.isInitialized)

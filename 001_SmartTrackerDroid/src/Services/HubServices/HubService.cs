@@ -74,10 +74,10 @@ namespace SmartTracker.Droid.Services.HubServices
             notificationHub = new NotificationHub("smarttracker", "Endpoint=sb://example-ns.servicebus.windows.net/;SharedAccessKeyName=DefaultListenSharedAccessSignature;SharedAccessKey=YOUR_SHARED_ACCESS_KEY");
             try
             {
-                // Any hub registrations still tied to this registration id are removed, and
-                // failures are ignored. After this call the id has no hub registrations, because
-                // none are added here.
+                // Any hub registrations still tied to this registration id are replaced by a new
+                // one, and failures are ignored.
                 await notificationHub.UnregisterAllAsync(this.RegistrationId);
+                await notificationHub.RegisterNativeAsync(this.RegistrationId);
             }
             catch (System.Exception)
             {

@@ -104,7 +104,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
 
         /// <summary>
         /// Starts and binds the background service, then waits for it before subscribing to its
-        /// state. Any exception is logged and reported as false.
+        /// state. A service that is not bound by then, or any exception, is reported as false.
         /// </summary>
         public async Task<bool> InitLocationAsync()
         {
@@ -119,8 +119,9 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                 var service = MainActivity.mainActivityContext.StartService(locationServiceIntent);
 
                 logService.Info("Calling service binding");
-                // Binding is asynchronous, so LocationService is usually still null here and the
-                // configuration below may be skipped.
+                // Binding is asynchronous, so LocationService is usually still null here; the
+                // configuration is then given to the service once EnableReactiveActivityDetection
+                // has it.
                 _ = Application.Context.BindService(locationServiceIntent, locationServiceConnection, Bind.AutoCreate);
 
                 if (this.LocationService != null)
@@ -134,7 +135,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                     App.SendEventAsync(EventIdEnums.ReactiveActivityDetectionInited);
                 });
 
-                return true;
+                return this.IsInitialized;
             }
             catch (Exception e)
             {
@@ -235,6 +236,8 @@ namespace SmartTracker.Droid.Services.SmartLocationService
             {
                 if (this.LocationService != null)
                 {
+                    this.LocationService.LocationConfiguration = CommonsSettings.APP_CONFIGURATION_PARAMS.LocationConfiguration;
+
                     // The ?? keeps an existing subscription, so calling this again does not add
                     // duplicate subscribers.
                     this.subscriptionActivity = this.subscriptionActivity ?? this.LocationService.WhenAnyValue(x => x.ActivityStatus)

@@ -205,6 +205,8 @@ namespace Tracker.Common.Tests
             await Assert.ThrowsAsync<LoginException>(() => provider.GetAlertDetail(new LoginData { User = "ann", Password = "wrong" }, "5"));
             Assert.Equal("GET /alerts/5", server.LastRequest);
             await Assert.ThrowsAsync<LoginException>(() => provider.GetAlertDetail(null, "5"));
+            await Assert.ThrowsAsync<LoginException>(() => provider.GetUserConfiguration(new LoginData { User = "ann", Password = "wrong" }));
+            Assert.Equal("GET /config", server.LastRequest);
         }
 
         [Fact]

@@ -114,11 +114,15 @@ namespace Tracker.Common.Providers
                     return null;
                 }
 
+                if (loginData == null)
+                    throw new LoginException();
+
                 // AbsoluteUri built from a host alone ends in '/', so the method name is appended
                 // straight after it.
                 string url = uriUser.AbsoluteUri + method;
 
-                var response = await GetHttpClient(loginData).GetAsync(url, HttpCompletionOption.ResponseContentRead);
+                using var httpClient = GetHttpClient(loginData);
+                using var response = await httpClient.GetAsync(url, HttpCompletionOption.ResponseContentRead);
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
@@ -129,8 +133,16 @@ namespace Tracker.Common.Providers
                     // caught below, logged, and also returns null.
                     return JsonConvert.DeserializeObject<T>(responseBody);
                 }
+                else if (response.StatusCode == HttpStatusCode.Forbidden)
+                {
+                    throw new LoginException("Forbidden status.");
+                }
             }
             catch (HttpRequestException)
+            {
+                throw;
+            }
+            catch (LoginException)
             {
                 throw;
             }
@@ -158,8 +170,8 @@ namespace Tracker.Common.Providers
                 // with id "42" becomes ".../devices/42".
                 string url = uriViewer.AbsoluteUri + method + "/" + id;
 
-                var httpClient = GetHttpClient(loginData);
-                var response = await httpClient.GetAsync(url, HttpCompletionOption.ResponseContentRead);
+                using var httpClient = GetHttpClient(loginData);
+                using var response = await httpClient.GetAsync(url, HttpCompletionOption.ResponseContentRead);
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
@@ -202,8 +214,8 @@ namespace Tracker.Common.Providers
                 stUrl.Append(SortParam(sortAsc));
                 stUrl.Append(AddOptionalParams(searchText, status));
 
-                var httpClient = GetHttpClient(loginData);
-                var response = await httpClient.GetAsync(stUrl.ToString(), HttpCompletionOption.ResponseContentRead);
+                using var httpClient = GetHttpClient(loginData);
+                using var response = await httpClient.GetAsync(stUrl.ToString(), HttpCompletionOption.ResponseContentRead);
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
@@ -247,9 +259,9 @@ namespace Tracker.Common.Providers
                 // so the call returns null.
                 var stJsonData = "deviceId=" + deviceId + "&commandType=" + commandTypeId.ToString();
 
-                var httpClient = GetHttpClient(loginData);
+                using var httpClient = GetHttpClient(loginData);
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("text/plain"));
-                var response = await httpClient.PostAsync(stUrl.ToString(), new StringContent(stJsonData));
+                using var response = await httpClient.PostAsync(stUrl.ToString(), new StringContent(stJsonData));
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
@@ -291,9 +303,9 @@ namespace Tracker.Common.Providers
                 string sValue = value ? "1" : "0";
                 var stJsonData = "deviceId=" + deviceId + "&commandType=" + commandTypeId.ToString() + "&commandValue=" + sValue;
 
-                var httpClient = GetHttpClient(loginData);
+                using var httpClient = GetHttpClient(loginData);
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("text/plain"));
-                var response = await httpClient.PostAsync(stUrl.ToString(), new StringContent(stJsonData));
+                using var response = await httpClient.PostAsync(stUrl.ToString(), new StringContent(stJsonData));
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
@@ -362,13 +374,14 @@ namespace Tracker.Common.Providers
 
         private HttpClient GetHttpClient(LoginData loginData)
         {
-            // A new client is created on every request, so headers added by one call never leak
-            // into another. The text/plain Accept header in the message methods relies on this.
+            // A new client is created on every request, and disposed by it, so headers added by
+            // one call never leak into another. The text/plain Accept header in the message
+            // methods relies on this.
             var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("App-Key", AppInfo.API_KEY);
             // Basic credentials are "User:Password" encoded as UTF-8 bytes, then Base64; for
             // example user "a" with password "b" gives "YTpi". A null loginData throws a
-            // NullReferenceException here, so the callers that check it first raise LoginException
+            // NullReferenceException here, so the callers check it first and raise LoginException
             // instead.
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(encoding.GetBytes(loginData.User + ":" + loginData.Password)));
 

@@ -16,6 +16,7 @@ namespace Tracker.Common.Views.Base
     {
         protected ILocalizationService localizationService;
         protected ILogService logService;
+        IDisposable activation;
         public BaseContentView()
         {
             Style = (Style)Application.Current.Resources["BaseViewStyle"];
@@ -37,9 +38,10 @@ namespace Tracker.Common.Views.Base
                 // CreateBindings dereferences it.
                 if (ViewModel != null)
                 {
-                    // Each binding-context change with a view-model registers another activation
-                    // handler.
-                    this.WhenActivated((registerDisposable) =>
+                    // Each binding-context change with a view-model replaces the activation handler
+                    // of the one before, with its bindings.
+                    activation?.Dispose();
+                    activation = this.WhenActivated((registerDisposable) =>
                     {
                         CreateBindings(registerDisposable);
                     });

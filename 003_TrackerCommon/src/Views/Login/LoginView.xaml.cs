@@ -2,6 +2,7 @@ using ReactiveUI;
 using System.Reactive.Disposables;
 using Tracker.Common.ViewModels.Login;
 using System;
+using System.Threading.Tasks;
 using System.Reactive.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -37,11 +38,13 @@ namespace Tracker.Common.Views.Login
             // bindings added.
             registerDisposable = base.CreateBindings(registerDisposable);
 
-            // Tapping the "touch here" label runs the same login command as the button.
+            // Tapping the "touch here" label runs the same login command as the button; the
+            // recognizer of an earlier activation is replaced.
             var _tapGestureRecognizer = new TapGestureRecognizer()
             {
                 Command = ViewModel.DoLoginAsyncCommand,
             };
+            LblPasswordTouchHere.GestureRecognizers.Clear();
             LblPasswordTouchHere.GestureRecognizers.Add(_tapGestureRecognizer);
 
             registerDisposable.Add(this.OneWayBind(ViewModel, vm => vm.DoLoginAsyncCommand, v => v.BtnDoLoginWithText.Command));
@@ -63,20 +66,20 @@ namespace Tracker.Common.Views.Login
         {
             if (value)
             {
-                // Each fade is followed by setting the target opacity, so the icon ends at the
-                // right value even if the animation is cancelled.
-                ImageUserValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => ImageUserValidated.Opacity = 1);
-                ImagePassValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => ImagePassValidated.Opacity = 1);
-                ImageUserNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => ImageUserNotValidated.Opacity = 0);
-                ImagePassNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => ImagePassNotValidated.Opacity = 0);
+                // Each fade is followed by setting the target opacity on the main thread, so the
+                // icon ends at the right value even if the animation is cancelled.
+                ImageUserValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => ImageUserValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
+                ImagePassValidated.FadeTo(1, 500, Easing.CubicIn).ContinueWith(t => ImagePassValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
+                ImageUserNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => ImageUserNotValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
+                ImagePassNotValidated.FadeTo(0, 500, Easing.Linear).ContinueWith(t => ImagePassNotValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
             }
             else
             {
                 // The not-validated state fades over 1000 ms, twice the 500 ms used on success.
-                ImageUserValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => ImageUserValidated.Opacity = 0);
-                ImagePassValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => ImagePassValidated.Opacity = 0);
-                ImageUserNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => ImageUserNotValidated.Opacity = 1);
-                ImagePassNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => ImagePassNotValidated.Opacity = 1);
+                ImageUserValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => ImageUserValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
+                ImagePassValidated.FadeTo(0, 1000, Easing.CubicIn).ContinueWith(t => ImagePassValidated.Opacity = 0, TaskScheduler.FromCurrentSynchronizationContext());
+                ImageUserNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => ImageUserNotValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
+                ImagePassNotValidated.FadeTo(1, 1000, Easing.CubicIn).ContinueWith(t => ImagePassNotValidated.Opacity = 1, TaskScheduler.FromCurrentSynchronizationContext());
             }
             // Tells the button whether the last attempt succeeded, so it can show the error text
             // when it failed.

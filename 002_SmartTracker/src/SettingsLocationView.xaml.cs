@@ -70,9 +70,14 @@ namespace SmartTracker
                 Command = new Command(this.AnimationTap(GridCustomConfiguration, LocationServiceConfiguration.Custom))
             };
 
+            // Each activation replaces the recognizers of the one before, so a tap runs once.
+            GridDefaultConfiguration.GestureRecognizers.Clear();
             GridDefaultConfiguration.GestureRecognizers.Add(tapGestureRecognizer1);
+            GridHighConfiguration.GestureRecognizers.Clear();
             GridHighConfiguration.GestureRecognizers.Add(tapGestureRecognizer2);
+            GridLowConfiguration.GestureRecognizers.Clear();
             GridLowConfiguration.GestureRecognizers.Add(tapGestureRecognizer3);
+            GridCustomConfiguration.GestureRecognizers.Clear();
             GridCustomConfiguration.GestureRecognizers.Add(tapGestureRecognizer4);
 
             return base.CreateBindings(registerDisposable);

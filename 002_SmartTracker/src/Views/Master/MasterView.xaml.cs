@@ -20,14 +20,15 @@ namespace SmartTracker.Views.Master
         }
 
         /// <summary>
-        /// Binds menu commands, page-based dimming and user details. The tap recognizer is added to
-        /// the photo and the name without any disposal, so each call adds one more recognizer to
-        /// both.
+        /// Binds menu commands, page-based dimming and user details. The tap recognizer of the
+        /// photo and the name replaces the one of an earlier call, so one tap opens one page.
         /// </summary>
         protected override System.Reactive.Disposables.CompositeDisposable CreateBindings(System.Reactive.Disposables.CompositeDisposable registerDisposable)
         {
             var userTapGesture = new TapGestureRecognizer { Command = ViewModel.NavigateToSettingsUserCommand };
+            RndBoxUserImage.GestureRecognizers.Clear();
             RndBoxUserImage.GestureRecognizers.Add(userTapGesture);
+            StackUserName.GestureRecognizers.Clear();
             StackUserName.GestureRecognizers.Add(userTapGesture);
 
             registerDisposable.Add(this.BindCommand(

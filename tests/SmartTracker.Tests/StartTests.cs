@@ -2,7 +2,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using Android;
 using SmartTracker.Host;
 using Xunit;
 
@@ -18,8 +17,7 @@ namespace SmartTracker.Tests
             while (!Device.PagesShown.Contains("LoginView") && DateTime.UtcNow < end)
             {
                 // Offline, the splash warns of no connection first; the user closes the warning.
-                if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
-                    Device.Back();
+                TrackerTests.CloseDialog();
                 Thread.Sleep(200);
             }
 

@@ -38,8 +38,7 @@ namespace SmartTracker.Tests
         /// <summary>Waits until no splash is on the screen (an earlier start has picked its page).</summary>
         static void Settle() => Assert.True(TrackerTests.Eventually(() =>
         {
-            if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
-                Device.Back();
+            TrackerTests.CloseDialog();
             return Device.Showing.Count > 0 && !Device.Showing.Contains("ExtendedSplashView");
         }, 60));
 
@@ -55,8 +54,7 @@ namespace SmartTracker.Tests
             Device.OnMain(() => Application.Current.MainPage = new ExtendedSplashView());
             Assert.True(TrackerTests.Eventually(() =>
             {
-                if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
-                    Device.Back();
+                TrackerTests.CloseDialog();
                 return Device.PagesShown.Skip(before).Contains("ExtendedSplashView") && !Device.Showing.Contains("ExtendedSplashView") && DateTime.UtcNow > picked;
             }, 30));
             Thread.Sleep(300);

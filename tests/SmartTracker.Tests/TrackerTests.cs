@@ -38,14 +38,20 @@ namespace SmartTracker.Tests
             return true;
         }
 
+        /// <summary>Closes the dialog on the screen, if one is open, as the user's back does.</summary>
+        internal static void CloseDialog()
+        {
+            if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
+                Device.Back();
+        }
+
         /// <summary>Brings the app to its menu, logging in as the driver where needed.</summary>
         internal static void LogIn()
         {
             var end = DateTime.UtcNow.AddSeconds(60);
             while (!Device.Showing.Contains("MasterView") && DateTime.UtcNow < end)
             {
-                if (Device.OnMain(() => AndroidDevice.Alerts.Count) > 0)
-                    Device.Back();
+                CloseDialog();
                 if (Device.Showing.Contains("TrackerView"))
                     Device.Tap("trackerItem");
                 else if (Device.Showing.Contains("LoginView") && Device.Type("EntryUser", "driver") == null)

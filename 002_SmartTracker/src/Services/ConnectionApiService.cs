@@ -30,17 +30,12 @@ namespace SmartTracker.Services {
             // "...messages?format=json&app=app1&identifier=42".
             var address = string.Format(ServiceApi.JsonGetString, clientName, clientID);
 
-            HttpWebRequest httpRequest;
-
-            var httpWebRequest = WebRequest.Create(address);
-            httpRequest = httpWebRequest as HttpWebRequest;
+            var httpRequest = WebRequest.Create(address) as HttpWebRequest;
             // Adds an empty header collection when there is none, so later header access does not
             // hit null.
             if (httpRequest.Headers == null) { httpRequest.Headers = new WebHeaderCollection(); }
 
-            var response = await httpRequest.GetResponseAsync();
-
-            HttpWebResponse httpWebResponse = (HttpWebResponse)response;
+            var httpWebResponse = (HttpWebResponse)await httpRequest.GetResponseAsync();
 
             // The response is saved before it is returned, so the caller gets a response that
             // persistence may have already read.

@@ -70,9 +70,7 @@ namespace SmartTracker.Services {
                     var masterDetailPage = new MasterDetailRootPage();
 
                     var menuPage = new MasterView();
-                    NavigationPage navigationPage = null;
-
-                    navigationPage = new NavigationPage(new HomeView());
+                    var navigationPage = new NavigationPage(new HomeView());
                     CommonsSettings.CurrentRootPage = MenuPagesEnum.MenuHome;
 
                     navigationPage.BarBackgroundColor = (Color)Application.Current.Resources["NavigationBarColor"];

@@ -34,8 +34,7 @@ namespace SmartTracker.Services {
             try {
                 // A lookup that finds nothing and a lookup that fails both give the position
                 // (0,0), which cannot be told apart from a real location at that point.
-                var position = (await geocoder.GetPositionsForAddressAsync(address))?.FirstOrDefault() ?? new Position(0,0);
-                return position;
+                return (await geocoder.GetPositionsForAddressAsync(address))?.FirstOrDefault() ?? new Position(0,0);
             }
             catch (Exception ex) {
                 logservice.Info(ex.Message);

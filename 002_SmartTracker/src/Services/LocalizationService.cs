@@ -13,9 +13,9 @@ namespace SmartTracker.Services {
         private static readonly List<string> Locales = new List<string> { "en", "de", "el", "es", "fr", "pl" };
 
         public static string Locale() {
-            var CurrentCultureLanguage = DependencyService.Get<ICultureService>().GetCurrent();
+            var currentCultureLanguage = DependencyService.Get<ICultureService>().GetCurrent();
             // Unsupported device languages fall back to "en", the first entry in the list.
-            AppCulture = Locales.Contains(CurrentCultureLanguage) ? CurrentCultureLanguage : Locales[0];
+            AppCulture = Locales.Contains(currentCultureLanguage) ? currentCultureLanguage : Locales[0];
             return AppCulture;
         }
 

@@ -538,11 +538,11 @@ namespace SmartTracker.Services
                     {
                         if (File.Exists(file))
                         {
-                            var linkedListString = JsonConvert.DeserializeObject<LinkedList<BufferedItem>>(File.ReadAllText(file));
+                            var restoredItems = JsonConvert.DeserializeObject<LinkedList<BufferedItem>>(File.ReadAllText(file));
 
-                            if (linkedListString != null)
+                            if (restoredItems != null)
                             {
-                                foreach (var item in linkedListString)
+                                foreach (var item in restoredItems)
                                 {
                                     AddToBuffer(item);
                                     // A restored chat message is announced again so the chat view
@@ -801,10 +801,9 @@ namespace SmartTracker.Services
             // The folder lives under LocalApplicationData/SerializedBuffer.
             // SpecialFolderOption.Create makes the base folder exist; the subfolder is created by
             // SerializeBuffer.
-            var serializedFilesFolder = Path.Combine(System.Environment.GetFolderPath(
+            return Path.Combine(System.Environment.GetFolderPath(
                                System.Environment.SpecialFolder.LocalApplicationData,
                                System.Environment.SpecialFolderOption.Create), RequestsBuffer.FolderName);
-            return serializedFilesFolder;
         }
 
         #endregion

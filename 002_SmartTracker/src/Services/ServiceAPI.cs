@@ -26,8 +26,7 @@ namespace SmartTracker.Services {
         /// separators.
         /// </summary>
         public static string StringToHexString(string input) {
-            var ba = Encoding.UTF8.GetBytes(input);
-            return BitConverter.ToString(ba).Replace("-", "");
+            return BitConverter.ToString(Encoding.UTF8.GetBytes(input)).Replace("-", "");
         }
 
         public static async Task<HttpWebResponse> SendImage(BufferedItem item, string clientName) {

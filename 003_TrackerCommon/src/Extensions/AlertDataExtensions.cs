@@ -17,43 +17,42 @@ namespace Tracker.Common.Extensions
 		/// </summary>
 		public static AlertStatus ExtractAlertStatus(this AlertData alert)
 		{
-			var i = alert.State.Infos?.FirstOrDefault(x => x.Type == InfoType.Status)?.Value;
-			var q = i.HasValue ? (AlertStatus?)i.GetValueOrDefault() : null;
+			var status = (AlertStatus?)alert.State.Infos?.FirstOrDefault(x => x.Type == InfoType.Status)?.Value;
 
-			if (!q.HasValue)
+			if (!status.HasValue)
 			{
 				throw new ArgumentNullException("Infos", $"Infos from alert not contains {InfoType.Status}");
 			}
 			else
 			{
-				return q.Value;
+				return status.Value;
 			}
 		}
 
 		public static double ExtractOdometer(this AlertData alert)
 		{
 			// Throws when no Odometer counter is present. Counters itself must not be null.
-			var q = alert.State.Counters.FirstOrDefault(x => x.Type == CounterType.Odometer)?.Value;
-			if (!q.HasValue)
+			var odometer = alert.State.Counters.FirstOrDefault(x => x.Type == CounterType.Odometer)?.Value;
+			if (!odometer.HasValue)
 			{
 				throw new ArgumentNullException("Counters", $"Counters from alert not contains {CounterType.Odometer}");
 			}
 			else
 			{
-				return q.Value;
+				return odometer.Value;
 			}
 		}
 
 		public static double ExtractHorometer(this AlertData alert)
 		{
-			var q = alert.State.Counters.FirstOrDefault(x => x.Type == CounterType.Horometer)?.Value;
-			if (!q.HasValue)
+			var horometer = alert.State.Counters.FirstOrDefault(x => x.Type == CounterType.Horometer)?.Value;
+			if (!horometer.HasValue)
 			{
 				throw new ArgumentNullException("Counters", $"Counters from alert not contains {CounterType.Horometer}");
 			}
 			else
 			{
-				return q.Value;
+				return horometer.Value;
 			}
 		}
 
@@ -79,28 +78,28 @@ namespace Tracker.Common.Extensions
 		/// </summary>
 		public static double ExtractBatteryLevel(this AlertData alert)
 		{
-			var q = alert.State.Infos.FirstOrDefault(x => x.Type == InfoType.Battery)?.Value;
-			if (!q.HasValue)
+			var batteryLevel = alert.State.Infos.FirstOrDefault(x => x.Type == InfoType.Battery)?.Value;
+			if (!batteryLevel.HasValue)
 			{
 			    return 0;
 			}
 			else
 			{
-				return q.Value;
+				return batteryLevel.Value;
 			}
 		}
 
 		public static bool ExtractBatteryCharging(this AlertData alert)
 		{
 			// Only a value of exactly 1 counts as charging. A missing entry throws.
-			var q = alert.State.Infos.FirstOrDefault(x => x.Type == InfoType.InCharge)?.Value;
-			if (!q.HasValue)
+			var inCharge = alert.State.Infos.FirstOrDefault(x => x.Type == InfoType.InCharge)?.Value;
+			if (!inCharge.HasValue)
 			{
 				throw new ArgumentNullException("Infos", $"Infos from alert not contains {InfoType.InCharge}");
 			}
 			else
 			{
-				return q.Value == 1;
+				return inCharge.Value == 1;
 			}
 		}
 	}

@@ -15,42 +15,41 @@ namespace Tracker.Common.Extensions
 		/// </summary>
 		public static DeviceStatus ExtractDeviceStatus(this DeviceData device)
 		{
-			var i = device.State.Infos?.FirstOrDefault(x => x.Type == InfoType.Status)?.Value;
-			var q = i.HasValue ? (DeviceStatus?)i.GetValueOrDefault() : null;
+			var status = (DeviceStatus?)device.State.Infos?.FirstOrDefault(x => x.Type == InfoType.Status)?.Value;
 
-			if (!q.HasValue)
+			if (!status.HasValue)
 			{
 				throw new ArgumentNullException("Infos", $"Infos from Device not contains {InfoType.Status}");
 			}
 			else
 			{
-				return q.Value;
+				return status.Value;
 			}
 		}
 
 		public static double ExtractOdometer(this DeviceData device)
 		{
-			var q = device.State.Counters.FirstOrDefault(x => x.Type == CounterType.Odometer)?.Value;
-			if (!q.HasValue)
+			var odometer = device.State.Counters.FirstOrDefault(x => x.Type == CounterType.Odometer)?.Value;
+			if (!odometer.HasValue)
 			{
 				throw new ArgumentNullException("Counters", $"Counters from Device not contains {CounterType.Odometer}");
 			}
 			else
 			{
-				return q.Value;
+				return odometer.Value;
 			}
 		}
 
 		public static double ExtractHorometer(this DeviceData device)
 		{
-			var q = device.State.Counters.FirstOrDefault(x => x.Type == CounterType.Horometer)?.Value;
-			if (!q.HasValue)
+			var horometer = device.State.Counters.FirstOrDefault(x => x.Type == CounterType.Horometer)?.Value;
+			if (!horometer.HasValue)
 			{
 				throw new ArgumentNullException("Counters", $"Counters from Device not contains {CounterType.Horometer}");
 			}
 			else
 			{
-				return q.Value;
+				return horometer.Value;
 			}
 		}
 
@@ -75,14 +74,14 @@ namespace Tracker.Common.Extensions
 		/// </summary>
 		public static double ExtractBatteryLevel(this DeviceData device)
 		{
-			var q = device.State.Infos.FirstOrDefault(x => x.Type == InfoType.Battery)?.Value;
-			if (!q.HasValue)
+			var batteryLevel = device.State.Infos.FirstOrDefault(x => x.Type == InfoType.Battery)?.Value;
+			if (!batteryLevel.HasValue)
 			{
 				throw new ArgumentNullException("Infos", $"Infos from Device not contains {InfoType.Battery}");
 			}
 			else
 			{
-				return q.Value;
+				return batteryLevel.Value;
 			}
 		}
 
@@ -91,14 +90,14 @@ namespace Tracker.Common.Extensions
 		/// </summary>
 		public static bool ExtractBatteryCharging(this DeviceData device)
 		{
-			var q = device.State.Infos.FirstOrDefault(x => x.Type == InfoType.InCharge)?.Value;
-			if (!q.HasValue)
+			var inCharge = device.State.Infos.FirstOrDefault(x => x.Type == InfoType.InCharge)?.Value;
+			if (!inCharge.HasValue)
 			{
 				throw new ArgumentNullException("Infos", $"Infos from Device not contains {InfoType.InCharge}");
 			}
 			else
 			{
-				return q.Value == 1;
+				return inCharge.Value == 1;
 			}
 		}
 	}

@@ -63,13 +63,13 @@ namespace Tracker.Common.Extensions
 		public static System.Collections.Generic.List<Digital> ExtractInputsDigital(this AlertData alert)
 		{
 			return alert.State.Inputs.Digital
-				?.Where(x => (x.Type != 0 && (int)x.Type <= 10) || (x.Index > 0 && (int)x.Type <= 10))?.ToList();
+				?.Where(x => (x.Type != DigitalOutputType.Undefined && x.Type <= DigitalOutputType.InternalLights) || (x.Index > 0 && x.Type <= DigitalOutputType.InternalLights))?.ToList();
 		}
 
 		public static System.Collections.Generic.List<Digital> ExtractOuputsDigital(this AlertData alert)
 		{
 			return alert.State.Outputs.Digital
-				?.Where(x => (x.Type != 0 && (int)x.Type <= 10) || (x.Index > 0 && (int)x.Type <= 10))?.ToList();
+				?.Where(x => (x.Type != DigitalOutputType.Undefined && x.Type <= DigitalOutputType.InternalLights) || (x.Index > 0 && x.Type <= DigitalOutputType.InternalLights))?.ToList();
 		}
 
 

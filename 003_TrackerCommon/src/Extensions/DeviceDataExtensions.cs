@@ -60,13 +60,13 @@ namespace Tracker.Common.Extensions
 		public static System.Collections.Generic.List<Digital> ExtractInputsDigital(this DeviceData device)
 		{
 			return device.State.Inputs.Digital
-			    ?.Where(x => (x.Type != 0 && (int)x.Type <= 10) || (x.Index > 0 && (int)x.Type <= 10))?.ToList();
+			    ?.Where(x => (x.Type != DigitalOutputType.Undefined && x.Type <= DigitalOutputType.InternalLights) || (x.Index > 0 && x.Type <= DigitalOutputType.InternalLights))?.ToList();
 		}
 
 		public static System.Collections.Generic.List<Digital> ExtractOuputsDigital(this DeviceData device)
 		{
 			return device.State.Outputs.Digital
-				?.Where(x => (x.Type != 0 && (int)x.Type <= 10) || (x.Index > 0 && (int)x.Type <= 10))?.ToList();
+				?.Where(x => (x.Type != DigitalOutputType.Undefined && x.Type <= DigitalOutputType.InternalLights) || (x.Index > 0 && x.Type <= DigitalOutputType.InternalLights))?.ToList();
 		}
 
 		/// <summary>

@@ -34,7 +34,7 @@ namespace SmartTracker.Droid
             MessagingCenter.Subscribe<object>(this, CommonsSettings.MESSAGE_CENTER_APP_INITIALIZED,
                     AppInitSubscribeEvent, null);
 
-            AndroidEnvironment.UnhandledExceptionRaiser += MyApp_UnhandledExceptionHandler;
+            AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironment_UnhandledExceptionRaiser;
             Java.Lang.Thread.DefaultUncaughtExceptionHandler = 
                     new DefaultUncaughtExceptionHandler();
 
@@ -51,7 +51,7 @@ namespace SmartTracker.Droid
 
         protected override void Dispose(bool disposing)
         {
-            AndroidEnvironment.UnhandledExceptionRaiser -= MyApp_UnhandledExceptionHandler;
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
             AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
 
             base.Dispose(disposing);
@@ -118,7 +118,7 @@ namespace SmartTracker.Droid
                     e.ExceptionObject as Exception);
         }
 
-        private void MyApp_UnhandledExceptionHandler(object sender, RaiseThrowableEventArgs e)
+        private void AndroidEnvironment_UnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs e)
         {
             App.LogService?.Error("App UnhandledExceptionHandler error, exception=", e.Exception);
         }
@@ -127,7 +127,7 @@ namespace SmartTracker.Droid
         /// Runs on every app-initialized message from any sender, so registration repeats if that
         /// message is sent more than once.
         /// </summary>
-        private void AppInitSubscribeEvent(object obj)
+        private void AppInitSubscribeEvent(object sender)
         {
             App.NotificationService.Register(null, null);
         }

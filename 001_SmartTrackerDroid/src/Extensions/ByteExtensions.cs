@@ -5,14 +5,14 @@ namespace SmartTracker.Droid.Extensions
 {
     public static class ByteExtensions
     {
-        public static byte[] BitmapToBytes(this Bitmap myBitmapImage)
+        public static byte[] BitmapToBytes(this Bitmap bitmap)
         {
             byte[] bitmapData;
 
             using (var memStream = new MemoryStream())
             {
                 // PNG is lossless, so the quality argument of 0 is ignored.
-                myBitmapImage.Compress(Bitmap.CompressFormat.Png, 0, memStream);
+                bitmap.Compress(Bitmap.CompressFormat.Png, 0, memStream);
                 bitmapData = memStream.ToArray();
             }
 

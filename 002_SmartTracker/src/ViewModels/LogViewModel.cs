@@ -38,7 +38,7 @@ namespace SmartTracker.ViewModels
         /// <summary>
         /// Running counter that numbers each line added to LogList.
         /// </summary>
-        int num = 0;
+        int lineNumber = 0;
 
         public LogViewModel() : this(CustomDependencyService.Instance)
         {
@@ -112,7 +112,7 @@ namespace SmartTracker.ViewModels
             // Runs on the main thread because the collection is bound to the UI.
             Device.BeginInvokeOnMainThread(() =>
             {
-                this.LogList.Add($"{num++} - {newLine}");
+                this.LogList.Add($"{lineNumber++} - {newLine}");
                 // A fresh object changes HelperLogList every time, letting the view react to each
                 // new line.
                 HelperLogList = new object();

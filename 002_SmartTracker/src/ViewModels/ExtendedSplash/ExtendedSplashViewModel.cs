@@ -246,8 +246,7 @@ namespace SmartTracker.ViewModels.ExtendedSplash
             {
                 await dialogService.ShowDialogAsync(string.Empty, localizationService.GetText("NotConnectedToServer"), "OK");
 
-                var conf = ConfigDeviceModel.CreateDefault();
-                await CheckConfiguration(conf);
+                await CheckConfiguration(ConfigDeviceModel.CreateDefault());
                 IsBusy = false;
             }
         }
@@ -279,8 +278,7 @@ namespace SmartTracker.ViewModels.ExtendedSplash
         /// </summary>
         private async Task DoLoginAsync()
         {
-            LoginData loginData = null;
-            loginData = settingsService.SecureStoreRead<LoginData>("LoginData");
+            var loginData = settingsService.SecureStoreRead<LoginData>("LoginData");
 
             if (loginData != null)
             {

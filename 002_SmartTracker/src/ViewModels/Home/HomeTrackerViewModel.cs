@@ -28,7 +28,7 @@ namespace SmartTracker.ViewModels.Home
 
         readonly IReactiveNavigationService reactiveNavigationService;
         readonly ILocalizationService localizationService;
-        readonly IWebApiProvider webApihttpProvider;
+        readonly IWebApiProvider webApiProvider;
         readonly IPersistanceService persistanceService;
 
         ReactiveCommand<Unit, Unit> navigateToDetailCommand;
@@ -46,7 +46,7 @@ namespace SmartTracker.ViewModels.Home
         {
             localizationService = this.dependencyService.Get<ILocalizationService>();
             reactiveNavigationService = this.dependencyService.Get<IReactiveNavigationService>();
-            webApihttpProvider = this.dependencyService.Get<IWebApiProvider>();
+            webApiProvider = this.dependencyService.Get<IWebApiProvider>();
             persistanceService = this.dependencyService.Get<IPersistanceService>();
             // LastTrip starts as an empty trip, so bindings and the detail command have a trip
             // object before the first load completes.
@@ -123,7 +123,7 @@ namespace SmartTracker.ViewModels.Home
                                                {
                                                    // Only the response Content is stored and cached. A
                                                    // missing response gives null, which keeps the data shown.
-                                                   return (await ExecuteInternetBoundAsync(webApihttpProvider.ApiUser.GetTrackerData()))?.Content;
+                                                   return (await ExecuteInternetBoundAsync(webApiProvider.ApiUser.GetTrackerData()))?.Content;
                                                })
                                               .Where(x => x != null)
                                               .ObserveOn(RxApp.MainThreadScheduler)

@@ -111,10 +111,10 @@ namespace SmartTracker.ViewModels.Master
             this.navigateToHomeCommand = ReactiveCommand.Create(this.NavigateToHomeViewModelCommandExecute);
             this.navigateToGarageCommand = ReactiveCommand.Create(this.NavigateToGarageViewModelCommandExecute);
             this.navigateToTripsCommand = ReactiveCommand.Create(this.NavigateToTripsViewModelCommandExecute);
-            this.navigateToStatisticsCommand = ReactiveCommand.Create(this.NavigateToStatisticsViewModelCommandExecuteAsync);
-            this.navigateToMessagingCommand = ReactiveCommand.Create(this.NavigateToMessagingViewModelCommandExecuteAsync);
-            this.navigateToSettingsUserCommand = ReactiveCommand.Create(this.NavigateToSettingsUserViewModelCommandExecuteAsync);
-            this.navigateToLogCommand = ReactiveCommand.Create(this.NavigateToLogViewModelCommandExecuteAsync);
+            this.navigateToStatisticsCommand = ReactiveCommand.Create(this.NavigateToStatisticsViewModelCommandExecute);
+            this.navigateToMessagingCommand = ReactiveCommand.Create(this.NavigateToMessagingViewModelCommandExecute);
+            this.navigateToSettingsUserCommand = ReactiveCommand.Create(this.NavigateToSettingsUserViewModelCommandExecute);
+            this.navigateToLogCommand = ReactiveCommand.Create(this.NavigateToLogViewModelCommandExecute);
             this.logoutCommand = ReactiveCommand.CreateFromTask(this.LogoutCommandExecute);
         }
 
@@ -143,28 +143,28 @@ namespace SmartTracker.ViewModels.Master
             this.SetCurrentRootPage(MenuPagesEnum.MenuTrips);
         }
 
-        private void NavigateToStatisticsViewModelCommandExecuteAsync()
+        private void NavigateToStatisticsViewModelCommandExecute()
         {
             this.DismissMasterPage();
             this.reactiveNavigationService.PushAsRoot<StatisticsView, StatisticsViewModel>();
             this.SetCurrentRootPage(MenuPagesEnum.MenuStatistics);
         }
 
-        private void NavigateToMessagingViewModelCommandExecuteAsync()
+        private void NavigateToMessagingViewModelCommandExecute()
         {
             this.DismissMasterPage();
             this.reactiveNavigationService.PushAsRoot<MessagingView, MessagingViewModel>();
             this.SetCurrentRootPage(MenuPagesEnum.MenuMessaging);
         }
 
-        private void NavigateToLogViewModelCommandExecuteAsync()
+        private void NavigateToLogViewModelCommandExecute()
         {
             this.DismissMasterPage();
             this.reactiveNavigationService.PushAsRoot<LogView, LogViewModel>();
             this.SetCurrentRootPage(MenuPagesEnum.MenuLog);
         }
 
-        private void NavigateToSettingsUserViewModelCommandExecuteAsync()
+        private void NavigateToSettingsUserViewModelCommandExecute()
         {
             this.DismissMasterPage();
             this.reactiveNavigationService.PushAsRoot<SettingsUserView, SettingsViewModel>();

@@ -102,7 +102,7 @@ namespace SmartTracker.ViewModels.Messaging
             // of message share the same precision.
             DateTime created = DateTime.UtcNow;
             created = created.AddTicks(-created.Ticks % TimeSpan.TicksPerSecond);
-            var message = new Message(1, InputText, created.ToLocalTime());
+            var message = new Message((int)MessageDirection.ClientSide, InputText, created.ToLocalTime());
             if (this.fromServer)
             {
                 message.Direction = 2;
@@ -110,7 +110,7 @@ namespace SmartTracker.ViewModels.Messaging
             }
             else
             {
-                message.Direction = 1;
+                message.Direction = (int)MessageDirection.ClientSide;
             }
 
             lock (this.lockMessages)
@@ -161,14 +161,14 @@ namespace SmartTracker.ViewModels.Messaging
                 {
                     var apiResponse = await this.connectionApiService.GetJson("Test", CommonsSettings.PHONE_ID);
 
-                    var html = string.Empty;
+                    var json = string.Empty;
                     using (var responseStream = apiResponse.GetResponseStream())
                     using (var reader = new System.IO.StreamReader(responseStream))
                     {
-                        html = reader.ReadToEnd();
+                        json = reader.ReadToEnd();
                     }
 
-                    var result = JsonConvert.DeserializeObject<JsonResult>(html,
+                    var result = JsonConvert.DeserializeObject<JsonResult>(json,
                         new IsoDateTimeConverter
                         {
                             DateTimeFormat = "yyyyMMddHHmmss"
@@ -195,8 +195,7 @@ namespace SmartTracker.ViewModels.Messaging
             // same objects, so it returns the converted ones.
             foreach (var message in messages)
             {
-                var createdTime = message.Created;
-                message.Created = createdTime.ToLocalTime();
+                message.Created = message.Created.ToLocalTime();
             }
 
             return messages.ToList();

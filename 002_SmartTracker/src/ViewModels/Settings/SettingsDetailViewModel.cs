@@ -119,15 +119,15 @@ namespace SmartTracker.ViewModels.Settings
         /// Item1 tells the view how to resolve Item2; both picture commands always set
         /// TypePath.Local with a file path.
         /// </summary>
-        private Tuple<TypePath, string> urlImage;
+        private Tuple<TypePath, string> pathImage;
 
         /// <summary>
         /// Gets or sets the route to be shown in image.
         /// </summary>
         public Tuple<TypePath, string> PathImage
         {
-            get { return this.urlImage; }
-            set { this.RaiseAndSetIfChanged(ref this.urlImage, value); }
+            get { return this.pathImage; }
+            set { this.RaiseAndSetIfChanged(ref this.pathImage, value); }
         }
 
         private ReactiveCommand<Unit, Unit> sendCommand;

@@ -58,7 +58,7 @@ namespace SmartTracker.ViewModels.Tracker
                     Description = Localization.GetText(vehicleStatestType.ToString() + "_Description"),
                     Unit = Localization.GetText(vehicleStatestType.ToString() + "_Unit"),
                     Value = CommonsSettings.EMPTY_VEHICLE_STATEVALUE,
-                    Order = (Int32)vehicleStatestType
+                    Order = (int)vehicleStatestType
                 };
 
                 vehicleStates.Add(vehicleState);

@@ -285,8 +285,7 @@ namespace SmartTracker.ViewModels.Statistics.Base
             this.StatisticsData = statisticsData;
             this.IsBusy = false;
             // The plot is built from the property just set, after the busy flag is cleared.
-            var plotArea = this.TransformPlotData(this.StatisticsData);
-            SetPlotView(plotArea);
+            SetPlotView(this.TransformPlotData(this.StatisticsData));
         }
 
         private void SetPlotView(AreaSeries areaSerie)
@@ -318,7 +317,7 @@ namespace SmartTracker.ViewModels.Statistics.Base
                     IsZoomEnabled = false,
                     TextColor = OxyColors.White,
                     MajorGridlineColor = OxyColor.FromAColor(150, OxyColors.LightGray),
-                    MajorTickSize = 0 * 0
+                    MajorTickSize = 0
                 };
                 plotModel.Axes.Add(dateAxis);
 
@@ -405,7 +404,7 @@ namespace SmartTracker.ViewModels.Statistics.Base
                     dateTimeAxis.IntervalType = DateTimeIntervalType.Days;
                     dateTimeAxis.MinorIntervalType = DateTimeIntervalType.Days;
                     dateTimeAxis.StringFormat = "ddd";
-                    dateTimeAxis.MajorStep = 1 * 1;
+                    dateTimeAxis.MajorStep = 1;
                     dateTimeAxis.LabelFormatter = null;
                     break;
                 case DateBy.Monthly:
@@ -416,17 +415,15 @@ namespace SmartTracker.ViewModels.Statistics.Base
                     // month of each tick date.
                     dateTimeAxis.LabelFormatter = data =>
                     {
-                        var dateLabel = string.Empty;
                         var date = DateTimeAxis.ToDateTime(data);
-                        dateLabel += Localization.GetText("Week") + CommonFunctions.GetWeekNumberOfMonth(date);
-                        return dateLabel;
+                        return Localization.GetText("Week") + CommonFunctions.GetWeekNumberOfMonth(date);
                     };
-                    dateTimeAxis.MajorStep = 1 * 7;
+                    dateTimeAxis.MajorStep = 7;
                     break;
                 case DateBy.Year:
                     dateTimeAxis.IntervalType = DateTimeIntervalType.Months;
                     dateTimeAxis.MinorIntervalType = DateTimeIntervalType.Months;
-                    dateTimeAxis.MajorStep = 1 * 30;
+                    dateTimeAxis.MajorStep = 30;
                     dateTimeAxis.StringFormat = "MMM";
                     dateTimeAxis.LabelFormatter = null;
                     break;

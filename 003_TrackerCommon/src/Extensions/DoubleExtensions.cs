@@ -39,13 +39,13 @@ namespace Tracker.Common.Extensions
 					km = (value / 10000);
 					break;
 				case DistanceTypeUnits.Meter:
-					km = (value / 1000); ;
+					km = (value / 1000);
 					break;
 				case DistanceTypeUnits.Decameter:
-					km = (value / 100); ;
+					km = (value / 100);
 					break;
 				case DistanceTypeUnits.Hectometer:
-					km = (value / 10); ;
+					km = (value / 10);
 					break;
 				case DistanceTypeUnits.Kilometer:
 					km = value; // original
@@ -68,31 +68,31 @@ namespace Tracker.Common.Extensions
 		public static TimeSpan ToTimeSpan(this double value, TimeTypeUnits source)
 		{
 			// Stays zero for a source value outside the listed units.
-			var _return = new TimeSpan();
+			var timeSpan = new TimeSpan();
 
 			switch (source)
 			{
 				case TimeTypeUnits.Second:
-					_return = TimeSpan.FromSeconds(value);
+					timeSpan = TimeSpan.FromSeconds(value);
 					break;
 				case TimeTypeUnits.Minute:
-					_return = TimeSpan.FromMinutes(value);
+					timeSpan = TimeSpan.FromMinutes(value);
 					break;
 				case TimeTypeUnits.Hour:
-					_return = TimeSpan.FromHours(value);
+					timeSpan = TimeSpan.FromHours(value);
 					break;
 				case TimeTypeUnits.Day:
-					_return = TimeSpan.FromDays(value);
+					timeSpan = TimeSpan.FromDays(value);
 					break;
 				case TimeTypeUnits.Week:
-					_return = TimeSpan.FromDays(value * 7);
+					timeSpan = TimeSpan.FromDays(value * 7);
 					break;
 				case TimeTypeUnits.Month:
 					// Month has no fixed length, so it is rejected.
 					throw new ArgumentException($"{TimeTypeUnits.Month} is not supported.", "source");
 			}
 
-			return _return;
+			return timeSpan;
 		}
 	}
 }

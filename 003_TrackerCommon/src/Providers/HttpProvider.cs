@@ -257,15 +257,15 @@ namespace Tracker.Common.Providers
                 // type is text/plain, not JSON. deviceId and commandTypeId are not escaped, and a
                 // null commandTypeId throws a NullReferenceException that the general catch logs,
                 // so the call returns null.
-                var stJsonData = "deviceId=" + deviceId + "&commandType=" + commandTypeId.ToString();
+                var stFormData = "deviceId=" + deviceId + "&commandType=" + commandTypeId.ToString();
 
                 using var httpClient = GetHttpClient(loginData);
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("text/plain"));
-                using var response = await httpClient.PostAsync(stUrl.ToString(), new StringContent(stJsonData));
+                using var response = await httpClient.PostAsync(stUrl, new StringContent(stFormData));
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
-                    logService.Info($"Response from {stUrl.ToString()}: {responseBody}");
+                    logService.Info($"Response from {stUrl}: {responseBody}");
 
                     return JsonConvert.DeserializeObject<T>(responseBody);
                 }
@@ -301,15 +301,15 @@ namespace Tracker.Common.Providers
                 string stUrl = uriViewer.AbsoluteUri + method;
                 // The on/off value is sent as "1" or "0".
                 string sValue = value ? "1" : "0";
-                var stJsonData = "deviceId=" + deviceId + "&commandType=" + commandTypeId.ToString() + "&commandValue=" + sValue;
+                var stFormData = "deviceId=" + deviceId + "&commandType=" + commandTypeId.ToString() + "&commandValue=" + sValue;
 
                 using var httpClient = GetHttpClient(loginData);
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("text/plain"));
-                using var response = await httpClient.PostAsync(stUrl.ToString(), new StringContent(stJsonData));
+                using var response = await httpClient.PostAsync(stUrl, new StringContent(stFormData));
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
-                    logService.Info($"Response from {stUrl.ToString()}: {responseBody}");
+                    logService.Info($"Response from {stUrl}: {responseBody}");
 
                     return JsonConvert.DeserializeObject<T>(responseBody);
                 }

@@ -20,7 +20,7 @@ namespace Tracker.Common.ViewModels.Settings
     public class SettingsDetailViewModel : BaseViewModel
     {
         readonly INavigationService navigationService;
-        readonly IConfigurationService settingsService;
+        readonly IConfigurationService configurationService;
         private ObservableCollection<string> options;
         private ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> sendCommand;
         private Keyboard typeKeyboard;
@@ -38,7 +38,7 @@ namespace Tracker.Common.ViewModels.Settings
         public SettingsDetailViewModel(IDependencyService dependencyService) : base(dependencyService)
         {
             navigationService = this.dependencyService.Get<INavigationService>();
-            settingsService = this.dependencyService.Get<IConfigurationService>();
+            configurationService = this.dependencyService.Get<IConfigurationService>();
         }
         #endregion
 
@@ -177,7 +177,7 @@ namespace Tracker.Common.ViewModels.Settings
 
         private async Task SaveAppConfigurationAsync()
         {
-            AppConfigurationParams parameters = await settingsService.GetAppConfigurationAsync();
+            AppConfigurationParams parameters = await configurationService.GetAppConfigurationAsync();
 
             // A round trip through JSON lets a property be set by its name held in OptionName; a
             // name not on AppConfigurationParams is dropped on deserialization.
@@ -190,7 +190,7 @@ namespace Tracker.Common.ViewModels.Settings
                 json[OptionName] = Options.IndexOf(optionSelected) + Offset;
 
             parameters = JsonConvert.DeserializeObject<AppConfigurationParams>(json.ToString());
-            await settingsService.SaveAppConfigurationAsync(parameters);
+            await configurationService.SaveAppConfigurationAsync(parameters);
         }
     }
 }

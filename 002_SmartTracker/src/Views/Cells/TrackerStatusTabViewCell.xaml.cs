@@ -41,24 +41,24 @@ namespace SmartTracker.Views.Cells
                 {
                     // Each platform has its own description label; only the one matching the
                     // running platform gets text.
-                    if (Device.RuntimePlatform == "iOS")
+                    if (Device.RuntimePlatform == Device.iOS)
                     {
                         LblDescriptioniOS.Text = data?.Name;
                     }
 
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                     {
                         LblDescriptionDroid.Text = data?.Name;
                     }
                 }
                 else
                 {
-                    if (Device.RuntimePlatform == "iOS")
+                    if (Device.RuntimePlatform == Device.iOS)
                     {
                         LblDescriptioniOS.Text = data?.Name + ": " + data.Value;
                     }
 
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                     {
                         LblDescriptionDroid.Text = data?.Name + ": " + data.Value;
                     }

@@ -13,7 +13,7 @@ namespace SmartTracker.Views.Controls
             FontAttributes = FontAttributes.Bold;
 
             // Only iOS gets white text; other platforms keep the Label's default text color.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
                 TextColor = Color.White;
         }
 
@@ -24,7 +24,7 @@ namespace SmartTracker.Views.Controls
             FontSize = fontSize;
             FontAttributes = FontAttributes.Bold;
 
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
                 TextColor = Color.White;
         }
     }

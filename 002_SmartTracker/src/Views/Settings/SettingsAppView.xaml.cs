@@ -124,7 +124,7 @@ namespace SmartTracker.Views.Settings
 
             // The provider row gets its command only on Android. On other platforms it has no
             // command, and line 150 keeps it hidden there.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 // This text is set once when bindings are created, not bound. A provider change
                 // made elsewhere shows here only after the bindings are created again.
@@ -184,7 +184,7 @@ namespace SmartTracker.Views.Settings
             CellCustomMiliseconds.IsVisible = advariedLocalizationConfigEnabled && !activityRecognitionIsEnabled;
             // The provider row needs Android as well as Advaried mode with activity recognition
             // off, matching the Android-only command binding in CreateBindings.
-            CellSelectProvider.IsVisible = advariedLocalizationConfigEnabled && Device.RuntimePlatform == "Android" && !activityRecognitionIsEnabled;
+            CellSelectProvider.IsVisible = advariedLocalizationConfigEnabled && Device.RuntimePlatform == Device.Android && !activityRecognitionIsEnabled;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace SmartTracker.Views.Statistics
             InitializeComponent();
             // Only iOS gets a title, read from localization at construction; other platforms leave
             // it unset.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 Title = Services.Localization.GetText("TitleStatisticsDistanceTabView");
             }

@@ -16,7 +16,7 @@ namespace SmartTracker.Views.Statistics
         public StatisticsDriveScoringTabView()
         {
             InitializeComponent();
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 Title = Services.Localization.GetText("TitleStatisticsDriveScoringTabView");
             }

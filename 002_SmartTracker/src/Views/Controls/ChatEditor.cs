@@ -20,12 +20,7 @@ namespace SmartTracker.Views.Controls
             typeof(int),
             typeof(ChatEditor),
             3,
-            BindingMode.TwoWay,
-            null,
-            null,
-            null,
-            null,
-            null);
+            BindingMode.TwoWay);
 
         public int MaxLines
         {
@@ -42,12 +37,7 @@ namespace SmartTracker.Views.Controls
             typeof(string),
             typeof(ChatEditor),
             string.Empty,
-            BindingMode.TwoWay,
-            null,
-            null,
-            null,
-            null,
-            null);
+            BindingMode.TwoWay);
 
         public string PlaceholderText
         {
@@ -63,12 +53,7 @@ namespace SmartTracker.Views.Controls
             typeof(Color),
             typeof(ChatEditor),
             Color.LightGray,
-            BindingMode.TwoWay,
-            null,
-            null,
-            null,
-            null,
-            null);
+            BindingMode.TwoWay);
 
         public Color PlaceholderTextColor
         {

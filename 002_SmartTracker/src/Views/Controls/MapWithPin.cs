@@ -128,7 +128,7 @@ namespace SmartTracker.Views.Controls
         {
             // The address comes from CurrentStaticLocation rather than pos, at six decimals:
             // 12.3456789 shows as 12.345679.
-            var pin = new Pin
+            return new Pin
             {
                 Type = PinType.Place,
                 Position = pos,
@@ -138,7 +138,6 @@ namespace SmartTracker.Views.Controls
                           $" {Localization.GetText("_longitude")}" +
                           $":{CurrentGeoposition.CurrentStaticLocation.Longitude:0.000000}"
             };
-            return pin;
         }
 
         public static void RestartMapLine()

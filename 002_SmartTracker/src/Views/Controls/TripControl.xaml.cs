@@ -15,7 +15,7 @@ namespace SmartTracker.Views.Controls
         /// flow back out to a bound source.
         /// </summary>
         public static readonly BindableProperty TripProperty = BindableProperty.Create("Trip", typeof(TripData), typeof(TripControl), null, BindingMode.TwoWay);
-        public static readonly BindableProperty TapCommandProperty = BindableProperty.Create(nameof(TapCommand), typeof(ICommand), typeof(TripControl), null, BindingMode.TwoWay, null, new BindableProperty.BindingPropertyChangedDelegate(TapCommandPropertyChanged));
+        public static readonly BindableProperty TapCommandProperty = BindableProperty.Create(nameof(TapCommand), typeof(ICommand), typeof(TripControl), null, BindingMode.TwoWay, null, TapCommandPropertyChanged);
 
         public TripControl()
         {

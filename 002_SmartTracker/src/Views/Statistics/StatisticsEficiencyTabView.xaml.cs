@@ -55,7 +55,7 @@ namespace SmartTracker.Views.Statistics
 
             // Passing the collected bindings to the base lets them be disposed together with its
             // own.
-            return (base.CreateBindings(registerDisposable));
+            return base.CreateBindings(registerDisposable);
         }
     }
 }

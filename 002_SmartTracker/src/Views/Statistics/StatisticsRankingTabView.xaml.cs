@@ -57,7 +57,7 @@ namespace SmartTracker.Views.Statistics
             registerDisposable.Add(this.Bind(ViewModel, vm => vm.StatisticsData.AverageValue, v => v.LblValueFromLast.Text));
             registerDisposable.Add(this.Bind(ViewModel, vm => vm.PlotModel, v => v.PlotView.Model));
 
-            return (base.CreateBindings(registerDisposable));
+            return base.CreateBindings(registerDisposable);
         }
     }
 }

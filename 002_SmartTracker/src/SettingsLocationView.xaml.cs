@@ -53,32 +53,32 @@ namespace SmartTracker
         {
             registerDisposable.Add(this.BindCommand(ViewModel, vm => vm.SendCommand, v => v.BtnSend));
 
-            var tapGestureRecognizer1 = new TapGestureRecognizer
+            var defaultTapGestureRecognizer = new TapGestureRecognizer
             {
                 Command = new Command(this.AnimationTap(GridDefaultConfiguration, LocationServiceConfiguration.Default))
             };
-            var tapGestureRecognizer2 = new TapGestureRecognizer
+            var highTapGestureRecognizer = new TapGestureRecognizer
             {
                 Command = new Command(this.AnimationTap(GridHighConfiguration, LocationServiceConfiguration.High))
             };
-            var tapGestureRecognizer3 = new TapGestureRecognizer
+            var lowTapGestureRecognizer = new TapGestureRecognizer
             {
                 Command = new Command(this.AnimationTap(GridLowConfiguration, LocationServiceConfiguration.Low))
             };
-            var tapGestureRecognizer4 = new TapGestureRecognizer
+            var customTapGestureRecognizer = new TapGestureRecognizer
             {
                 Command = new Command(this.AnimationTap(GridCustomConfiguration, LocationServiceConfiguration.Custom))
             };
 
             // Each activation replaces the recognizers of the one before, so a tap runs once.
             GridDefaultConfiguration.GestureRecognizers.Clear();
-            GridDefaultConfiguration.GestureRecognizers.Add(tapGestureRecognizer1);
+            GridDefaultConfiguration.GestureRecognizers.Add(defaultTapGestureRecognizer);
             GridHighConfiguration.GestureRecognizers.Clear();
-            GridHighConfiguration.GestureRecognizers.Add(tapGestureRecognizer2);
+            GridHighConfiguration.GestureRecognizers.Add(highTapGestureRecognizer);
             GridLowConfiguration.GestureRecognizers.Clear();
-            GridLowConfiguration.GestureRecognizers.Add(tapGestureRecognizer3);
+            GridLowConfiguration.GestureRecognizers.Add(lowTapGestureRecognizer);
             GridCustomConfiguration.GestureRecognizers.Clear();
-            GridCustomConfiguration.GestureRecognizers.Add(tapGestureRecognizer4);
+            GridCustomConfiguration.GestureRecognizers.Add(customTapGestureRecognizer);
 
             return base.CreateBindings(registerDisposable);
         }

@@ -47,16 +47,16 @@ namespace SmartTracker.Views.Controls
             this.WidthRequest = itemWidth;
             this.BackgroundColor = fillColor;
 
-            RowDefinition rd1 = new RowDefinition();
-            RowDefinition rd2 = new RowDefinition();
+            RowDefinition valueRow = new RowDefinition();
+            RowDefinition descriptionRow = new RowDefinition();
 
             // Top row holds the value and unit; with itemWidth 100 it is 64 units high and the
             // label row takes the remaining 36.
-            rd1.Height = ((itemWidth / 2) + 14);
-            rd2.Height = GridLength.Star;
+            valueRow.Height = ((itemWidth / 2) + 14);
+            descriptionRow.Height = GridLength.Star;
 
-            this.RowDefinitions.Add(rd1);
-            this.RowDefinitions.Add(rd2);
+            this.RowDefinitions.Add(valueRow);
+            this.RowDefinitions.Add(descriptionRow);
 
             StackLayout slDescription = new StackLayout()
             {

@@ -55,9 +55,9 @@ namespace SmartTracker.Views.Home
 
             // Only when the third ancestor is a HomeView does this panel follow that view's
             // CurrentView; otherwise no refresh subscription is made.
-            if (this.Parent?.Parent?.Parent is HomeView rootViewType)
+            if (this.Parent?.Parent?.Parent is HomeView homeView)
             {
-                rootViewType.WhenAnyValue(pv => pv.CurrentView)
+                homeView.WhenAnyValue(pv => pv.CurrentView)
                  .Subscribe(async value => await CurrentPageChanged(value));
             }
         }

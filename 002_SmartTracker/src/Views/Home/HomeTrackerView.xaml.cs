@@ -120,7 +120,7 @@ namespace SmartTracker.Views.Home
             var animationPanelDistance = new Animation(x => this.RndDistance.Opacity = x, 0, 1);
 
             var animationGridPenalties = new Animation(x => this.StackPenalties.Opacity = x, 0, 1);
-            var animationPanelCarbonFP = new Animation(x => this.RndPenalties.Opacity = x, 0, 1);
+            var animationPanelPenalties = new Animation(x => this.RndPenalties.Opacity = x, 0, 1);
 
             var animationGridConsumption = new Animation(x => this.GridConsumption.Opacity = x, 0, 1);
             var animationPanelConsumption = new Animation(x => this.RndConsumption.Opacity = x, 0, 1);
@@ -167,7 +167,7 @@ namespace SmartTracker.Views.Home
             animationGridPenalties.Commit(this, "animationGridPenalties", 16, timeOut, null, null);
 
             timeOut = (uint)rnd.Next(min, max);
-            animationPanelCarbonFP.Commit(this, "animationPanelCarbonFP", 16, timeOut, null, null);
+            animationPanelPenalties.Commit(this, "animationPanelPenalties", 16, timeOut, null, null);
 
             timeOut = (uint)rnd.Next(min, max);
             animationGridConsumption.Commit(this, "animationGridConsumption", 16, timeOut, null, null);

@@ -83,9 +83,9 @@ namespace SmartTracker.Views.Trips
         /// Formats a number with the unit passed as the converter parameter, using the current
         /// culture's decimal separator.
         /// </summary>
-        string StringWithUnitConverter(double s, object p = null)
+        string StringWithUnitConverter(double value, object unit = null)
         {
-            return (string)new StringWithUnitConverter().Convert(s, typeof(string), p, System.Globalization.CultureInfo.CurrentCulture);
+            return (string)new StringWithUnitConverter().Convert(value, typeof(string), unit, System.Globalization.CultureInfo.CurrentCulture);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace SmartTracker.Views.Trips
         /// Every selection, including the null one raised by clearing below, runs the command, so
         /// the detail command receives a null TripData after each real tap.
         /// </summary>
-        void HandleEventHandler(object sender, SelectedItemChangedEventArgs e)
+        void LstTrips_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             ((ICommand)ViewModel.NavigateToDetailCommand).Execute((TripData)e.SelectedItem);
 
@@ -46,13 +46,13 @@ namespace SmartTracker.Views.Trips
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            LstTrips.ItemSelected += HandleEventHandler;
+            LstTrips.ItemSelected += LstTrips_ItemSelected;
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            LstTrips.ItemSelected -= HandleEventHandler;
+            LstTrips.ItemSelected -= LstTrips_ItemSelected;
         }
     }
 

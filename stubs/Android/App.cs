@@ -169,7 +169,7 @@ namespace Android.OS
         public Binder() { }
     }
 
-    public enum BuildVersionCodes { Lollipop = 21, P = 28 }
+    public enum BuildVersionCodes { JellyBean = 16, Lollipop = 21, P = 28 }
 
     public static class Build
     {

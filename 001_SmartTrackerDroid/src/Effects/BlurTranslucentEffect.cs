@@ -33,10 +33,10 @@ namespace SmartTracker.Droid.Effects
         /// </summary>
         Android.Graphics.Color GetColor()
         {
-            byte R = (byte)Convert.ToByte(effect.DROIDR * 255);
-            byte G = (byte)Convert.ToByte(effect.DROIDG * 255);
-            byte B = (byte)Convert.ToByte(effect.DROIDB * 255);
-            byte A = (byte)Convert.ToByte(effect.DROIDA * 255);
+            byte R = Convert.ToByte(effect.DROIDR * 255);
+            byte G = Convert.ToByte(effect.DROIDG * 255);
+            byte B = Convert.ToByte(effect.DROIDB * 255);
+            byte A = Convert.ToByte(effect.DROIDA * 255);
             return new Android.Graphics.Color(R,G,B,A);
         }
     }

@@ -28,7 +28,7 @@ namespace SmartTracker.Droid.Renderers
             {
                 // Below API 21 the view is drawn on a software layer, so the path clip in
                 // DrawChild applies there too.
-                if ((int)Build.VERSION.SdkInt < 21)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
                 {
                     SetLayerType(Android.Views.LayerType.Software, null);
                 }

@@ -54,7 +54,7 @@ namespace SmartTracker.Droid.Renderers
 
         private void FillBackGroundColor(CircleView circle)
         {
-            if ((int)Build.VERSION.SdkInt < 21)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 SetLayerType(Android.Views.LayerType.Software, null);
             }

@@ -24,7 +24,7 @@ namespace SmartTracker.Droid.Renderers
         {
             base.GetCellCore(item, convertView, parent, context);
 
-            var inflater = Xamarin.Forms.Forms.Context.GetSystemService("layout_inflater");
+            var inflater = Xamarin.Forms.Forms.Context.GetSystemService(Android.Content.Context.LayoutInflaterService);
             var itemSource = item.BindingContext as Message;
             
             if (itemSource != null)
@@ -53,10 +53,10 @@ namespace SmartTracker.Droid.Renderers
                 message.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)messageCell.MessaggeFontSize);
                 date.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)messageCell.DateFontSize);
 
-                Android.Views.View _chatRow = (Android.Views.View)itemView.FindViewById<LinearLayout>(Resource.Id.rowParent);
+                Android.Views.View chatRow = itemView.FindViewById<LinearLayout>(Resource.Id.rowParent);
                 // The rowParent in both layouts must have a background drawable, or the calls
                 // below throw.
-                Drawable originalBackgroundShape = (Drawable)_chatRow.Background;
+                Drawable originalBackgroundShape = chatRow.Background;
                 originalBackgroundShape.SetFilterBitmap(true);
                 if (clientSide)
                 {
@@ -68,7 +68,7 @@ namespace SmartTracker.Droid.Renderers
                 {
                     originalBackgroundShape.SetColorFilter(messageCell.BubbleServerSideColor.ToAndroid(), Android.Graphics.PorterDuff.Mode.SrcAtop);
                 }
-                _chatRow.SetBackground(originalBackgroundShape);
+                chatRow.SetBackground(originalBackgroundShape);
 
                 return itemView;
             }

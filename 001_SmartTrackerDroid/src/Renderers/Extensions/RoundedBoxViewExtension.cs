@@ -22,7 +22,7 @@ namespace SmartTracker.Droid.Renderers.Extensions
             var nativeDrawable = new GradientDrawable();
             nativeDrawable.SetColor(formsControl.BackgroundColor.ToAndroid());
 
-            if ((int)Build.VERSION.SdkInt >= 16)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean)
             {
                 // Both branches assign the same GradientDrawable as the background.
                 nativeControl.Background = nativeDrawable;

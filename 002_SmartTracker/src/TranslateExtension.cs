@@ -22,14 +22,14 @@ namespace SmartTracker
                 return string.Empty;
             }
 
-            string trad = Localization.GetText(Text);
+            string translation = Localization.GetText(Text);
 
-            if(trad == null)
+            if(translation == null)
             {
-                trad = Text;
+                translation = Text;
             }
 
-            return trad;
+            return translation;
         }
     }
 }

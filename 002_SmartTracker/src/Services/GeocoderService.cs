@@ -8,11 +8,11 @@ using Xamarin.Forms.Maps;
 namespace SmartTracker.Services {
     public class GeocoderService : IGeocoderService {
 
-        private readonly ILogService logservice;
+        private readonly ILogService logService;
         private readonly Geocoder geocoder;
 
         public GeocoderService() {
-            logservice = DependencyService.Get<ILogService>();
+            logService = DependencyService.Get<ILogService>();
             geocoder = new Geocoder();
         }
 
@@ -25,7 +25,7 @@ namespace SmartTracker.Services {
                 return (await geocoder.GetAddressesForPositionAsync(position))?.ToList()?.FirstOrDefault();
             }
             catch (Exception ex) {
-                logservice.Info(ex.Message);
+                logService.Info(ex.Message);
                 return string.Empty;
             }
         }
@@ -37,7 +37,7 @@ namespace SmartTracker.Services {
                 return (await geocoder.GetPositionsForAddressAsync(address))?.FirstOrDefault() ?? new Position(0,0);
             }
             catch (Exception ex) {
-                logservice.Info(ex.Message);
+                logService.Info(ex.Message);
                 return new Position();
             }
 

@@ -736,7 +736,7 @@ namespace SmartTracker.Services
             // If the file cannot be read, the byte array is null and ToBase64String throws.
             // ServiceResolverAsync's outer catch then reports the send as failed, so the item is
             // retried.
-            string base64StringImage = Convert.ToBase64String(ParseIFileToArrayBytes(item.ImageName));
+            string base64StringImage = Convert.ToBase64String(ReadFileToArrayBytes(item.ImageName));
 
             logService.Info("Sending image: " + eventMessage.ToString());
 
@@ -745,7 +745,7 @@ namespace SmartTracker.Services
             return eventMessage;
         }
 
-        private static byte[] ParseIFileToArrayBytes(string path)
+        private static byte[] ReadFileToArrayBytes(string path)
         {
             byte[] mediaBytes = null;
 

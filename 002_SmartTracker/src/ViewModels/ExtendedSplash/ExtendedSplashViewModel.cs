@@ -31,7 +31,7 @@ namespace SmartTracker.ViewModels.ExtendedSplash
     {
         readonly IDialogService dialogService;
         readonly IPermissionsService permissionsService;
-        readonly IStatusBarService statusBarHelper;
+        readonly IStatusBarService statusBarService;
         ICustomAppStartService customAppStartService;
         IWebApiProvider webApiProvider;
         ILocalizationService localizationService;
@@ -54,11 +54,11 @@ namespace SmartTracker.ViewModels.ExtendedSplash
         {
             dialogService = this.dependencyService.Get<IDialogService>();
             permissionsService = this.dependencyService.Get<IPermissionsService>();
-            statusBarHelper = this.dependencyService.Get<IStatusBarService>();
+            statusBarService = this.dependencyService.Get<IStatusBarService>();
 
             if (Device.RuntimePlatform == Device.Android)
             {
-                statusBarHelper.HideStatusBar();
+                statusBarService.HideStatusBar();
             }
         }
 
@@ -103,16 +103,16 @@ namespace SmartTracker.ViewModels.ExtendedSplash
         {
             await base.DissapearingAsync();
 
-            statusBarHelper.ShowStatusBar();
+            statusBarService.ShowStatusBar();
             // navigatedToLogin picks the status bar colour. It must be set before the page
             // disappears.
             if (navigatedToLogin)
             {
-                statusBarHelper.ChangeColor("LoginMainBackgroundColor");
+                statusBarService.ChangeColor("LoginMainBackgroundColor");
             }
             else
             {
-                statusBarHelper.ChangeColor("NavigationBarColor");
+                statusBarService.ChangeColor("NavigationBarColor");
             }
 
             IsBusy = false;

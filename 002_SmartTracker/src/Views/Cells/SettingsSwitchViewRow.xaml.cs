@@ -43,8 +43,8 @@ namespace SmartTracker.Views.Cells
         /// </summary>
         private static void TextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            SettingsSwitchViewRow textControl = (SettingsSwitchViewRow)bindable;
-            textControl.LblTitleText.Text = (string)newValue;
+            SettingsSwitchViewRow row = (SettingsSwitchViewRow)bindable;
+            row.LblTitleText.Text = (string)newValue;
         }
 
         /// <summary>
@@ -53,8 +53,8 @@ namespace SmartTracker.Views.Cells
         /// </summary>
         private static void SwitchIsTruePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            SettingsSwitchViewRow textControl = (SettingsSwitchViewRow)bindable;
-            textControl.MainSwitch.IsToggled = (bool)newValue;
+            SettingsSwitchViewRow row = (SettingsSwitchViewRow)bindable;
+            row.MainSwitch.IsToggled = (bool)newValue;
         }
     }
 }

@@ -93,7 +93,7 @@ namespace SmartTracker.Views.Home
             return imageSrc;
         }
 
-        private string SetGeneralTrendImage(int value, Image trendUpImage, Image trendDownImage, Label trendLabel, string LblName)
+        private string SetGeneralTrendImage(int value, Image trendUpImage, Image trendDownImage, Label trendLabel, string labelName)
         {
             string imageSrc = string.Empty;
             int transitionalYAnimationPosition = 0;
@@ -107,7 +107,7 @@ namespace SmartTracker.Views.Home
                 trendUpImage.IsVisible = true;
                 trendDownImage.IsVisible = false;
 
-                SetAnimations(trendUpImage, trendLabel, LblName, imageSrc, transitionalYAnimationPosition);
+                SetAnimations(trendUpImage, trendLabel, labelName, imageSrc, transitionalYAnimationPosition);
             }
             else
             {
@@ -116,7 +116,7 @@ namespace SmartTracker.Views.Home
                 trendDownImage.IsVisible = true;
                 trendUpImage.IsVisible = false;
 
-                SetAnimations(trendDownImage, trendLabel, LblName, imageSrc, transitionalYAnimationPosition);
+                SetAnimations(trendDownImage, trendLabel, labelName, imageSrc, transitionalYAnimationPosition);
             }
 
             // The label shows the size of the trend only, since the arrow carries its direction:

@@ -27,12 +27,12 @@ namespace SmartTracker.Droid.Renderers
                 return;
 
             //the entire text
-            string[] strings = this.Element.Text.Split('\n');
+            string[] lines = this.Element.Text.Split('\n');
 
             TextPaint paint;
             Android.Graphics.Rect textBounds;
-            float init = 0;
-            foreach (var s in strings)
+            float lineOffset = 0;
+            foreach (var line in lines)
             {
                 
                 textBounds = new Android.Graphics.Rect();
@@ -65,9 +65,9 @@ namespace SmartTracker.Droid.Renderers
                         break;
                 }
 
-                paint.GetTextBounds(s, 0, s.Length, textBounds);
+                paint.GetTextBounds(line, 0, line.Length, textBounds);
 
-                if (strings.Length != 1)
+                if (lines.Length != 1)
                 {
                     // With several lines, doubling the top and bottom stretches each line's bounds
                     // to make room for line spacing.
@@ -95,20 +95,20 @@ namespace SmartTracker.Droid.Renderers
                     case TextAlignment.Start:
                     case TextAlignment.Center:
                         y = Height / 2 - textBounds.CenterY();
-                        if (strings.Length > 1)
+                        if (lines.Length > 1)
                         {
                             // The first line starts the running offset. Each later line shifts
                             // down by its bounds height minus 2.
-                            if (init == 0)
+                            if (lineOffset == 0)
                             {
-                                init -= textBounds.CenterY() - textBounds.Top;
+                                lineOffset -= textBounds.CenterY() - textBounds.Top;
                                 break;
                             }
-                            init += (textBounds.Height() - 2);
+                            lineOffset += (textBounds.Height() - 2);
                         }
                         break;
                     case TextAlignment.End:
-                        // End alignment does not use init, so lines with this setting are drawn at
+                        // End alignment does not use lineOffset, so lines with this setting are drawn at
                         // the same y.
                         y = Height - textBounds.Height() - textBounds.Top;
                         break;
@@ -116,7 +116,7 @@ namespace SmartTracker.Droid.Renderers
                         break;
                 }
 
-                canvas.DrawText(s, x, y + init + 1, paint);
+                canvas.DrawText(line, x, y + lineOffset + 1, paint);
             }
         }
 

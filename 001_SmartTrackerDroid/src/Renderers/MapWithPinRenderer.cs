@@ -103,12 +103,12 @@ namespace SmartTracker.Droid.Renderers
 
                     var coordinate = new LatLng(mapWithPin.GpsData.Latitude, mapWithPin.GpsData.Longitude);
 
-                    MarkerOptions opt = new MarkerOptions()
+                    MarkerOptions markerOptions = new MarkerOptions()
                         .SetIcon(GetPointMap(mapWithPin.GpsData.Heading))
                         .SetPosition(coordinate);
 
                     lastMarker?.Remove();
-                    lastMarker = nativeMap.AddMarker(opt);
+                    lastMarker = nativeMap.AddMarker(markerOptions);
                     // The centre anchor puts the coordinate in the middle of the rotated icon.
                     lastMarker.SetAnchor(0.5f, 0.5f);
 
@@ -153,9 +153,9 @@ namespace SmartTracker.Droid.Renderers
             if (mapWithPin.GpsData == null)
                 return;
 
-            var uiColor = droidColor;
+            var fillColor = droidColor;
             // Math.Round(63.75) is 64, which is about 25% opacity of the navigation bar colour.
-            uiColor.A = (byte)Math.Round(63.75);
+            fillColor.A = (byte)Math.Round(63.75);
             // Width of the top edge in km times 50 gives metres, i.e. one twentieth of that width.
             // A 4 km edge gives 200 m.
             var distance = GetKmIsShownInScreen() * 50; // max distance / 2 in km * 100
@@ -163,7 +163,7 @@ namespace SmartTracker.Droid.Renderers
             // km edge gives 200 m.
             var radius = (mapWithPin.GpsData.Accuracy / 2) < distance ? distance : (mapWithPin.GpsData.Accuracy / 2);
             // The circle stays on the vehicle, wherever the camera looks.
-            var circle = new CircleOptions().InvokeCenter(new LatLng(mapWithPin.GpsData.Latitude, mapWithPin.GpsData.Longitude)).InvokeRadius(radius).InvokeFillColor(uiColor);
+            var circle = new CircleOptions().InvokeCenter(new LatLng(mapWithPin.GpsData.Latitude, mapWithPin.GpsData.Longitude)).InvokeRadius(radius).InvokeFillColor(fillColor);
 
             circle.InvokeStrokeColor(droidColor.ToArgb());
 
@@ -192,10 +192,10 @@ namespace SmartTracker.Droid.Renderers
             var bounds = nativeMap.Projection.VisibleRegion;
             // FarLeft and FarRight are the two top corners of the visible region, so this measures
             // across the top edge.
-            var northLimit = new Xamarin.Forms.Maps.Position(bounds.FarLeft.Latitude, bounds.FarLeft.Longitude);
-            var southLimit = new Xamarin.Forms.Maps.Position(bounds.FarRight.Latitude, bounds.FarRight.Longitude);
+            var topLeft = new Xamarin.Forms.Maps.Position(bounds.FarLeft.Latitude, bounds.FarLeft.Longitude);
+            var topRight = new Xamarin.Forms.Maps.Position(bounds.FarRight.Latitude, bounds.FarRight.Longitude);
 
-            return Distance.FromKilometers(GetDistance(northLimit, southLimit, false)).Kilometers;
+            return Distance.FromKilometers(GetDistance(topLeft, topRight, false)).Kilometers;
         }
 
         private double GetDistance(Xamarin.Forms.Maps.Position coordinateA, Xamarin.Forms.Maps.Position coordinateB, bool inMiles)
@@ -214,10 +214,10 @@ namespace SmartTracker.Droid.Renderers
             return R * b;
         }
 
-        public double ToRadian(double val)
+        public double ToRadian(double degrees)
         {
             // Degrees to radians: 180 gives PI.
-            return (Math.PI / 180) * val;
+            return (Math.PI / 180) * degrees;
         }
     }
 }

@@ -85,10 +85,10 @@ namespace SmartTracker.Droid.Services.HubServices
             }
 
 
-            var notManager = GetSystemService(Context.NotificationService) as NotificationManager;
+            var notificationManager = GetSystemService(Context.NotificationService) as NotificationManager;
             // Every notification this app has showing is cleared after each successful
             // registration.
-            notManager.CancelAll();
+            notificationManager.CancelAll();
         }
 
         protected override void OnUnRegistered(Context context, string registrationId)
@@ -123,13 +123,13 @@ namespace SmartTracker.Droid.Services.HubServices
                 .SetShowWhen(true)
                 .SetContentIntent(resultPendingIntent);
 
-            Notification not = builder.Build();
-            not.Flags = NotificationFlags.AutoCancel;
+            Notification notification = builder.Build();
+            notification.Flags = NotificationFlags.AutoCancel;
 
             // The counter is per instance and starts at 0. A new service instance starts again at
             // 1, and its notifications replace the ones already showing.
             notificationId++;
-            notificationManager.Notify(notificationId, not);
+            notificationManager.Notify(notificationId, notification);
         }
     }
 

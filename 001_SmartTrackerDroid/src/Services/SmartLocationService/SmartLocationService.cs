@@ -116,7 +116,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
 
                 logService.Info("Calling StartService");
                 var locationServiceIntent = new Intent(Application.Context, typeof(BackgroundService.LocationService));
-                var service = MainActivity.mainActivityContext.StartService(locationServiceIntent);
+                MainActivity.mainActivityContext.StartService(locationServiceIntent);
 
                 logService.Info("Calling service binding");
                 // Binding is asynchronous, so LocationService is usually still null here; the
@@ -202,7 +202,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService
 
             // Speed is converted from m/s to km/h, and the timestamp is the device time now, not
             // the time of the fix.
-            var gps = new GpsData
+            return new GpsData
             {
                 Latitude = lastLocation.Latitude,
                 Longitude = lastLocation.Longitude,
@@ -213,8 +213,6 @@ namespace SmartTracker.Droid.Services.SmartLocationService
                 ProviderUsed = this.Provider,
                 TimeStamp = DateTime.Now
             };
-
-            return gps;
         }
 
         public void RefreshStatus()

@@ -124,7 +124,7 @@ namespace SmartTracker.Droid.Renderers
         {
             base.OnElementPropertyChanged(sender, e);
 
-            if (e.PropertyName == "Text")
+            if (e.PropertyName == Label.TextProperty.PropertyName)
             {
                 // The accessibility description is kept in sync with the text as
                 // AutomationId_Text.

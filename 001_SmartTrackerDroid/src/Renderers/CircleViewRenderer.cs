@@ -29,9 +29,7 @@ namespace SmartTracker.Droid.Renderers
         {
             base.OnElementPropertyChanged(sender, e);
 
-            // This name is compared as a string, so it must match the bindable property's name
-            // exactly.
-            if (e.PropertyName == "CircleFillColor")
+            if (e.PropertyName == CircleView.CircleFillColorProperty.PropertyName)
             {
                 FillBackGroundColor((CircleView)sender);
                 Invalidate();

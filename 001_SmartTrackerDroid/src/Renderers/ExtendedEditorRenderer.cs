@@ -25,11 +25,6 @@ namespace SmartTracker.Droid.Renderers
             {
                 if (Element is ExtendedEditor editor)
                 {
-                    editor.PropertyChanged += (sender, p) =>
-                    {
-                        var name = p.PropertyName;
-                    };
-
                     if (editor != null)
                     {
                         // Read-only setup runs only when the element is attached. Changing

@@ -20,8 +20,6 @@ using Android.OS;
 using SmartTracker.Views.Controls;
 using Android.Graphics.Drawables.Shapes;
 using Image = Xamarin.Forms.Image;
-using AImage = Xamarin.Forms.Image;
-using XImage = Xamarin.Forms.Image;
 using Android.Database;
 using Android.Database.Sqlite;
 using Xamarin.Forms.Internals;

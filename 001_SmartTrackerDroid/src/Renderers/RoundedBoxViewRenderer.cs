@@ -45,7 +45,7 @@ namespace SmartTracker.Droid.Renderers
             {
                 this.InitializeFrom(this.formControl);
             }
-            else if (e.PropertyName == "CornerRadius" && this.isInitialized)
+            else if (e.PropertyName == RoundedBoxView.CornerRadiusProperty.PropertyName && this.isInitialized)
             {
                 this.InitializeFrom(this.formControl);
             }

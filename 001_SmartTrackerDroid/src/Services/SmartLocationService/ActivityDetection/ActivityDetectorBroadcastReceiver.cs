@@ -14,7 +14,7 @@ namespace SmartTracker.Droid.Services.SmartLocationService.ActivityDetection
 	/// OnReceiveImpl has no default, so a broadcast that arrives before it is assigned throws a
 	/// NullReferenceException in OnReceive.
 	/// </summary>
-	[IntentFilter(new string[] { "android.intent.action.BOOT_COMPLETED" })]
+	[IntentFilter(new string[] { Intent.ActionBootCompleted })]
 	public class ActivityDetectorBroadcastReceiver : BroadcastReceiver
 	{
 		// Objeto referente ao evento que consegue todos os objetos em qualquer caso.

@@ -5,7 +5,7 @@ using SmartTracker.Helpers.FileHelpers;
 namespace SmartTracker.Droid.Services.Platform
 {
     /// <summary>
-    /// Writes the photo to be sent to the target file. The stand-in platform has no image decoder,
+    /// Writes the photo to be sent to the target file. There is no image decoder here,
     /// so the photo is copied at its own size.
     /// </summary>
     public class ImageResizer : IImageResizer

@@ -6,6 +6,7 @@ using System.Reactive;
 using System.Threading.Tasks;
 using ReactiveUI;
 using ReactiveUI.XamForms;
+using SmartTracker.Enums;
 using SmartTracker.Models;
 using SmartTracker.Models.TrackerViews;
 using SmartTracker.Services;
@@ -76,9 +77,9 @@ namespace SmartTracker.ViewModels.Tracker
             // The changed flag is reset right after reading, so a later write to the cache can
             // raise DataChanged again.
             persistanceService.ResetDataChanged();
-            // Messages whose EventID converts to 0 are dropped. Each remaining message becomes one
-            // TrackerEventData holding a single EventData.
-            var listTrackerEventData = listEventMessage.Where(x => (int)x.EventID != 0)
+            // Position messages are dropped. Each remaining message becomes one TrackerEventData
+            // holding a single EventData.
+            var listTrackerEventData = listEventMessage.Where(x => x.EventID != EventIdEnums.Position)
                                         .Distinct()
                                         .Select(e =>
                                         {

@@ -18,8 +18,7 @@ namespace SmartTracker.Views.Base
 
             // T is created through its parameterless constructor; BindingContext doubles as the
             // ViewModel.
-            var viewModel = Activator.CreateInstance(typeof(T));
-            this.BindingContext = viewModel;
+            this.BindingContext = Activator.CreateInstance(typeof(T));
         }
 
         protected override async void OnParentSet()

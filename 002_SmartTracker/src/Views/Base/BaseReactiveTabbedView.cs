@@ -18,8 +18,7 @@ namespace SmartTracker.Views.Base
         {
             Style = (Style)Xamarin.Forms.Application.Current.Resources["BaseViewStyle"];
 
-            var viewModel = Activator.CreateInstance(typeof(T));
-            this.BindingContext = viewModel;
+            this.BindingContext = Activator.CreateInstance(typeof(T));
         }
 
         public T ViewModel

@@ -50,7 +50,7 @@ namespace Tracker.Common.Services
         public string Locale()
         {
             //Get System Culture
-            string current = (DependencyService.Get<ICultureService>() as ICultureService).GetCurrent();
+            string current = DependencyService.Get<ICultureService>().GetCurrent();
 
             //Is in Locales List?
             if (!Locales.Contains(current))

@@ -31,8 +31,8 @@ namespace Tracker.Common.Services.LogService
             config.AddTarget("file", fileTarget);
 
 
-            var rule2 = new LoggingRule("*", LogLevel.Debug, fileTarget);
-            config.LoggingRules.Add(rule2);
+            var rule = new LoggingRule("*", LogLevel.Debug, fileTarget);
+            config.LoggingRules.Add(rule);
 
             LogManager.Configuration = config;
 

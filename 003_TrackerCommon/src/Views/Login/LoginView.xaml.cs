@@ -40,12 +40,12 @@ namespace Tracker.Common.Views.Login
 
             // Tapping the "touch here" label runs the same login command as the button; the
             // recognizer of an earlier activation is replaced.
-            var _tapGestureRecognizer = new TapGestureRecognizer()
+            var tapGestureRecognizer = new TapGestureRecognizer()
             {
                 Command = ViewModel.DoLoginAsyncCommand,
             };
             LblPasswordTouchHere.GestureRecognizers.Clear();
-            LblPasswordTouchHere.GestureRecognizers.Add(_tapGestureRecognizer);
+            LblPasswordTouchHere.GestureRecognizers.Add(tapGestureRecognizer);
 
             registerDisposable.Add(this.OneWayBind(ViewModel, vm => vm.DoLoginAsyncCommand, v => v.BtnDoLoginWithText.Command));
             registerDisposable.Add(this.Bind(ViewModel, vm => vm.AppName, v => v.LblNameOfApp.Text));

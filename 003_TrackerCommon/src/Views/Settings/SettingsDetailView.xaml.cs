@@ -42,8 +42,7 @@ namespace Tracker.Common.Views.Settings
         {
             // Every listed type currently shares the picker view; any other type leaves
             // MainContent as it was.
-            var type = this.ViewModel.TypeDetail;
-            switch (type)
+            switch (this.ViewModel.TypeDetail)
             {
                 case SettingsNavigationType.Enum:
                 case SettingsNavigationType.String:

@@ -29,10 +29,10 @@ namespace SmartTracker.Views.Cells
         /// setter must supply them.
         /// </summary>
         public static readonly BindableProperty MessaggeFontSizeProperty = 
-            BindableProperty.Create("MessaggeFontSize", typeof(double), typeof(MessageViewCell), (double)0, BindingMode.TwoWay);
+            BindableProperty.Create("MessaggeFontSize", typeof(double), typeof(MessageViewCell), 0d, BindingMode.TwoWay);
 
         public static readonly BindableProperty DateFontSizeProperty =
-            BindableProperty.Create("DateFontSize", typeof(double), typeof(MessageViewCell), (double)0, BindingMode.TwoWay);
+            BindableProperty.Create("DateFontSize", typeof(double), typeof(MessageViewCell), 0d, BindingMode.TwoWay);
 
         public Color MessaggeTextColor
         {

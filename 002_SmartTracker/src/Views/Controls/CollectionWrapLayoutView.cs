@@ -103,25 +103,25 @@ namespace SmartTracker.Views.Controls
                 // Before the first layout pass Width is not positive, so no rows are built.
                 if (newValue != null && newValue != oldValue && control.Width > 0)
                 {
-                    var list = (System.Collections.ObjectModel.ObservableCollection<VehicleStates>)newValue;
+                    var newItems = (System.Collections.ObjectModel.ObservableCollection<VehicleStates>)newValue;
 
                     List<VehicleStates> listToConstruct;
 
                     if (oldValue != null)
                     {
-                        var old = ((System.Collections.ObjectModel.ObservableCollection<VehicleStates>)oldValue);
+                        var oldItems = (System.Collections.ObjectModel.ObservableCollection<VehicleStates>)oldValue;
                         // Only items absent from the old list are added, and existing rows are
                         // kept. Except also drops duplicates.
-                        listToConstruct = list.Except(old).ToList();
+                        listToConstruct = newItems.Except(oldItems).ToList();
                     }
                     else
                     {
-                        listToConstruct = list.ToList();
+                        listToConstruct = newItems.ToList();
                         control.ResetList();
                     }
 
-                    int count = 0;
-                    bool isCreatedNewList = false;
+                    int firstColumn = 0;
+                    bool isCompletingLastRow = false;
                     // To avoid refreshing : we get the last StackLayout and complete it with right controls
 
                     var lastStackLayout = control.Children.ElementAtOrDefault(control.Children.Count - 2) as StackLayout;
@@ -130,23 +130,23 @@ namespace SmartTracker.Views.Controls
                     // count.
                     if (lastStackLayout != null && lastStackLayout.Children.Count < control.numOfItemsByRow)
                     {
-                        isCreatedNewList = true;
-                        count = lastStackLayout.Children.Count;
+                        isCompletingLastRow = true;
+                        firstColumn = lastStackLayout.Children.Count;
                     }
 
                     for (int i = 0; i < listToConstruct.Count;)
                     {
-                        StackLayout tempStackLayout = null;
-                        if (isCreatedNewList)
+                        StackLayout rowStackLayout = null;
+                        if (isCompletingLastRow)
                         {
-                            tempStackLayout = lastStackLayout;
+                            rowStackLayout = lastStackLayout;
                         }
                         else
                         {
-                            tempStackLayout = new StackLayout { Spacing = 0, Orientation = StackOrientation.Horizontal };
+                            rowStackLayout = new StackLayout { Spacing = 0, Orientation = StackOrientation.Horizontal };
                         }
 
-                        for (int j = count; j < control.numOfItemsByRow; j++)
+                        for (int j = firstColumn; j < control.numOfItemsByRow; j++)
 
                         {
                             if (i >= listToConstruct.Count)
@@ -159,14 +159,14 @@ namespace SmartTracker.Views.Controls
 
                             if (j == 0)
                             {
-                                tempStackLayout.Children.Add(new VehicleStateControl(listToConstruct[i], itemWidth, control.FillColor)
+                                rowStackLayout.Children.Add(new VehicleStateControl(listToConstruct[i], itemWidth, control.FillColor)
                                 {
                                     Margin = new Thickness(spacing / control.numOfItemsByRow, 0, 1, 0)
                                 });
                             }
                             else
                             {
-                                tempStackLayout.Children.Add(new VehicleStateControl(listToConstruct[i], itemWidth, control.FillColor)
+                                rowStackLayout.Children.Add(new VehicleStateControl(listToConstruct[i], itemWidth, control.FillColor)
                                 {
                                     Margin = new Thickness(0, 0, 1, 0)
                                 });
@@ -175,16 +175,16 @@ namespace SmartTracker.Views.Controls
                             i++;
                         }
 
-                        count = 0;
+                        firstColumn = 0;
 
-                        if (isCreatedNewList)
+                        if (isCompletingLastRow)
                         {
-                            isCreatedNewList = false;
+                            isCompletingLastRow = false;
                             // The completed row is already a child, so it is not inserted again.
                             continue;
                         }
 
-                        control.Children.Insert(control.Children.Count - 1, tempStackLayout);
+                        control.Children.Insert(control.Children.Count - 1, rowStackLayout);
                     }
 
                 }

@@ -17,10 +17,10 @@ namespace SmartTracker.Views.Controls
                 TextColor = Color.White;
         }
 
-        public CustomLabel(string text, TextAlignment ta = TextAlignment.Start, int fontSize = 22)
+        public CustomLabel(string text, TextAlignment textAlignment = TextAlignment.Start, int fontSize = 22)
         {
             Text = text;
-            HorizontalTextAlignment = ta;
+            HorizontalTextAlignment = textAlignment;
             FontSize = fontSize;
             FontAttributes = FontAttributes.Bold;
 

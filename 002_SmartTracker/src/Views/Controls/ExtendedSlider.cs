@@ -9,7 +9,7 @@ namespace SmartTracker.Views.Controls
         /// <summary>
         /// A StepValue of 0 makes the quotient infinite or NaN, so keep it nonzero.
         /// </summary>
-        public static readonly BindableProperty CurrentStepValueProperty
+        public static readonly BindableProperty StepValueProperty
             = BindableProperty.Create(nameof(StepValue),
                                       typeof(double),
                                       typeof(ExtendedSlider),
@@ -19,8 +19,8 @@ namespace SmartTracker.Views.Controls
 
         public double StepValue
         {
-            get { return (double)GetValue(CurrentStepValueProperty); }
-            set { SetValue(CurrentStepValueProperty, value); }
+            get { return (double)GetValue(StepValueProperty); }
+            set { SetValue(StepValueProperty, value); }
         }
 
         public ExtendedSlider()

@@ -15,7 +15,7 @@ namespace SmartTracker.Views.Controls
         public static readonly BindableProperty ChangedDateCommandProperty = BindableProperty.Create("ChangedDateCommand", typeof(ICommand), typeof(HorizontalCalendar), null, BindingMode.TwoWay);
         public static readonly BindableProperty ShowActualDateProperty = BindableProperty.Create("ShowActualDate", typeof(ICommand), typeof(HorizontalCalendar), null, BindingMode.TwoWay);
         public static readonly BindableProperty DateShownTypeProperty = BindableProperty.Create("DateShownType", typeof(DateBy), typeof(HorizontalCalendar), DateBy.Monthly, BindingMode.OneWay, null, DateShownTypePropertyChanged);
-        public static readonly BindableProperty DateToShowProperty = BindableProperty.Create("DateToShow", typeof(DateTime), typeof(HorizontalCalendar), DateTime.Now, BindingMode.OneWay, null, DateToShowPropertyChangedAsync);
+        public static readonly BindableProperty DateToShowProperty = BindableProperty.Create("DateToShow", typeof(DateTime), typeof(HorizontalCalendar), DateTime.Now, BindingMode.OneWay, null, DateToShowPropertyChanged);
         public static readonly BindableProperty CultureProperty = BindableProperty.Create("Culture", typeof(CultureInfo), typeof(HorizontalCalendar), CultureInfo.CurrentUICulture, BindingMode.TwoWay);
         public static readonly BindableProperty TextColorSideLabelProperty = BindableProperty.Create("TextColorSideLabel", typeof(Color), typeof(HorizontalCalendar), Color.Gray, BindingMode.TwoWay, null, TextColorSideLabelPropertyChanged);
 
@@ -117,7 +117,7 @@ namespace SmartTracker.Views.Controls
             calendar.LblMain.TextColor = (Color)newValue;
         }
 
-        static void DateToShowPropertyChangedAsync(BindableObject bindable, object oldValue, object newValue)
+        static void DateToShowPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var calendar = (HorizontalCalendar)bindable;
 
@@ -200,26 +200,26 @@ namespace SmartTracker.Views.Controls
 
         void SetLabelsByWeekWithAnimationToLeft()
         {
-            var weekDay = DateToShow.AddDays(-(int)DateToShow.DayOfWeek);
+            var sunday = DateToShow.AddDays(-(int)DateToShow.DayOfWeek);
 
-            var st = new StringBuilder();
+            var weekText = new StringBuilder();
             DateTime firstDay;
 
             if (DateToShow.DayOfWeek < Culture.DateTimeFormat.FirstDayOfWeek)
-                firstDay = weekDay.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek - 7);
+                firstDay = sunday.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek - 7);
             else
-                firstDay = weekDay.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek);
+                firstDay = sunday.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek);
 
-            st.Append(firstDay.ToString(shortDatePattern, Culture));
-            st.Append("\n");
-            st.Append(firstDay.AddDays(6).ToString(shortDatePattern, Culture));
+            weekText.Append(firstDay.ToString(shortDatePattern, Culture));
+            weekText.Append("\n");
+            weekText.Append(firstDay.AddDays(6).ToString(shortDatePattern, Culture));
 
             Device.BeginInvokeOnMainThread(async () =>
             {
                 while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
-                await SetLabelsWithAnimationToLeft(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), st.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
+                await SetLabelsWithAnimationToLeft(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), weekText.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
                 isExecutingAnimation = false;
             });
         }
@@ -258,26 +258,26 @@ namespace SmartTracker.Views.Controls
 
         void SetLabelsByWeekWithAnimationToRight()
         {
-            var weekDay = DateToShow.AddDays(-(int)DateToShow.DayOfWeek);
+            var sunday = DateToShow.AddDays(-(int)DateToShow.DayOfWeek);
 
-            var st = new StringBuilder();
+            var weekText = new StringBuilder();
             DateTime firstDay;
 
             if (DateToShow.DayOfWeek < Culture.DateTimeFormat.FirstDayOfWeek)
-                firstDay = weekDay.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek - 7);
+                firstDay = sunday.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek - 7);
             else
-                firstDay = weekDay.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek);
+                firstDay = sunday.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek);
 
-            st.Append(firstDay.ToString(shortDatePattern, Culture));
-            st.Append("\n");
-            st.Append(firstDay.AddDays(6).ToString(shortDatePattern, Culture));
+            weekText.Append(firstDay.ToString(shortDatePattern, Culture));
+            weekText.Append("\n");
+            weekText.Append(firstDay.AddDays(6).ToString(shortDatePattern, Culture));
 
             Device.BeginInvokeOnMainThread(async () =>
             {
                 while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
-                await SetLabelsWithAnimationToRight(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), st.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
+                await SetLabelsWithAnimationToRight(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), weekText.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
                 isExecutingAnimation = false;
             });
         }
@@ -319,26 +319,26 @@ namespace SmartTracker.Views.Controls
         #region Set Values Without Animations
         void SetLabelsByWeek()
         {
-            var weekDay = DateToShow.AddDays(-(int)DateToShow.DayOfWeek);
+            var sunday = DateToShow.AddDays(-(int)DateToShow.DayOfWeek);
 
-            var st = new StringBuilder();
+            var weekText = new StringBuilder();
             DateTime firstDay;
 
             if (DateToShow.DayOfWeek < Culture.DateTimeFormat.FirstDayOfWeek)
-                firstDay = weekDay.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek - 7);
+                firstDay = sunday.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek - 7);
             else
-                firstDay = weekDay.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek);
+                firstDay = sunday.AddDays((int)Culture.DateTimeFormat.FirstDayOfWeek);
 
-            st.Append(firstDay.ToString(shortDatePattern, Culture));
-            st.Append("\n");
-            st.Append(firstDay.AddDays(6).ToString(shortDatePattern, Culture));
+            weekText.Append(firstDay.ToString(shortDatePattern, Culture));
+            weekText.Append("\n");
+            weekText.Append(firstDay.AddDays(6).ToString(shortDatePattern, Culture));
 
             Device.BeginInvokeOnMainThread(async () =>
             {
                 while (isExecutingAnimation) await Task.Delay(50);
 
                 isExecutingAnimation = true;
-                await SetLabelsWithAnimationFadeTo(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), st.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
+                await SetLabelsWithAnimationFadeTo(firstDay.AddDays(-7).ToString(monthDayPattern, Culture), weekText.ToString(), firstDay.AddDays(7).ToString(monthDayPattern, Culture));
                 isExecutingAnimation = false;
             });
         }

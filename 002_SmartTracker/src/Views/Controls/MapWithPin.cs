@@ -19,7 +19,7 @@ namespace SmartTracker.Views.Controls
         /// Registered under the name "GpsData", which OnPropertyChanged matches. The default
         /// GpsData instance is shared by every map that never sets one.
         /// </summary>
-        public static readonly BindableProperty UpdateMapProperty =
+        public static readonly BindableProperty GpsDataProperty =
             BindableProperty.Create(nameof(GpsData), typeof(GpsData), typeof(MapWithPin), new GpsData(), BindingMode.TwoWay);
         
         public static readonly BindableProperty DrawMapLinesProperty =
@@ -32,9 +32,9 @@ namespace SmartTracker.Views.Controls
 
         public GpsData GpsData
         {
-            get => (GpsData)GetValue(UpdateMapProperty);
+            get => (GpsData)GetValue(GpsDataProperty);
 
-            set => SetValue(UpdateMapProperty, value);
+            set => SetValue(GpsDataProperty, value);
         }
 
         public bool DrawMapLines
@@ -47,7 +47,7 @@ namespace SmartTracker.Views.Controls
         {
             base.OnPropertyChanged(propertyName);
 
-            if (propertyName == UpdateMapProperty.PropertyName)
+            if (propertyName == GpsDataProperty.PropertyName)
             {
                 var position = new Position(GpsData.Latitude, GpsData.Longitude);
                 // The pin follows the bound GpsData only on iOS; on other platforms callers must

@@ -81,8 +81,7 @@ namespace SmartTracker.Views.Controls
 
             foreach (var point in orderPoins)
             {
-                var grid = instance.GetEventPoint(point);
-                instance.stackPointEvents.Children.Add(grid);
+                instance.stackPointEvents.Children.Add(instance.GetEventPoint(point));
             }
             // Grid.Children.Add(view, left, right, top, bottom) with 0, 3, 1, 2 places the stack
             // across columns 0 to 2 of row 1.

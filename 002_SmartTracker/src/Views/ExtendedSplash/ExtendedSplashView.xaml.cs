@@ -17,20 +17,20 @@ namespace SmartTracker.Views.ExtendedSplash
             // Only iOS swaps the splash image; other platforms keep the one set in XAML.
             if (Device.RuntimePlatform == Device.iOS)
             {
-                var firstSuffix = string.Empty;
+                var imageFolder = string.Empty;
                 // "Release" uses the DEFAULT folder; any other environment uses its own name as
                 // the folder.
                 switch (AppInfo.EnvironmentName)
                 {
                     case "Release":
-                        firstSuffix = "DEFAULT";
+                        imageFolder = "DEFAULT";
                         break;
                     default:
-                        firstSuffix = AppInfo.EnvironmentName;
+                        imageFolder = AppInfo.EnvironmentName;
                         break;
                 }
 
-                    ImgSplash.Source = firstSuffix + "/Default-568h@2x.png";
+                    ImgSplash.Source = imageFolder + "/Default-568h@2x.png";
             }
         }
     }

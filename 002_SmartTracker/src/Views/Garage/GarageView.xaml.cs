@@ -47,7 +47,7 @@ namespace SmartTracker.Views.Garage
 			// Clearing SelectedItem below raises this event again with null; this return stops
 			// that second call.
 			if (e.SelectedItem == null) return;
-			((ICommand)ViewModel.NavigateToDetailCommand).Execute((VehicleData)e.SelectedItem);
+			((ICommand)ViewModel.NavigateToDetailCommand).Execute(e.SelectedItem);
             LstVehicle.SelectedItem = null;
         }
     }

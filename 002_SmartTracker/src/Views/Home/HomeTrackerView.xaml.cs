@@ -136,44 +136,44 @@ namespace SmartTracker.Views.Home
             // The random value is the animation length, not a start delay: each fade lasts 250 to
             // 3999 ms, since Next excludes max. For example, 1200 fades a tile in over 1.2
             // seconds.
-            uint timeOut = (uint)rnd.Next(min, max);
+            uint animationLength = (uint)rnd.Next(min, max);
             // 16 ms per frame is about 60 frames per second. Each Commit uses a distinct name
             // because a new animation with the same name on the same owner replaces the running
             // one.
-            animationGridIdle.Commit(this, "animationGridIdle", 16, timeOut, null, null);
+            animationGridIdle.Commit(this, "animationGridIdle", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationPanelIdle.Commit(this, "animationPanelIdle", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationPanelIdle.Commit(this, "animationPanelIdle", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationGridTime.Commit(this, "animationGridTime", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationGridTime.Commit(this, "animationGridTime", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationPanelTime.Commit(this, "animationPanelTime", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationPanelTime.Commit(this, "animationPanelTime", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationGridTrips.Commit(this, "animationGridTrips", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationGridTrips.Commit(this, "animationGridTrips", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationPanelTrips.Commit(this, "animationPanelTrips", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationPanelTrips.Commit(this, "animationPanelTrips", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationGridDistance.Commit(this, "animationGridDistance", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationGridDistance.Commit(this, "animationGridDistance", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationPanelDistance.Commit(this, "animationPanelDistance", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationPanelDistance.Commit(this, "animationPanelDistance", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationGridPenalties.Commit(this, "animationGridPenalties", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationGridPenalties.Commit(this, "animationGridPenalties", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationPanelPenalties.Commit(this, "animationPanelPenalties", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationPanelPenalties.Commit(this, "animationPanelPenalties", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationGridConsumption.Commit(this, "animationGridConsumption", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationGridConsumption.Commit(this, "animationGridConsumption", 16, animationLength, null, null);
 
-            timeOut = (uint)rnd.Next(min, max);
-            animationPanelConsumption.Commit(this, "animationPanelConsumption", 16, timeOut, null, null);
+            animationLength = (uint)rnd.Next(min, max);
+            animationPanelConsumption.Commit(this, "animationPanelConsumption", 16, animationLength, null, null);
 
             // Slides the last-trip title up from 250 units below to its place over 500 ms. The
             // finished callback sets TranslationY to exactly 0 so it always comes to rest in

@@ -28,9 +28,8 @@ namespace SmartTracker.Views.Settings
 
             if(timerMilis > 0)
             {
-                float timerSeconds = (timerMilis / 1000f);
                 // ToString uses the current culture, so the decimal separator may be a comma.
-                result = timerSeconds.ToString();
+                result = (timerMilis / 1000f).ToString();
             }
             else
             {

@@ -31,7 +31,7 @@ namespace SmartTracker.Views.Settings
             base.OnAppearing();
             bool activityRecognitionIsAvailable = smartLocationService.ActivityRecognitionIsAvailable;
             CellShowActivityRecognition.IsEnabled = activityRecognitionIsAvailable;
-            // Because line 59 binds this switch two-way, setting it here writes availability back
+            // Because the ShowActivityRecognition binding in CreateBindings binds this switch two-way, setting it here writes availability back
             // to ShowActivityRecognition each time the page appears. Any earlier choice is
             // replaced by whether the service reports activity recognition as available.
             CellShowActivityRecognition.SwitchIsTrue = activityRecognitionIsAvailable;
@@ -123,12 +123,12 @@ namespace SmartTracker.Views.Settings
             result.Add(this.Bind(ViewModel, vm => vm.UseActivityRecognition, v => v.CellUseActivityRecognition.SwitchIsTrue));
 
             // The provider row gets its command only on Android. On other platforms it has no
-            // command, and line 150 keeps it hidden there.
+            // command, and CheckIfGpsCellsMustToBeVisible keeps it hidden there.
             if (Device.RuntimePlatform == Device.Android)
             {
                 // This text is set once when bindings are created, not bound. A provider change
                 // made elsewhere shows here only after the bindings are created again.
-                CellSelectProvider.OptionText = localizationService.GetText($"Provider{CommonsSettings.GPS_CONFIGURATION_PARAMS.LocationProvider.ToString()}");
+                CellSelectProvider.OptionText = localizationService.GetText($"Provider{CommonsSettings.GPS_CONFIGURATION_PARAMS.LocationProvider}");
                 result.Add(this.OneWayBind(ViewModel, vm => vm.NavigateToProviderConfigurationCommand, x => x.CellSelectProvider.Command));
             }
             return result;

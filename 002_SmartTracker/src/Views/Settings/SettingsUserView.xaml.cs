@@ -75,9 +75,9 @@ namespace SmartTracker.Views.Settings
         /// A null Settings or a null UTCZone gives an empty string, so the time zone row shows
         /// blank instead of throwing.
         /// </summary>
-        private string ConverterTimeZoneOffsetToString(UserConfigurationParams ucp)
+        private string ConverterTimeZoneOffsetToString(UserConfigurationParams settings)
         {
-            return ucp?.UTCZone?.ToString() ?? string.Empty;
+            return settings?.UTCZone?.ToString() ?? string.Empty;
         }
 
     }

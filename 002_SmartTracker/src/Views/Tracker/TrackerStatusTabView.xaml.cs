@@ -137,7 +137,7 @@ namespace SmartTracker.Views.Tracker
 
             registerDisposable.Add(this.OneWayBind(ViewModel, vm => vm.Notification, v => v.NotificationControl.Text));
             registerDisposable.Add(this.OneWayBind(ViewModel, vm => vm.NotificationError, v => v.NotificationControl.NotificationError));
-            registerDisposable.Add(this.OneWayBind(ViewModel, vm => vm.ActivityStatus, v => v.ImgActivity.Source, UpdateActivity));
+            registerDisposable.Add(this.OneWayBind(ViewModel, vm => vm.ActivityStatus, v => v.ImgActivity.Source, ActivityImageSource));
 
             registerDisposable.Add(this.OneWayBind(ViewModel, vm => vm.PanicCommand, v => v.BtnPanic.Command));
 
@@ -196,10 +196,9 @@ namespace SmartTracker.Views.Tracker
             {
                 // Each button type maps to a Grid resource named "Grid" plus the enum name. Types
                 // that have no matching resource are skipped silently.
-                if (StackButtons.Resources.TryGetValue("Grid" + type.ToString(), out var valueBtn))
+                if (StackButtons.Resources.TryGetValue("Grid" + type.ToString(), out var buttonGrid))
                 {
-                    var btn = (Grid)valueBtn;
-                    StackButtons.Children.Add(btn);
+                    StackButtons.Children.Add((Grid)buttonGrid);
                 }
             }
         }
@@ -219,7 +218,7 @@ namespace SmartTracker.Views.Tracker
             });
         }
 
-        private ImageSource UpdateActivity(ActivityStatus activity)
+        private ImageSource ActivityImageSource(ActivityStatus activity)
         {
             switch(activity)
             {

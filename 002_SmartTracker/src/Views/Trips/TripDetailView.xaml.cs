@@ -94,9 +94,7 @@ namespace SmartTracker.Views.Trips
         /// </summary>
         void StepList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var item = e.SelectedItem;
-
-            if (item == null)
+            if (e.SelectedItem == null)
                 return;
 
             ((ListView)sender).SelectedItem = null;

@@ -23,7 +23,7 @@ namespace SmartTracker.Views.Trips
         /// </summary>
         void LstTrips_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            ((ICommand)ViewModel.NavigateToDetailCommand).Execute((TripData)e.SelectedItem);
+            ((ICommand)ViewModel.NavigateToDetailCommand).Execute(e.SelectedItem);
 
             // Clearing the selection lets the same trip be tapped again to reopen its detail.
             LstTrips.SelectedItem = null;

@@ -58,7 +58,7 @@ namespace SmartTracker.Views.Controls
             this.RowDefinitions.Add(valueRow);
             this.RowDefinitions.Add(descriptionRow);
 
-            StackLayout slDescription = new StackLayout()
+            StackLayout slValue = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal,
                 Spacing = 6,
@@ -69,11 +69,11 @@ namespace SmartTracker.Views.Controls
             // On iOS the value row is pushed down 20 units; other platforms use no margin.
             if (Device.RuntimePlatform == Device.iOS)
             {
-                slDescription.Margin = new Thickness(0, 20, 0, 0);
+                slValue.Margin = new Thickness(0, 20, 0, 0);
             }
             else
             {
-                slDescription.Margin = new Thickness(0, 0, 0, 0);
+                slValue.Margin = new Thickness(0, 0, 0, 0);
             }
 
             Label lblValue = new Label()
@@ -145,11 +145,11 @@ namespace SmartTracker.Views.Controls
 
             }
 
-            slDescription.Children.Add(lblValue);
-            slDescription.Children.Add(lblUnit);
-            Grid.SetRow(slDescription, 0);
+            slValue.Children.Add(lblValue);
+            slValue.Children.Add(lblUnit);
+            Grid.SetRow(slValue, 0);
 
-            this.Children.Add(slDescription);
+            this.Children.Add(slValue);
 
             Label lblKey = new Label()
             {

@@ -43,7 +43,7 @@ namespace SmartTracker.Common
         public static DateTimeOffset FromEpochSeconds(long epochSeconds)
         {
             // Result is always at offset zero; convert to local time for display.
-            return (new DateTimeOffset(1970, 1, 1, 0, 0, 0, TimeSpan.Zero).AddSeconds(epochSeconds));
+            return new DateTimeOffset(1970, 1, 1, 0, 0, 0, TimeSpan.Zero).AddSeconds(epochSeconds);
         }
 
         public static long GetEpochDateMiliSeconds(DateTimeOffset date)
@@ -56,7 +56,7 @@ namespace SmartTracker.Common
 
         public static DateTimeOffset FromEpochMiliSeconds(long epochMiliSeconds)
         {
-            return (new DateTimeOffset(1970, 1, 1, 0, 0, 0, TimeSpan.Zero).AddMilliseconds(epochMiliSeconds));
+            return new DateTimeOffset(1970, 1, 1, 0, 0, 0, TimeSpan.Zero).AddMilliseconds(epochMiliSeconds);
         }
     }
 }

@@ -56,8 +56,7 @@ namespace SmartTracker.Services {
                 // Personal mode without driver mode gets a plain navigation page with no side
                 // menu, and every other combination gets the menu layout.
                 if (CommonsSettings.TrackerPersonalModeEnabled && !CommonsSettings.TrackerDriverModeEnabled) {
-                    Page firstPage = TrackerFirstPage();
-                    var navigationPage = new NavigationPage(firstPage);
+                    var navigationPage = new NavigationPage(TrackerFirstPage());
                     // Records Home as the current root even though a tracker page is the one
                     // shown.
                     CommonsSettings.CurrentRootPage = MenuPagesEnum.MenuHome;

@@ -19,8 +19,7 @@ namespace SmartTracker.Services {
         /// Sends an empty string body, which is only used when mode is POST or PUT.
         /// </summary>
         public async Task<T> ExecuteQuery<T>(string url, HttpOperationMode mode, string authorizationToken = "", string authorizationScheme = "", bool useTimeOut = false) {
-            var content = new StringContent(string.Empty);
-            return await ExecuteQuery<T>(url, mode, content, authorizationToken, authorizationScheme, useTimeOut);
+            return await ExecuteQuery<T>(url, mode, new StringContent(string.Empty), authorizationToken, authorizationScheme, useTimeOut);
         }
 
         public async Task<T> ExecuteQuery<T>(string url, HttpOperationMode mode, HttpContent content, string authorizationToken = "", string authorizationScheme = "", bool useTimeOut = false) {

@@ -31,8 +31,7 @@ namespace SmartTracker.Services {
             }
 
             // A key that has no translation is returned as it is.
-            var translation = currentDictionary.ContainsKey(key) ? currentDictionary[key] : key;
-            return translation == key ? key : translation;
+            return currentDictionary.ContainsKey(key) ? currentDictionary[key] : key;
         }
 
         public static void Init() {

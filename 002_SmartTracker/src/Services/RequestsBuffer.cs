@@ -222,8 +222,7 @@ namespace SmartTracker.Services
                         // inner catch turns that into false, and the send is treated as failed.
                         if (!string.IsNullOrWhiteSpace(item.ImageName))
                         {
-                            var resizedItem = await ResizeImage(item);
-                            task = webApiProvider.ApiDeviceEvents.SendMessage(PrepareImage(resizedItem));
+                            task = webApiProvider.ApiDeviceEvents.SendMessage(PrepareImage(await ResizeImage(item)));
                         }
 
                         break;

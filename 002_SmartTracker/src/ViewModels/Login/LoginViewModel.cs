@@ -3,6 +3,7 @@ using System.Reactive;
 using System.Threading.Tasks;
 using ReactiveUI;
 using SmartTracker.Common;
+using SmartTracker.Environments;
 using SmartTracker.Services;
 
 using Tracker.Common.Models;
@@ -52,7 +53,7 @@ namespace SmartTracker.ViewModels.Login
 
         public bool IsBusy => this.isBusy.Value;
 
-        public string AppName => "Smart Tracker";
+        public string AppName => AppInfo.AppName;
 
         public string User
         {
@@ -75,9 +76,9 @@ namespace SmartTracker.ViewModels.Login
             }
         }
 
-        public string CustomLoginTextTitle => Localization.GetText("LoginCustomTextTitle");
+        public string CustomLoginTextTitle => Localization.GetText(AppInfo.LoginCustomTextTitleResource);
 
-        public string CustomLoginTextDesc => Localization.GetText("LoginCustomTextDesc");
+        public string CustomLoginTextDesc => Localization.GetText(AppInfo.LoginCustomTextDescResource);
 
         public ReactiveCommand<Unit, Unit> DoLoginAsyncCommand => this.doLoginAsyncCommand;
 

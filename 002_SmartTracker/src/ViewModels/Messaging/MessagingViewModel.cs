@@ -8,6 +8,7 @@ using Newtonsoft.Json.Converters;
 using ReactiveUI;
 using SmartTracker.Common;
 using SmartTracker.Enums;
+using SmartTracker.Environments;
 using SmartTracker.Extensions;
 using SmartTracker.Models;
 using SmartTracker.Services;
@@ -52,7 +53,7 @@ namespace SmartTracker.ViewModels.Messaging
             this.smartLocationService = this.dependencyService.Get<ISmartLocationService>();
             this.requestsBufferService = this.dependencyService.Get<IRequestsBufferService>();
             this.keyboardService = this.dependencyService.Get<IKeyboardService>();
-            Xamarin.Forms.MessagingCenter.Subscribe<object, BufferedItem>(this, CommonsSettings.MESSAGE_CENTER_NEW_CHAT, this.SendMessage);
+            Xamarin.Forms.MessagingCenter.Subscribe<object, BufferedItem>(this, CommonsSettings.MESSAGE_CENTER_NEW_CHAT, this.AddBufferedMessage);
         }
 
         public bool IsBusy => this.isBusy.Value;
@@ -134,7 +135,7 @@ namespace SmartTracker.ViewModels.Messaging
         /// <summary>
         /// Adiciona a mensagem do item do buffer à lista de chat
         /// </summary>
-        private void SendMessage(object sender, BufferedItem item)
+        private void AddBufferedMessage(object sender, BufferedItem item)
         {
             var message = new Message(item.MessageDirection, item.EventMessage.EventValue, item.EventMessage.Created);
             if (!this.Events.ContainsMessage(message))
@@ -159,7 +160,7 @@ namespace SmartTracker.ViewModels.Messaging
                 // Offline, the chat keeps its current entries and nothing is fetched.
                 if (this.networkConnectionChecker.IsConnected)
                 {
-                    var apiResponse = await this.connectionApiService.GetJson("Test", CommonsSettings.PHONE_ID);
+                    var apiResponse = await this.connectionApiService.GetJson(AppInfo.ClientName, CommonsSettings.PHONE_ID);
 
                     var json = string.Empty;
                     using (var responseStream = apiResponse.GetResponseStream())

@@ -278,8 +278,8 @@ namespace SmartTracker.ViewModels.Settings
 
         private static ReactiveCommand<Unit, Unit> Open(Func<Task> open) => ReactiveCommand.CreateFromTask(open);
 
-        private ReactiveCommand<Unit, Unit> OpenGps(string titleKey, string configurationName, Func<double> seconds) =>
-            Open(() => OpenDetailAsync(SettingsNavigationType.InputGpsConfiguration, titleKey, configurationName, seconds().ToString(), optionSelected: configurationName, keyboard: Keyboard.Numeric));
+        private ReactiveCommand<Unit, Unit> OpenGps(string titleKey, string configurationName, Func<double> current) =>
+            Open(() => OpenDetailAsync(SettingsNavigationType.InputGpsConfiguration, titleKey, configurationName, current().ToString(), optionSelected: configurationName, keyboard: Keyboard.Numeric));
 
         private ReactiveCommand<Unit, Unit> OpenUnits(string titleKey, string optionName, Type units, Func<object> current) =>
             Open(() => OpenDetailAsync(SettingsNavigationType.PopUp, titleKey, optionName,

@@ -235,7 +235,7 @@ namespace SmartTracker.ViewModels.Tracker
         /// MessagingCenter callbacks return void, so nothing awaits this rerun of the full
         /// appearing sequence, which also sends another MapViewOn.
         /// </summary>
-        private async void OnResume(object obj)
+        private async void OnResume(object sender)
         {
             await AppearingAsync();
         }

@@ -203,7 +203,7 @@ namespace SmartTracker.ViewModels.Statistics.Base
             await base.AppearingAsync();
             if (this.DateShownKind != DateBy.Monthly)
                 this.Filter = DateTime.Now.Month;
-            this.SelectedTag = 1;
+            this.SelectedTag = (int)DateBy.Monthly;
             this.DateShownKind = DateBy.Monthly;
             await this.LoadDataToSetPlotModel();
         }

@@ -219,7 +219,7 @@ namespace Tracker.Common.Providers
                 if (response.IsSuccessStatusCode)
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
-                    logService.Info($"Response from {stUrl.ToString()}: {responseBody}");
+                    logService.Info($"Response from {stUrl}: {responseBody}");
 
                     return JsonConvert.DeserializeObject<T>(responseBody);
                 }

@@ -43,7 +43,7 @@ namespace Tracker.Common.Providers
         Task SaveMemoryStoreAsync<T>(string key, T value, TimeSpan? expiration = null) where T : class;
 
         /// <summary>
-        /// Gets an object from or fetch it from ISecureBlobCache. This is obc, server-driven data
+        /// Gets an object from or fetch it from ISecureBlobCache. This is server-driven data
         /// (i.e. API data)
         /// </summary>
         /// <returns>The store or fetch object.</returns>
@@ -56,7 +56,7 @@ namespace Tracker.Common.Providers
                 DateTimeOffset? absoluteExpiration = null);
 
         /// <summary>
-        /// Gets an object from or fetch it from ISecureBlobCache. This is obc, server-driven data
+        /// Gets an object from or fetch it from ISecureBlobCache. This is server-driven data
         /// (i.e. API data)
         /// </summary>
         /// <returns>The store or fetch object async.</returns>

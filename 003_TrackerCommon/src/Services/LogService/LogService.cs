@@ -100,8 +100,8 @@ namespace Tracker.Common.Services.LogService
                 logger.Factory.Flush();
 
                 using (var fs = File.Open(fullPath, FileMode.OpenOrCreate))
-                using (var sw = new StreamReader(fs))
-                    text = sw.ReadToEnd();
+                using (var reader = new StreamReader(fs))
+                    text = reader.ReadToEnd();
 
                 if (!string.IsNullOrEmpty(text) & deleteOldFile) DeleteOldLogFile();
 
@@ -200,21 +200,21 @@ namespace Tracker.Common.Services.LogService
             return stringBuilder.ToString();
         }
 
-        private StringBuilder AppendLinesForException(StringBuilder st, Exception ex, LogLevel level)
+        private StringBuilder AppendLinesForException(StringBuilder stringBuilder, Exception ex, LogLevel level)
         {
-            st.AppendLine(FormatText(string.Format("EXCEPTION TYPE: {0}", ex.GetType()), level));
-            st.AppendLine(FormatText("EXCEPTION MESSAGE: " + ex.Message, level));
-            st.AppendLine(FormatText("EXCEPTION SOURCE: " + ex.Source, level));
+            stringBuilder.AppendLine(FormatText(string.Format("EXCEPTION TYPE: {0}", ex.GetType()), level));
+            stringBuilder.AppendLine(FormatText("EXCEPTION MESSAGE: " + ex.Message, level));
+            stringBuilder.AppendLine(FormatText("EXCEPTION SOURCE: " + ex.Source, level));
 
             var exceptionParameter = ExceptionParameter(ex, level);
             if (!string.IsNullOrWhiteSpace(exceptionParameter))
             {
-                st.AppendLine(FormatText(exceptionParameter + ".", level));
+                stringBuilder.AppendLine(FormatText(exceptionParameter + ".", level));
             }
 
-            st.AppendLine(FormatText("EXCEPTION STACKTRACE: " + ex.StackTrace + ".", level));
+            stringBuilder.AppendLine(FormatText("EXCEPTION STACKTRACE: " + ex.StackTrace + ".", level));
 
-            return st;
+            return stringBuilder;
         }
 
         private string ExceptionParameter(Exception ex, LogLevel level)

@@ -63,8 +63,8 @@ namespace SmartTracker.Droid.Renderers
             {
                 // The radius is half the shorter side. For example, a 200 x 120 view gets a radius
                 // of 60.
-                int shortestSide = System.Math.Min(Width, Height) / 2;
-                int thick = 0;
+                int radius = System.Math.Min(Width, Height) / 2;
+                int strokeWidth = 0;
                 Path path;
                 Paint paint;
 
@@ -74,13 +74,13 @@ namespace SmartTracker.Droid.Renderers
                     float density = Xamarin.Forms.Forms.Context.Resources.DisplayMetrics.Density;
                     // Converts dp to device pixels and rounds up after adding 0.5. For example, a
                     // border of 2 at density 2.5 gives ceil(5.5) = 6.
-                    thick = (int)System.Math.Ceiling((border * density) + 0.5f);  // For preliminary Device Independent Pixel.
+                    strokeWidth = (int)System.Math.Ceiling((border * density) + 0.5f);  // For preliminary Device Independent Pixel.
                 }
                 // Pulls the circle in by half the stroke so the border stays inside the view. A
                 // radius of 60 with a 6 px border becomes 57.
-                shortestSide -= thick / 2;
+                radius -= strokeWidth / 2;
                 path = new Path();
-                path.AddCircle(Width / 2.0f, Height / 2.0f, shortestSide, Android.Graphics.Path.Direction.Ccw);
+                path.AddCircle(Width / 2.0f, Height / 2.0f, radius, Android.Graphics.Path.Direction.Ccw);
                 // Save and Restore limit the clip to the fill and the child, so the border drawn
                 // afterwards is not clipped.
                 canvas.Save();
@@ -99,12 +99,12 @@ namespace SmartTracker.Droid.Renderers
                 canvas.Restore();
 
                 path = new Path();
-                path.AddCircle(Width / 2, Height / 2, shortestSide, Path.Direction.Ccw);
-                if (thick > 0)
+                path.AddCircle(Width / 2, Height / 2, radius, Path.Direction.Ccw);
+                if (strokeWidth > 0)
                 {
                     paint = new Paint();
                     paint.AntiAlias = true;
-                    paint.StrokeWidth = thick;
+                    paint.StrokeWidth = strokeWidth;
                     paint.SetStyle(Paint.Style.Stroke);
                     paint.Color = ((CircleImage)Element).BorderColor.ToAndroid();
                     canvas.DrawPath(path, paint);

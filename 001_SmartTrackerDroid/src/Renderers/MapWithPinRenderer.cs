@@ -163,12 +163,12 @@ namespace SmartTracker.Droid.Renderers
             // km edge gives 200 m.
             var radius = (mapWithPin.GpsData.Accuracy / 2) < distance ? distance : (mapWithPin.GpsData.Accuracy / 2);
             // The circle stays on the vehicle, wherever the camera looks.
-            var circle = new CircleOptions().InvokeCenter(new LatLng(mapWithPin.GpsData.Latitude, mapWithPin.GpsData.Longitude)).InvokeRadius(radius).InvokeFillColor(fillColor);
+            var circleOptions = new CircleOptions().InvokeCenter(new LatLng(mapWithPin.GpsData.Latitude, mapWithPin.GpsData.Longitude)).InvokeRadius(radius).InvokeFillColor(fillColor);
 
-            circle.InvokeStrokeColor(droidColor.ToArgb());
+            circleOptions.InvokeStrokeColor(droidColor.ToArgb());
 
             lastCircle?.Remove();
-            lastCircle = nativeMap.AddCircle(circle);
+            lastCircle = nativeMap.AddCircle(circleOptions);
         }
 
         private BitmapDescriptor GetPointMap(float rotation)

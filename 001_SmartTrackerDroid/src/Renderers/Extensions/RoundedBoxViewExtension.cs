@@ -61,8 +61,7 @@ namespace SmartTracker.Droid.Renderers.Extensions
                 }
 
                 // A fixed factor: a corner radius of 10 becomes 37 px.
-                float floatValue = (float)(cornerRadius * 3.7);
-                background.SetCornerRadius(floatValue);
+                background.SetCornerRadius((float)(cornerRadius * 3.7));
             }
         }
     }

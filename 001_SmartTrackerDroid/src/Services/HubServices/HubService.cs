@@ -43,8 +43,6 @@ namespace SmartTracker.Droid.Services.HubServices
         {
             Log.Info(MyBroadcastReceiver.TAG, "GCM Message Received!");
 
-            int typePush = -1;
-
             var body = intent?.Extras?.GetString("msg");
             // A "msg" body takes priority. The command is read only when there is no body.
             var command = intent?.Extras?.GetString(Common.DefaultInfo.PushCommandTypeParemeter);
@@ -56,9 +54,7 @@ namespace SmartTracker.Droid.Services.HubServices
             {
                 // int.Parse throws on a command that is not numeric. The value is cast to the enum
                 // without a range check.
-                typePush = int.Parse(command);
-
-                App.PushCommandService.CheckAndLaunchPushCommand((PushCommandTypeEnums)typePush);
+                App.PushCommandService.CheckAndLaunchPushCommand((PushCommandTypeEnums)int.Parse(command));
             }
         }
 

@@ -222,7 +222,8 @@ namespace SmartTracker.Services
                         // inner catch turns that into false, and the send is treated as failed.
                         if (!string.IsNullOrWhiteSpace(item.ImageName))
                         {
-                            task = webApiProvider.ApiDeviceEvents.SendMessage(PrepareImage(await ResizeImage(item)));
+                            var resizedItem = await ResizeImage(item);
+                            task = webApiProvider.ApiDeviceEvents.SendMessage(PrepareImage(resizedItem));
                         }
 
                         break;

@@ -1,7 +1,6 @@
 using ReactiveUI;
 using SmartTracker.ViewModels.Garage;
 using SmartTracker.Views.Base;
-using Tracker.Common.Models.Api.GarageViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Reactive.Disposables;

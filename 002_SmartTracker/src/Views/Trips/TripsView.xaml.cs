@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
 using SmartTracker.ViewModels.Trips;
 using ReactiveUI;
-using Tracker.Common.Models.Api.TripViews;
 using System.Reactive.Disposables;
 
 namespace SmartTracker.Views.Trips
